@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Has no behaviour of its own beyond BaseView.
+/// </summary>
+public class LoadGameView : BaseView
+{
+}

@@ -1,0 +1,36 @@
+using System;
+using DG.Tweening;
+using UnityEngine;
+
+[Serializable]
+public class SpellThrowObjectThrowState : FSMState {
+
+	//Component
+
+	[NonSerialized]
+	public SpellThrowObjectControl parent;
+
+	public override void OnEnter(object userData)
+	{
+		Vector2 pos = (Vector2)userData;
+
+		// The jump takes distance over SpeedMove seconds; it is still stored in a variable named
+		// force.
+		float disX = Vector2.Distance(pos, parent.trans.position);
+		float force = disX / parent.SpeedMove;
+
+		// The arc peaks 1 unit high with a single bounce.
+		parent.trans.DOJump(pos, 1, 1, force).OnUpdate(() => {
+
+			// The thrown object is hidden within half a unit of the target so it is not drawn
+			// overlapping the impact.
+			if(Vector2.Distance(parent.trans.position, pos) <= 0.5f)
+				parent.goThrow.SetActive(false);
+
+		})
+		.OnComplete(() => {
+			parent.GoToState(parent.explodeState);
+		});
+	}
+
+}
