@@ -1,0 +1,37 @@
+// The host's stand-in for the engine scenes: each builder creates the objects that the scene holds
+// and the code looks up.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Scenes
+{
+    public static void Register()
+    {
+        SceneManager.RegisterScene("Boot", Boot);
+        SceneManager.RegisterScene("Buffer", Buffer);
+    }
+
+    // The managers that live for the whole run, under one root kept across scene loads.
+    private static void Boot()
+    {
+        var game = new GameObject("Game");
+        game.AddComponent<GameManager>();
+        game.AddComponent<LoadSceneManager>();
+        game.AddComponent<SoundManager>();
+        game.AddComponent<BootLoaderManager>();
+        var canvas = Prefabs.Child(game, "Canvas");
+        Prefabs.Child(canvas, "ViewManager").AddComponent<ViewManager>();
+        Prefabs.Child(canvas, "DialogManager").AddComponent<DialogManager>();
+        var system = Prefabs.Child(canvas, "SystemUI").AddComponent<SystemUIController>();
+        system.goBlockTouch = Prefabs.Child(system.gameObject, "goBlockTouch");
+        system.goBlockTouch.SetActive(false);
+        system.goLoadingImage = Prefabs.Child(system.gameObject, "goLoadingImage");
+        system.goLoadingImage.SetActive(false);
+    }
+
+    // The menu scene.
+    private static void Buffer()
+    {
+        new GameObject("Buffer");
+    }
+}

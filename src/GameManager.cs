@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Lives for the whole run, with the other managers on its object, and holds what a play session
+/// is about.
+/// </summary>
+public class GameManager : SingletonMono<GameManager>
+{
+    protected override void Awake()
+    {
+        base.Awake();
+        DontDestroyOnLoad(gameObject);
+    }
+}
