@@ -18,6 +18,8 @@ public static class Scenes
         game.AddComponent<GameManager>();
         game.AddComponent<LoadSceneManager>();
         game.AddComponent<SoundManager>();
+        game.AddComponent<GameTimestampManager>();
+        game.AddComponent<AuthenticationController>();
         game.AddComponent<BootLoaderManager>();
         var canvas = Prefabs.Child(game, "Canvas");
         Prefabs.Child(canvas, "ViewManager").AddComponent<ViewManager>();

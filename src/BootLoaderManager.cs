@@ -2,7 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The first start: shows the loading view while the game's data loads, then opens the menu scene.
+/// The first start: shows the loading view while the config tables and the player's data load,
+/// then opens the menu scene.
 /// </summary>
 public class BootLoaderManager : SingletonMono<BootLoaderManager>
 {
@@ -10,7 +11,13 @@ public class BootLoaderManager : SingletonMono<BootLoaderManager>
     {
         SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.LoadingView);
         yield return null;
-        SingletonMono<ViewManager>.instance.CurrentView.ActionWithParam(0.5f);
+        ConfigManager.Load();
+        SingletonMono<ViewManager>.instance.CurrentView.ActionWithParam(0.3f);
+        yield return null;
+        bool isDataLoaded = false;
+        SingletonMono<DataManager>.instance.InitData(() => isDataLoaded = true, true);
+        yield return new WaitUntil(() => isDataLoaded);
+        SingletonMono<ViewManager>.instance.CurrentView.ActionWithParam(0.6f);
         yield return null;
         SingletonMono<LoadSceneManager>.instance.LoadScence("Buffer", null);
     }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Lives for the whole run, with the other managers on its object, and holds what a play session
-/// is about.
+/// is about. It picks where the player's data is kept: on the device (offline).
 /// </summary>
 public class GameManager : SingletonMono<GameManager>
 {
@@ -10,5 +10,6 @@ public class GameManager : SingletonMono<GameManager>
     {
         base.Awake();
         DontDestroyOnLoad(gameObject);
+        gameObject.AddComponent<DataBaseOfflineAction>();
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Zenject;
 
 /// <summary>
 /// Root of the saved progress; every section starts as an empty instance so a fresh save has no

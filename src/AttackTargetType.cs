@@ -1,0 +1,6 @@
+public enum AttackTargetType
+{
+    Single = 1,
+    AOE = 2,
+    Multi = 3
+}

@@ -1,0 +1,5 @@
+public enum AttackType
+{
+    Melee = 1,
+    Range = 2
+}

@@ -1,0 +1,5 @@
+public enum BattleResult
+{
+    WinLose = 0,
+    Draw = 1
+}

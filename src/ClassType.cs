@@ -1,0 +1,8 @@
+public enum ClassType
+{
+    Tanker = 1,
+    Ranger = 2,
+    Turret = 3,
+    Fence = 4,
+    Spell = 5
+}

@@ -1,0 +1,3 @@
+public class ConfigGacha : ConfigTable<ConfigGachaRecord>
+{
+}

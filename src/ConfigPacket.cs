@@ -1,0 +1,3 @@
+public class ConfigPacket : ConfigTable<ConfigPacketRecord>
+{
+}

@@ -1,0 +1,4 @@
+public enum EffectOverTimeType
+{
+    BabyZombieEffect = 1
+}

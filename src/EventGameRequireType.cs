@@ -1,0 +1,5 @@
+public enum EventGameRequireType
+{
+    win = 1,
+    shield = 2
+}

@@ -1,0 +1,5 @@
+public enum Language
+{
+    English = 1,
+    Vietnamese = 2
+}

@@ -1,0 +1,5 @@
+public enum MakeDamageType
+{
+    TargetDamage = 1,
+    AOEDamage = 2
+}

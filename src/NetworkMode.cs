@@ -1,0 +1,5 @@
+public enum NetworkMode
+{
+    Offline = 0,
+    Online = 1
+}

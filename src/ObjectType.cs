@@ -1,0 +1,6 @@
+public enum ObjectType
+{
+    item = 1,
+    card = 2,
+    chest = 3
+}

@@ -1,0 +1,5 @@
+public enum QuestState
+{
+    InProgress = 0,
+    Done = 1
+}

@@ -1,0 +1,5 @@
+public enum UnitType
+{
+    Attack = 1,
+    Defense = 2
+}
