@@ -22,6 +22,7 @@ public static class GameHost
         if (saveFolder != null) PlayerPrefs.Folder = saveFolder;
         Scenes.Register();
         Prefabs.Register();
+        CloudFunctions.FunctionServer.Start(typeof(ItemType));
         SceneManager.LoadScene("Boot");
     }
 

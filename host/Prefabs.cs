@@ -17,6 +17,8 @@ public static class Prefabs
             if (typeof(BaseDialog).IsAssignableFrom(type) && type != typeof(BaseDialog)) Register("Dialog/" + type.Name, type);
         }
         Resources.RegisterPrefab("View/LoadingView", LoadingView);
+        ShopPrefabs.Register();
+        ShipPrefabs.Register();
     }
 
     private static void Register(string path, Type type) =>

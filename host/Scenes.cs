@@ -21,8 +21,16 @@ public static class Scenes
         game.AddComponent<GameTimestampManager>();
         game.AddComponent<AuthenticationController>();
         game.AddComponent<BootLoaderManager>();
+        game.AddComponent<EventGameManager>();
+        game.AddComponent<FirebaseDB>();
+        game.AddComponent<FireBaseFunctionControl>();
+        game.AddComponent<QuestController>();
+        game.AddComponent<MainQuestController>();
+        game.AddComponent<DailyQuestController>();
+        game.AddComponent<Purchaser>();
+        game.AddComponent<AdsManager>();
         var canvas = Prefabs.Child(game, "Canvas");
-        Prefabs.Child(canvas, "ViewManager").AddComponent<ViewManager>();
+        Prefabs.Child(canvas, "ViewManager").AddComponent<ViewManager>().gameObject.AddComponent<Canvas>();
         Prefabs.Child(canvas, "DialogManager").AddComponent<DialogManager>();
         var system = Prefabs.Child(canvas, "SystemUI").AddComponent<SystemUIController>();
         system.goBlockTouch = Prefabs.Child(system.gameObject, "goBlockTouch");

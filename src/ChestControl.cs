@@ -1,10 +1,8 @@
 using DG.Tweening;
-using Facebook.Unity;
 using Firebase.Analytics;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 
 /// <summary>

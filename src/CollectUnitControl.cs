@@ -1,6 +1,4 @@
 using DG.Tweening;
-using Lean.Pool;
-using Unity.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -35,6 +35,10 @@ public static class ConfigManager
     public static ConfigSumQuest configSumQuest;
     public static ConfigSumDailyQuest configSumDailyQuest;
     public static ConfigQuestKillEnemy configQuestKillEnemy;
+    public static ConfigQuestPlayCard configQuestPlayCard;
+    public static ConfigQuestRareCard configQuestRareCard;
+    public static ConfigMainQuest configMainQuest;
+    public static ConfigDailyQuest configDailyQuest;
 
     public static void Load()
     {
@@ -65,6 +69,10 @@ public static class ConfigManager
         configSumQuest = Table<ConfigSumQuest, ConfigSumQuestRecord>("ConfigSumQuest");
         configSumDailyQuest = Table<ConfigSumDailyQuest, ConfigSumDailyQuestRecord>("ConfigSumDailyQuest");
         configQuestKillEnemy = Table<ConfigQuestKillEnemy, ConfigQuestKillEnemyRecord>("ConfigQuestKillEnemy");
+        configQuestPlayCard = Table<ConfigQuestPlayCard, ConfigQuestPlayCardRecord>("ConfigQuestPlayCard");
+        configQuestRareCard = Table<ConfigQuestRareCard, ConfigQuestRareCardRecord>("ConfigQuestRareCard");
+        configMainQuest = Table<ConfigMainQuest, ConfigQuestRecord>("ConfigMainQuest");
+        configDailyQuest = Table<ConfigDailyQuest, ConfigQuestRecord>("ConfigDailyQuest");
     }
 
     private static string ReadTable(string name)

@@ -233,6 +233,12 @@ public class DataManager : SingletonMono<DataManager>
     #region Units
     public virtual void AddUnitCard(int idUnit, int amount)
     {
+        SingletonMono<QuestController>.instance.LogQuest(new QuestActionTypeRareCardData
+        {
+            questActionType = QuestActionType.CollectCard,
+            typeUnitRare = ConfigManager.configUnit.GetRecord(idUnit).unit_rare,
+            amountCard = amount
+        });
         PlayerListUnitData.AddUnitCard(idUnit, amount);
     }
 
@@ -242,6 +248,11 @@ public class DataManager : SingletonMono<DataManager>
     /// </summary>
     public virtual void UpgradeCard(int idUnit)
     {
+        SingletonMono<QuestController>.instance.LogQuest(new QuestActionTypeRareCardData
+        {
+            questActionType = QuestActionType.UpgradeCard,
+            typeUnitRare = ConfigManager.configUnit.GetRecord(idUnit).unit_rare
+        });
         PlayerListUnitData.UpgradeUnitCard(idUnit);
     }
 

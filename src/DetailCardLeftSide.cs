@@ -28,10 +28,9 @@ public class DetailCardLeftSide : MonoBehaviour {
     // When no record exists for the next level the unit is at max, and the current record stands
     // in so later differences come out as zero.
     configUnitLevelNext = ConfigManager.configUnitLevel.GetConfigUnitLevel(unitData.id, unitData.currentLevel + 1);
+    checkMaxlevel = false;
     if (configUnitLevelNext == null) {
       configUnitLevelNext = configUnitLevel;
-      // checkMaxlevel is never reset to false, so a reused instance keeps showing max-level rows
-      // once one max unit was opened.
       checkMaxlevel = true;
     }
 

@@ -102,7 +102,7 @@ public class DetailCardRightSide : MonoBehaviour {
         }).OnComplete(() => {
           txtNumCollectCard.text = currentCardAmount + "/" + configUnitLevel.num_card_upgrade;
 
-          infoUnitDialog.btnUpgrade.interactable = true;
+          infoUnitDialog.btnUpgrade.interactable = unitData.isEnoughCardToUpgrade && SingletonMono<DataManager>.instance.GetItemAmount(unitData.itemUpgrade) >= unitData.numItemNeedToUpgrade;
 
         }).SetEase(Ease.Linear);
       }

@@ -1,9 +1,7 @@
 using DG.Tweening;
-using Facebook.Unity;
 using Firebase.Analytics;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 using DG.Tweening;
-using Helper;
 using UnityEngine.UI;
-using Ez.Pooly;
 
 /// <summary>
 /// Commander skill card: usable only after OnStatusSkill(true), and using it spends all defend

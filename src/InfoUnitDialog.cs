@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Prime31.TransitionKit;
 using I2.Loc;
 
 public class InfoUnitDialog : BaseDialog {

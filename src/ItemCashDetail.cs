@@ -1,5 +1,4 @@
 using Firebase.Analytics;
-using Stores;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;

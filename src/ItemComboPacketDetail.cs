@@ -1,5 +1,4 @@
 using Firebase.Analytics;
-using Stores;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

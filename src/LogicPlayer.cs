@@ -159,7 +159,7 @@ public class LogicPlayer : MonoBehaviour
         imgPlayerAvatar.sprite = spriteAvatar;
     }
 
-    public void SetPlayerName(string playerName, int playerLevel)
+    public void SetPlayerName(string playerName, int playerLevel = 0)
     {
         txtPlayerName.text = playerName;
         // Level is zero-padded to two digits, e.g. 7 shows as "07"; a level of 0 or less hides the

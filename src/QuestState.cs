@@ -1,5 +1,6 @@
 public enum QuestState
 {
     InProgress = 0,
-    Done = 1
+    Done = 1,
+    Rewarded = 2
 }

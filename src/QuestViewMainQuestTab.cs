@@ -84,6 +84,10 @@ public class QuestViewMainQuestTab : MonoBehaviour
             }
         }
 
+        if (configSumQuest == null)
+        {
+            SetupSumQuestReward();
+        }
  SetQuestUIProgress();
        
         SetupGroupLevelUP();
@@ -242,7 +246,7 @@ public class QuestViewMainQuestTab : MonoBehaviour
             listSumQuestRewarData.Add(rewardData);
         }
 
-        imgSumQuestProcess.fillAmount = 0;
+        imgSumQuestProcess.fillAmount = (float)SingletonMono<DataManager>.instance.PlayerData.playerQuestObjectData.playerMainQuestData.currentMainQuestDone / configSumQuest.num;
 
         txtSumQuestProcess.text = SingletonMono<DataManager>.instance.PlayerData.playerQuestObjectData.playerMainQuestData.currentMainQuestDone + "/" + configSumQuest.num;
     }
@@ -286,13 +290,16 @@ public class QuestViewMainQuestTab : MonoBehaviour
                     {
                         if (isDoneSumQuest)
                         {
-                     
+                            SingletonMono<SystemUIController>.instance.ToggleBlockUITouch(true);
+                            StartCoroutine(GetReward(() =>
+                            {
                                questView.isCanQuitView = true;
-                            
-                          
+                            }));
                         }
                         else
                         {
+                            txtSumQuestProcess.text = SingletonMono<DataManager>.instance.PlayerData.playerQuestObjectData.playerMainQuestData.currentMainQuestDone + "/" + configSumQuest.num;
+                            imgSumQuestProcess.DOFillAmount((float)SingletonMono<DataManager>.instance.PlayerData.playerQuestObjectData.playerMainQuestData.currentMainQuestDone / configSumQuest.num, .5f);
                             questView.isCanQuitView = true;
                         }
 

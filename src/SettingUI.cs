@@ -35,6 +35,7 @@ public class SettingUI : MonoBehaviour
 
     private void Awake()
     {
+        rectBtnSetting = btnSetting.GetComponent<RectTransform>();
         rectSetting.anchoredPosition = new Vector2(rectSetting.anchoredPosition.x, 0);
         bntHideSetting.gameObject.SetActive(false);
         totalLanguage = arrayFlat.Length;

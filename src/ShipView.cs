@@ -188,8 +188,6 @@ public class ShipView : BaseView
         // while the screen is hidden.
         equippedGO.SetParent(this.transform);
         equippedGO.gameObject.SetActive(false);
-
-        BackToHomeView();
     }
 
     /// <summary>

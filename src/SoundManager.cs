@@ -9,6 +9,8 @@ public class SoundManager : SingletonMono<SoundManager>
 
     public AudioSource audioSourceSFX;
 
+    public AudioSource audioSourceIngame;
+
     public bool isMuteBGM;
 
     public bool isMuteSFX;
@@ -22,18 +24,115 @@ public class SoundManager : SingletonMono<SoundManager>
         audioSourceSFX.mute = isMuteSFX;
     }
 
-    public void OnToggleBGM()
+    public void OnToggleBGM(bool isMute)
     {
-        isMuteBGM = !isMuteBGM;
+        isMuteBGM = isMute;
         audioSourceBGM.mute = isMuteBGM;
         PlayerPrefs.SetInt("MuteBGM", isMuteBGM ? 1 : 0);
     }
 
-    public void OnToggleSFX()
+    public void OnToggleSFX(bool isMute)
     {
-        isMuteSFX = !isMuteSFX;
+        isMuteSFX = isMute;
         audioSourceSFX.mute = isMuteSFX;
         PlayerPrefs.SetInt("MuteSFX", isMuteSFX ? 1 : 0);
+    }
+
+    public void ButtonUpgradeSFX()
+    {
+        PlaySFX("ButtonUpgrade");
+    }
+
+    public void ChestRewardSFX()
+    {
+        PlaySFX("ChestReward");
+    }
+
+    public void UnitAttackSFX(string clipName)
+    {
+        PlayIngameSFX(clipName);
+    }
+
+    public void UnitAttackBaseSFX()
+    {
+        PlayIngameSFX("AttackBase");
+    }
+
+    public void UnitAttackObjectSFX()
+    {
+        PlayIngameSFX("AttackObject");
+    }
+
+    public void UnitAttackCriticalSFX()
+    {
+        PlayIngameSFX("AttackCritical");
+    }
+
+    public void UnitDieSFX(string clipName)
+    {
+        PlayIngameSFX(clipName);
+    }
+
+    public void ExplosiveSFX()
+    {
+        PlayIngameSFX("Explosive");
+    }
+
+    public void AlertSFX()
+    {
+        PlayIngameSFX("Alert");
+    }
+
+    public void WinSFX()
+    {
+        PlaySFX("Win");
+    }
+
+    public void LoseSFX()
+    {
+        PlaySFX("Lose");
+    }
+
+    /// <summary>
+    /// The battle's sounds go quieter under the end dialog, and stop when the battle is left.
+    /// </summary>
+    public void ChangeVolumeIngameDown()
+    {
+        audioSourceIngame.volume = 0.3f;
+    }
+
+    public void MuteAudioSourceIngame()
+    {
+        audioSourceIngame.Stop();
+        audioSourceIngame.volume = 1f;
+    }
+
+    private void PlayIngameSFX(string sfxName)
+    {
+        if (!isMuteSFX)
+            audioSourceIngame.PlayOneShot(Resources.Load<AudioClip>("Sound/" + sfxName));
+    }
+
+    /// <summary>
+    /// A weapon's shot in the ship view's preview: a looping weapon keeps firing on the effects
+    /// source until StopShootSFXUI.
+    /// </summary>
+    public void PlayShootSFXUI(string weaponName, bool isLoop)
+    {
+        if (!isLoop)
+        {
+            PlaySFX("Shoot" + weaponName);
+            return;
+        }
+        audioSourceSFX.clip = Resources.Load<AudioClip>("Sound/Shoot" + weaponName);
+        audioSourceSFX.loop = true;
+        audioSourceSFX.Play();
+    }
+
+    public void StopShootSFXUI()
+    {
+        audioSourceSFX.loop = false;
+        audioSourceSFX.Stop();
     }
 
     private void PlaySFX(string sfxName)

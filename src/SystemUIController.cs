@@ -10,6 +10,8 @@ public class SystemUIController : SingletonMono<SystemUIController>
 
     public GameObject goLoadingImage;
 
+    public Camera viewCamera;
+
     public void ToggleBlockUITouch(bool isBlock)
     {
         goBlockTouch.SetActive(isBlock);

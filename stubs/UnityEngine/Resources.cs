@@ -22,6 +22,20 @@ namespace UnityEngine
             prefabs.Remove(path);
         }
 
+        private static readonly Dictionary<string, string[]> folders = new Dictionary<string, string[]>();
+
+        // Host API: names the assets in a folder, for LoadAll (each is then loaded as Load would).
+        public static void RegisterFolder(string path, params string[] names) => folders[path] = names;
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var found = new List<T>();
+            if (folders.TryGetValue(path, out var names))
+                foreach (var n in names)
+                    if (Load(path + "/" + n, typeof(T)) is T asset) found.Add(asset);
+            return found.ToArray();
+        }
+
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(Object));
 

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class BigRewardDialogParam : DialogParam
+{
+    public List<RewardData> listQuestRewardData;
+}

@@ -1,0 +1,3 @@
+public class ConfigQuestRareCard : ConfigTable<ConfigQuestRareCardRecord>
+{
+}
