@@ -35,8 +35,24 @@ public static class GameHost
     // Finds the live component of that type, the newest first.
     public static T Find<T>() where T : Component => (T)Find(typeof(T).Name);
 
-    public static Component Find(string typeName) =>
-        Object.FindObjectsOfType(typeof(Component)).Cast<Component>().LastOrDefault(c => c.GetType().Name == typeName);
+    // "Type#n" names the n-th live component of that type (from 0, in the order they were made).
+    public static Component Find(string typeName)
+    {
+        var parts = typeName.Split('#');
+        var all = Object.FindObjectsOfType(typeof(Component)).Cast<Component>().Where(c => c.GetType().Name == parts[0]).ToList();
+        if (parts.Length == 1) return all.LastOrDefault();
+        int index = int.Parse(parts[1], CultureInfo.InvariantCulture);
+        return index < all.Count ? all[index] : null;
+    }
+
+    // An active overlay marked as catching the pointer, over the component (its children are drawn
+    // over it): a tap or drag there doesn't reach the component.
+    private static bool Blocked(Component target)
+    {
+        var blocker = target.GetComponentsInChildren<RaycastBlocker>().FirstOrDefault();
+        if (blocker != null) Debug.Log("[input] " + target.GetType().Name + " is covered by " + blocker.name);
+        return blocker != null;
+    }
 
     // Calls a handler on the live component, as the prefab's button would; arguments are converted
     // to the handler's parameter types.
@@ -46,6 +62,11 @@ public static class GameHost
         var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
             ?? throw new InvalidOperationException(typeName + " has no handler " + method + " taking " + args.Length + " argument(s)");
+        if (Blocked(target))
+        {
+            Wait(FrameStep);
+            return null;
+        }
         var values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
         object result;
         try { result = m.Invoke(target, values); }
@@ -59,6 +80,30 @@ public static class GameHost
     {
         if (type.IsEnum) return Enum.Parse(type, value, true);
         return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+    }
+
+    // Drags from the component's object to the world point (x, y) and lets go, as a finger would: its
+    // enabled drag handlers get the begin, the move and the end, a frame apart.
+    public static void Drag(string typeName, float x, float y)
+    {
+        var target = Find(typeName) ?? throw new InvalidOperationException("No live " + typeName + " on screen");
+        if (Blocked(target))
+        {
+            Wait(FrameStep);
+            return;
+        }
+        var handlers = target.GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToArray();
+        var data = new UnityEngine.EventSystems.PointerEventData { position = Input.mousePosition };
+        foreach (var h in handlers.OfType<UnityEngine.EventSystems.IBeginDragHandler>()) h.OnBeginDrag(data);
+        Wait(FrameStep);
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0f));
+        data.delta = (Vector2)Input.mousePosition - data.position;
+        data.position = Input.mousePosition;
+        foreach (var h in handlers.OfType<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(data);
+        Wait(FrameStep);
+        foreach (var h in handlers.OfType<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(data);
+        Engine.FlushDestroy();
+        Wait(FrameStep);
     }
 
     // The Android back key.
@@ -79,6 +124,10 @@ public static class GameHost
                 var dot = words.Length > 1 ? words[1].LastIndexOf('.') : -1;
                 if (dot < 0) throw new ArgumentException("usage: tap Component.Method [args]");
                 Tap(words[1].Substring(0, dot), words[1].Substring(dot + 1), words.Skip(2).ToArray());
+                break;
+            case "drag":
+                if (words.Length != 4) throw new ArgumentException("usage: drag Component x y");
+                Drag(words[1], float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
                 break;
             case "back":
                 Back();
@@ -103,6 +152,7 @@ public static class GameHost
         sb.AppendLine("view: " + (view != null ? view.viewIndex.ToString() : "-"));
         var dialogs = Object.FindObjectsOfType<BaseDialog>().Where(d => d.isActive).Select(d => d.index.ToString());
         sb.AppendLine("dialogs: " + string.Join(", ", dialogs));
+        BattlePrefabs.DescribeBattle(sb);
         foreach (var c in Object.FindObjectsOfType(typeof(Component)))
         {
             switch (c)
@@ -120,4 +170,9 @@ public static class GameHost
         }
         return sb.ToString();
     }
+}
+
+// Marks an overlay of a prefab that catches the pointer, as a raycast-target image over a button does.
+public class RaycastBlocker : MonoBehaviour
+{
 }

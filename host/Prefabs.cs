@@ -18,7 +18,9 @@ public static class Prefabs
         }
         Resources.RegisterPrefab("View/LoadingView", LoadingView);
         ShopPrefabs.Register();
+        HomePrefabs.Register();
         ShipPrefabs.Register();
+        BattlePrefabs.Register();
     }
 
     private static void Register(string path, Type type) =>

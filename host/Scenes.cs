@@ -43,5 +43,6 @@ public static class Scenes
     private static void Buffer()
     {
         new GameObject("Buffer");
+        HomePrefabs.Map();
     }
 }

@@ -56,13 +56,14 @@ public class EnemyTroopControl : SingletonMono<EnemyTroopControl>
             return;
         time = 0;
 
-        // The process stops growing at the cap, so points never pile up beyond maxCostAttack.
-        if (currentAttackPoint >= maxCostAttack)
-            return;
+        // Each time a point comes due the bot is told, even at the cap (the point is then lost), so it
+        // can retry a unit whose cooldown has ended since.
         currentAttackPointProcess += processIncrementEachTime * MissionManager.instance.cooldownMultiple;
         if (currentAttackPointProcess >= currentAttackPoint + 1)
         {
-            currentAttackPoint++;
+            if (currentAttackPoint < maxCostAttack)
+                currentAttackPoint++;
+            currentAttackPointProcess = currentAttackPoint;
             if (changeAttackPointEvent != null)
                 changeAttackPointEvent(currentAttackPoint);
         }

@@ -21,6 +21,7 @@ public class GameManager : SingletonMono<GameManager>
     public MissionType missionType;
     public int idMission;
     public bool isClearedStage;
+    public CharacterTextureSize characterSize;
     public string sceneCampaignName = "MissionCampaign";
 
     public string CharacterFolderName
@@ -47,4 +48,11 @@ public class GameManager : SingletonMono<GameManager>
         });
     }
     #endregion
+
+    /// <summary>
+    /// Ranked PvP is not built yet (the PvP issue adds it), so there is no match to start.
+    /// </summary>
+    public void PlayPVPMode()
+    {
+    }
 }

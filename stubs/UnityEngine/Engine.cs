@@ -222,7 +222,8 @@ namespace UnityEngine
         // Host API: drops every object, so that a test starts from nothing.
         public static void Reset()
         {
-            foreach (var go in liveObjects.ToArray())
+            // The scene goes before the objects kept across loads, as when the scene unloads.
+            foreach (var go in liveObjects.OrderBy(g => g.keepOnLoad).ToArray())
                 if (go.transform.parent == null && !go.destroyed) DestroyNow(go);
             pendingDestroy.Clear();
             timedDestroy.Clear();
