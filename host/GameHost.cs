@@ -45,11 +45,11 @@ public static class GameHost
         return index < all.Count ? all[index] : null;
     }
 
-    // An active overlay marked as catching the pointer, over the component (its children are drawn
-    // over it): a tap or drag there doesn't reach the component.
+    // An active overlay marked as catching the pointer, over the component (a child of its object,
+    // drawn over it): a tap or drag there doesn't reach the component.
     private static bool Blocked(Component target)
     {
-        var blocker = target.GetComponentsInChildren<RaycastBlocker>().FirstOrDefault();
+        var blocker = target.GetComponentsInChildren<RaycastBlocker>().FirstOrDefault(b => b.transform.parent == target.transform);
         if (blocker != null) Debug.Log("[input] " + target.GetType().Name + " is covered by " + blocker.name);
         return blocker != null;
     }

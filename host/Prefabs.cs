@@ -17,6 +17,7 @@ public static class Prefabs
             if (typeof(BaseDialog).IsAssignableFrom(type) && type != typeof(BaseDialog)) Register("Dialog/" + type.Name, type);
         }
         Resources.RegisterPrefab("View/LoadingView", LoadingView);
+        Resources.RegisterPrefab("View/PrefabPlusItem", () => Child(null, "PrefabPlusItem").AddComponent<PrefabPlusItem>().gameObject);
         ShopPrefabs.Register();
         HomePrefabs.Register();
         ShipPrefabs.Register();

@@ -33,6 +33,7 @@ public static class Scenes
         Prefabs.Child(canvas, "ViewManager").AddComponent<ViewManager>().gameObject.AddComponent<Canvas>();
         Prefabs.Child(canvas, "DialogManager").AddComponent<DialogManager>();
         var system = Prefabs.Child(canvas, "SystemUI").AddComponent<SystemUIController>();
+        system.prefabPlusItem = Resources.Load<PrefabPlusItem>("View/PrefabPlusItem");
         system.goBlockTouch = Prefabs.Child(system.gameObject, "goBlockTouch");
         system.goBlockTouch.SetActive(false);
         system.goLoadingImage = Prefabs.Child(system.gameObject, "goLoadingImage");

@@ -57,7 +57,8 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform) && !(transformValue is RectTransform))
+            if (type == typeof(RectTransform) && transformValue is RectTransform) return transformValue;
+            if (type == typeof(RectTransform))
             {
                 var rt = new RectTransform();
                 rt.CopyFrom(transformValue);
