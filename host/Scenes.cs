@@ -38,6 +38,7 @@ public static class Scenes
         system.goBlockTouch.SetActive(false);
         system.goLoadingImage = Prefabs.Child(system.gameObject, "goLoadingImage");
         system.goLoadingImage.SetActive(false);
+        HomePrefabs.SystemUI(system);
     }
 
     // The menu scene.

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// The first start: shows the loading view while the config tables and the player's data load,
-/// then opens the menu scene.
+/// then opens the menu scene on home, and keeps the daily-login track.
 /// </summary>
 public class BootLoaderManager : SingletonMono<BootLoaderManager>
 {
@@ -34,7 +34,14 @@ public class BootLoaderManager : SingletonMono<BootLoaderManager>
         SingletonMono<DailyQuestController>.instance.CheckDailyQuest();
         SingletonMono<ViewManager>.instance.CurrentView.ActionWithParam(0.6f);
         yield return null;
-        SingletonMono<LoadSceneManager>.instance.LoadScence("Buffer", null);
+        // The menu opens on home; a player past the tutorial is then given the day's login reward
+        // (the tutorial gives it in its own step).
+        SingletonMono<LoadSceneManager>.instance.LoadScence("Buffer", () =>
+        {
+            SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.HomeView);
+            if (SingletonMono<DataManager>.instance.PlayerData.playerTutorialData.isEndTutorial)
+                CheckDailyLogin();
+        });
     }
 
     /// <summary>

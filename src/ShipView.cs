@@ -188,6 +188,8 @@ public class ShipView : BaseView
         // while the screen is hidden.
         equippedGO.SetParent(this.transform);
         equippedGO.gameObject.SetActive(false);
+
+        BackToHomeView();
     }
 
     /// <summary>

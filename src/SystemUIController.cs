@@ -14,6 +14,8 @@ public class SystemUIController : SingletonMono<SystemUIController>
 
     public Camera viewCamera;
 
+    public TopController topController;
+
     public PrefabPlusItem prefabPlusItem;
 
     public Transform transTopBar;

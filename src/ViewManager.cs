@@ -15,7 +15,27 @@ public class ViewManager : SingletonMono<ViewManager>
 
     public event Action<ViewIndex> ChangeViewEvent;
 
+    private bool isSwitching;
+
+    // A switch asked for while another one runs (from a view's OnHide, say) is ignored.
     public void SwitchView(ViewIndex viewIndex, ViewParam viewParam = null)
+    {
+        if (isSwitching)
+        {
+            return;
+        }
+        isSwitching = true;
+        try
+        {
+            Switch(viewIndex, viewParam);
+        }
+        finally
+        {
+            isSwitching = false;
+        }
+    }
+
+    private void Switch(ViewIndex viewIndex, ViewParam viewParam)
     {
         if (CurrentView != null)
         {

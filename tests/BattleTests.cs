@@ -13,14 +13,16 @@ public class BattleTests : GameTest
     private static LogicPlayer EnemyLogic => UnityEngine.Object.FindObjectsOfType<LogicPlayer>().First(l => !l.isPlayer);
     private static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
 
-    // Plays a mission as the map's node does: its dialog, then Play; the ship has arrived on return.
+    // Plays the first mission from the map: its node, then Play; the ship has arrived on return.
     private void PlayMission(int id)
     {
         Boot();
-        SingletonMono<DialogManager>.instance.ShowDialog(DialogIndex.PlayMissionDialog, new PlayMissionDialogParam { mission_id = id });
+        GameHost.Tap("MapNodeControl#" + (id - 1), "PlayMission");
         GameHost.Tap("PlayMissionDialog", "OnPlay");
         GameHost.Wait(3f);
     }
+
+    private static MapNodeControl Node(int id) => SingletonMono<MapController>.instance.listGroupMapNode.SelectMany(g => g.listMapNode).Single(n => n.id == id);
 
     // The deck card of a unit, by the name tap and drag give it.
     private static string Card(int unitId)
@@ -57,7 +59,8 @@ public class BattleTests : GameTest
     public void PlayingMissionOneFliesTheShipInShowsTheDeckAndRegeneratesAttackPoints()
     {
         Boot();
-        SingletonMono<DialogManager>.instance.ShowDialog(DialogIndex.PlayMissionDialog, new PlayMissionDialogParam { mission_id = 1 });
+        GameHost.Tap("MapNodeControl", "PlayMission");
+        Assert.Contains("txtMissionName: Mission 1-1", GameHost.Screen());
         GameHost.Tap("PlayMissionDialog", "OnPlay");
         GameHost.Wait(0.5f);
         Assert.Equal("MissionCampaign", SceneManager.GetActiveScene().name);
@@ -154,10 +157,17 @@ public class BattleTests : GameTest
         Assert.Equal(gold + 100, Data.PlayerData.playerInventoryData.GetAmount(ItemType.gold));
         Assert.Equal(exp + 50, Data.PlayerData.playerInfoData.playerCurrentExp);
 
+        // Back on the map, the mission shows its stars and the next mission's node is there.
         GameHost.Tap("WinDialog", "OnClickBack");
         GameHost.Wait(2f);
         Assert.Equal("Buffer", SceneManager.GetActiveScene().name);
         Assert.Equal(0, SingletonMono<DialogManager>.instance.NumberDialogShow);
+        Assert.Equal(ViewIndex.HomeView, SingletonMono<ViewManager>.instance.CurrentView.viewIndex);
+        Assert.Equal(3, Node(1).transform.Find("goStar").Cast<Transform>().Count(star => star.gameObject.activeSelf));
+        Assert.True(Node(2).gameObject.activeSelf);
+        Assert.False(Node(3).gameObject.activeSelf);
+        Assert.Contains("txtNumberStar: 3", GameHost.Screen());
+        Assert.Equal(0, Debug.exceptionCount);
     }
 
     [Fact]
@@ -292,7 +302,7 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void StarsComeFromTheBaseHpLeftAtTheWin()
+    public void StarsComeFromTheBaseHpLeftAtTheWinAndTheStagesLastMissionClearsIt()
     {
         Boot();
         SingletonMono<GameManager>.instance.idMission = 2;
@@ -304,8 +314,12 @@ public class BattleTests : GameTest
             SingletonMono<DialogManager>.instance.HideDialog(DialogIndex.WinDialog);
             GameHost.Wait(0.1f);
         }
-        // The best result is kept.
+        // The best result is kept; winning the stage's last mission clears the stage.
         Assert.Equal(3, Data.PlayerData.playerMissionData.listMissionData.Single(m => m.id == 2).numberStar);
+        Assert.False(SingletonMono<GameManager>.instance.isClearedStage);
+        SingletonMono<GameManager>.instance.idMission = 3;
+        SingletonMono<DialogManager>.instance.ShowDialog(DialogIndex.WinDialog, new WinDialogParam { hpPercent = 80 });
+        Assert.True(SingletonMono<GameManager>.instance.isClearedStage);
     }
     #endregion
 }

@@ -10,7 +10,7 @@ public class ShipTests : GameTest
 
     private static ShipView OpenShipView()
     {
-        SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.ShipView);
+        GameHost.Tap("Bottom", "OnShowUpgradeShip");
         GameHost.Wait(1f);
         return GameHost.Find<ShipView>();
     }
