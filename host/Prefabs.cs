@@ -22,6 +22,8 @@ public static class Prefabs
         HomePrefabs.Register();
         ShipPrefabs.Register();
         BattlePrefabs.Register();
+        QuestPrefabs.Register();
+        DeckPrefabs.Register();
     }
 
     private static void Register(string path, Type type) =>

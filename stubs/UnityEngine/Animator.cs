@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Animator: parameters, and the states its prefab declares (name, length,
-// behaviours); a trigger or parameter change enters the state of that name, whose behaviours run over the
-// state's length on the frame loop before it returns to the default state (the first declared).
+// behaviours, optionally a parameter condition); a trigger or parameter change enters the state of that name
+// whose condition holds, whose behaviours run over the state's length on the frame loop before it returns to the
+// default state (the first declared).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,8 @@ namespace UnityEngine
             public int hash;
             public float length;
             public StateMachineBehaviour[] behaviours;
+            public int conditionHash;
+            public object conditionValue;
         }
 
         // What one live animator holds; a copy made by Instantiate starts a fresh one.
@@ -41,6 +44,15 @@ namespace UnityEngine
         // Host API: declares a state; the first one declared is the default state.
         public void AddState(string name, float length, params StateMachineBehaviour[] behaviours) =>
             states.Add(new State { name = name, hash = StringToHash(name), length = length, behaviours = behaviours });
+
+        // Host API: declares a state that the trigger or parameter of that name enters only while the condition
+        // parameter holds that value (as a transition's condition would); it goes before a plain state of that name.
+        public void AddState(string name, string parameter, object value, float length, params StateMachineBehaviour[] behaviours) =>
+            states.Add(new State { name = name, hash = StringToHash(name), length = length, behaviours = behaviours, conditionHash = StringToHash(parameter), conditionValue = value });
+
+        private State StateFor(int hash, Runtime r) =>
+            states.FirstOrDefault(s => s.hash == hash && s.conditionHash != 0 && r.parameters.TryGetValue(s.conditionHash, out var v) && v.Equals(s.conditionValue))
+            ?? states.FirstOrDefault(s => s.hash == hash && s.conditionHash == 0);
 
         public static int StringToHash(string name)
         {
@@ -123,7 +135,7 @@ namespace UnityEngine
             if (states.Count == 0) return;
             var r = runtime;
             if (r.current == null) Enter(states[0]);
-            var next = r.pending.Select(h => states.FirstOrDefault(s => s.hash == h)).FirstOrDefault(s => s != null);
+            var next = r.pending.Select(h => StateFor(h, r)).FirstOrDefault(s => s != null);
             if (next != null)
             {
                 r.pending.Remove(next.hash);
