@@ -150,6 +150,72 @@ public class EnemyTroopControl : SingletonMono<EnemyTroopControl>
             Spawn(configEnemy, Vector3.zero, level, true);
     }
 
+    /// <summary>
+    /// A PvP bot's unit card: paid as the enemy's are, sent from posSpawn, or from the spawn point at
+    /// a random height when posSpawn is zero.
+    /// </summary>
+    public void DeployUnit(ConfigUnitRecord configUnit, Vector3 posSpawn, int level, bool isUsePoint = true)
+    {
+        if (isUsePoint)
+        {
+            if (configUnit.unit_type == UnitType.Attack)
+            {
+                currentAttackPoint -= configUnit.attack_cost;
+                currentAttackPointProcess -= configUnit.attack_cost;
+            }
+            else
+            {
+                currentDefendPoint -= configUnit.defend_cost;
+            }
+        }
+        var pos = posSpawn == Vector3.zero ? controlLogic.transPosSpawnUnit.position : posSpawn;
+        if (configUnit.unit_type == UnitType.Attack)
+            pos = new Vector3(pos.x, UnityEngine.Random.Range(GetMinY, GetMaxY), pos.z);
+
+        var configLevel = ConfigManager.configUnitLevel.GetConfigUnitLevel(configUnit.id, level);
+        var data = new DataCreateUnit
+        {
+            id = configUnit.id,
+            totalHP = configLevel.health,
+            damage = configLevel.damage,
+            attackRange = configUnit.attack_range,
+            attackSpeed = configUnit.attack_speed,
+            speedMove = configUnit.move_speed,
+            zoneType = configUnit.zone_type,
+            listAttackZoneType = configUnit.GetListTargetType(),
+
+            isPlayer = false,
+
+            posBase = enemyLogic.transTargetBase.position,
+            posTargetBase = controlLogic.transTargetBase.position,
+            listComradeUnit = controlLogic.listUnit,
+            listTargetUnit = enemyLogic.listUnit,
+            checkPosXLeftRight = -1,
+            logicComrade = controlLogic,
+            logicEnemy = enemyLogic,
+
+            rangeAttackY = UnityEngine.Random.Range(configUnit.minAttackRangeY, configUnit.maxAttackRangeY),
+            rangeDetectY = UnityEngine.Random.Range(configUnit.minDetectRangeY, configUnit.maxDetectRangeY),
+
+            unitType = configUnit.unit_type,
+            classType = configUnit.class_type,
+            attackType = configUnit.attack_type,
+            attackTargetType = configUnit.attack_target_type,
+            defendLost = configUnit.defend_lost,
+            rangeDetect = configUnit.range_detect,
+            prefabName = configUnit.prefab_name,
+            radiusEffect = configUnit.radius_effect,
+            numberTarget = configUnit.number_target,
+            nameAttackClipSFX = configUnit.nameAttackClipSFX,
+            nameDieClipSFX = configUnit.nameDieClipSFX,
+
+            isEnemy = true,
+            level = level,
+            isMonster = false
+        };
+        controlLogic.OnDeployUnit(configUnit.unit_type, configUnit.zone_type, SingletonMono<GameManager>.instance.CharacterFolderName + "/" + configUnit.prefab_name, data, pos, PhotonNetwork.AllocateViewID(), true, colorCircleEnemy);
+    }
+
     private void Spawn(ConfigEnemyRecord configEnemy, Vector3 posSpawn, int level, bool isForceIdle)
     {
         var pos = posSpawn == Vector3.zero ? controlLogic.transPosSpawnUnit.position : posSpawn;

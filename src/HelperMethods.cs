@@ -17,6 +17,25 @@ public static class HelperMethods
     }
 
     /// <summary>
+    /// A positive number as a Roman numeral, e.g. 4 as IV and 14 as XIV.
+    /// </summary>
+    public static string IntToRoman(int number)
+    {
+        int[] values = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
+        string[] numerals = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
+        System.Text.StringBuilder roman = new System.Text.StringBuilder();
+        for (int i = 0; i < values.Length; i++)
+        {
+            while (number >= values[i])
+            {
+                roman.Append(numerals[i]);
+                number -= values[i];
+            }
+        }
+        return roman.ToString();
+    }
+
+    /// <summary>
     /// The sorting order of a sprite on the battlefield: the lower on screen, the nearer it is drawn.
     /// </summary>
     public static int GetLayerOrder(float y)

@@ -501,9 +501,3 @@ public class MissionPVPEventBotManager : MissionManager
     }
 }
 
-public enum PVPMatchState
-{
-    Normal,//thời gian thi đấu bình thường
-    SuddenDead,//thời gian thi đấu cho phiên bản bắn nhau
-    End,//kết thúc trận đấu
-}

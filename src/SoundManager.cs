@@ -93,6 +93,26 @@ public class SoundManager : SingletonMono<SoundManager>
         PlaySFX("Lose");
     }
 
+    public void RankPVPUpSFX()
+    {
+        PlaySFX("RankUp");
+    }
+
+    public void RankPVPDownSFX()
+    {
+        PlaySFX("RankDown");
+    }
+
+    public void LoseShieldSFX()
+    {
+        PlayIngameSFX("LoseShield");
+    }
+
+    public void WinShieldSFX()
+    {
+        PlayIngameSFX("WinShield");
+    }
+
     /// <summary>
     /// The battle's sounds go quieter under the end dialog, and stop when the battle is left.
     /// </summary>

@@ -134,6 +134,8 @@ public class BattleTests : GameTest
         GameHost.Wait(2f);
         Assert.Equal("Buffer", SceneManager.GetActiveScene().name);
         Assert.Equal(0, SingletonMono<DialogManager>.instance.NumberDialogShow);
+        Assert.Equal(ViewIndex.QuestView, SingletonMono<ViewManager>.instance.CurrentView.viewIndex);
+        Assert.Equal(0, Debug.exceptionCount);
     }
 
     [Fact]

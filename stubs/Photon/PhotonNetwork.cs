@@ -1,5 +1,6 @@
-// Stand-in for Photon PUN classic's PhotonNetwork: one player in this process; offline mode makes it the master client.
-public static class PhotonNetwork
+// Stand-in for Photon PUN classic's PhotonNetwork: one player in this process; offline mode makes it the master client,
+// in a room the room's master client is.
+public static partial class PhotonNetwork
 {
     private static bool offline;
     private static int lastViewId;
@@ -9,12 +10,16 @@ public static class PhotonNetwork
     public static bool offlineMode
     {
         get => offline;
-        set => offline = value;
+        set
+        {
+            offline = value;
+            if (offline) Service();
+        }
     }
 
-    public static bool isMasterClient => offline;
+    public static bool isMasterClient => offline || room != null && room.masterClient == player;
 
-    public static PhotonPlayer masterClient => offline ? player : null;
+    public static PhotonPlayer masterClient => offline ? player : room?.masterClient;
 
     // View IDs are the player's ID times 1000 plus a running number, as PUN hands them out.
     public static int AllocateViewID()

@@ -1,5 +1,6 @@
 // Stand-in for Photon PUN classic's PhotonView, PhotonTargets, PunRPC and PhotonMessageInfo: views are found by ID and an
-// RPC calls the [PunRPC] method on the view's components for the targets that are in this process.
+// RPC calls the [PunRPC] method on the view's components for the targets that are in this process; in a room of the
+// server an RPC sent via the server comes back on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,6 +46,15 @@ public class PhotonView : MonoBehaviour
     {
         if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
         if (target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return;
+        if ((target == PhotonTargets.AllViaServer || target == PhotonTargets.AllBufferedViaServer) && !PhotonNetwork.offlineMode && PhotonNetwork.room != null)
+        {
+            int id = viewID;
+            Engine.NextFrame(() =>
+            {
+                if (PhotonNetwork.room != null) Find(id)?.Execute(methodName, parameters);
+            });
+            return;
+        }
         Execute(methodName, parameters);
     }
 
@@ -56,9 +66,9 @@ public class PhotonView : MonoBehaviour
     // Runs the RPC here: only the local player is in this process, so it is always the sender.
     private void Execute(string methodName, object[] parameters)
     {
-        if (!PhotonNetwork.offlineMode)
+        if (!PhotonNetwork.offlineMode && PhotonNetwork.room == null)
         {
-            Debug.LogError("RPC " + methodName + " can't be sent: not connected and not offline");
+            Debug.LogError("RPC " + methodName + " can't be sent: not in a room and not offline");
             return;
         }
         var info = new PhotonMessageInfo { sender = PhotonNetwork.player, photonView = this };

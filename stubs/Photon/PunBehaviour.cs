@@ -14,6 +14,18 @@ namespace Photon
             }
         }
 
+        public virtual void OnConnectedToMaster() { }
+        public virtual void OnJoinedLobby() { }
+        public virtual void OnFailedToConnectToPhoton(DisconnectCause cause) { }
+        public virtual void OnConnectionFail(DisconnectCause cause) { }
+        public virtual void OnDisconnectedFromPhoton() { }
+        public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
+        public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg) { }
+        public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) { }
+        public virtual void OnCreatedRoom() { }
+        public virtual void OnJoinedRoom() { }
+        public virtual void OnLeftRoom() { }
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
+        public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
     }
 }
