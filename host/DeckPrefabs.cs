@@ -38,6 +38,7 @@ public static class DeckPrefabs
     {
         var unit = Prefabs.Child<CollectUnitControl>(null, "CollectUnit");
         unit.goBGUnit = Prefabs.Child(unit.gameObject, "goBGUnit");
+        unit.goUse = Prefabs.Child(unit.gameObject, "goUse");
         unit.goBGUnit.AddComponent<Canvas>();
         return unit.gameObject;
     }

@@ -22,8 +22,12 @@ public static class Prefabs
         HomePrefabs.Register();
         ShipPrefabs.Register();
         BattlePrefabs.Register();
+        FighterPrefabs.Register();
+        PvpPrefabs.Register();
         QuestPrefabs.Register();
         DeckPrefabs.Register();
+        TutorialPrefabs.Register();
+        EventPrefabs.Register();
     }
 
     private static void Register(string path, Type type) =>

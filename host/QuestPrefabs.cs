@@ -26,7 +26,8 @@ public static class QuestPrefabs
         var go = Prefabs.Child(null, "QuestView");
         var view = go.AddComponent<QuestView>();
 
-        var mainGo = Prefabs.Child(go, "mainQuestTab");
+        var middle = Prefabs.Child(Prefabs.Child(Prefabs.Child(Prefabs.Child(Prefabs.Child(go, "AnimationContainer"), "Content"), "Background"), "Content"), "Middle");
+        var mainGo = Prefabs.Child(middle, "mainQuestTab");
         var main = view.mainQuestTab = mainGo.AddComponent<QuestViewMainQuestTab>();
         Set(main, "questView", view);
         main.container = Prefabs.Child(mainGo, "Right").transform;
@@ -56,6 +57,8 @@ public static class QuestPrefabs
         var row = go.AddComponent<PrefabQuestUI>();
         row.listPrefabQuestUI = Rewards(go, 3);
         row.goContainerInfo = Prefabs.Child(go, "goContainerInfo");
+        row.goRewardBtn = Prefabs.Child<Button>(go, "goRewardBtn").gameObject;
+        row.goRewardBtn.GetComponent<Button>().onClick.AddListener(row.RewardQuest);
         var info = new[] { Prefabs.Child(row.goContainerInfo, "goUnitInfo1"), Prefabs.Child(row.goContainerInfo, "goUnitInfo2") };
         Set(row, "arrayGoUnitInfo", info);
         Set(row, "arrayImageUnitInfo", info.Select(g => Prefabs.Child<Image>(g, "imgUnitInfo")).ToArray());

@@ -22,6 +22,7 @@ public static class Scenes
         game.AddComponent<AuthenticationController>();
         game.AddComponent<BootLoaderManager>();
         game.AddComponent<EventGameManager>();
+        game.AddComponent<FirebaseStorageManager>();
         game.AddComponent<FirebaseDB>();
         game.AddComponent<FireBaseFunctionControl>();
         game.AddComponent<QuestController>();
@@ -30,7 +31,7 @@ public static class Scenes
         game.AddComponent<Purchaser>();
         game.AddComponent<AdsManager>();
         var canvas = Prefabs.Child(game, "Canvas");
-        Prefabs.Child(canvas, "ViewManager").AddComponent<ViewManager>().gameObject.AddComponent<Canvas>();
+        Prefabs.Child(Prefabs.Child(canvas, "UIRoot"), "ViewManager").AddComponent<ViewManager>().gameObject.AddComponent<Canvas>();
         Prefabs.Child(canvas, "DialogManager").AddComponent<DialogManager>();
         var system = Prefabs.Child(canvas, "SystemUI").AddComponent<SystemUIController>();
         system.prefabPlusItem = Resources.Load<PrefabPlusItem>("View/PrefabPlusItem");
@@ -39,12 +40,14 @@ public static class Scenes
         system.goLoadingImage = Prefabs.Child(system.gameObject, "goLoadingImage");
         system.goLoadingImage.SetActive(false);
         HomePrefabs.SystemUI(system);
+        PvpPrefabs.Boot(game);
     }
 
     // The menu scene.
     private static void Buffer()
     {
         new GameObject("Buffer");
+        TutorialPrefabs.MenuCamera();
         HomePrefabs.Map();
     }
 }

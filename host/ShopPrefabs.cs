@@ -80,7 +80,9 @@ public static class ShopPrefabs
     private static GameObject GachaView()
     {
         var go = Prefabs.Child(null, "GachaView");
-        go.AddComponent<GachaView>().listChestControl = new List<ChestControl>();
+        var view = go.AddComponent<GachaView>();
+        view.listChestControl = new List<ChestControl>();
+        view.container = (RectTransform)Prefabs.Child(Prefabs.Child(Prefabs.Child(go, "AnimationContainer"), "Content"), "Container").transform;
         return go;
     }
 

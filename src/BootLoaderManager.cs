@@ -30,17 +30,20 @@ public class BootLoaderManager : SingletonMono<BootLoaderManager>
         bool isDataLoaded = false;
         SingletonMono<DataManager>.instance.InitData(() => isDataLoaded = true, true);
         yield return new WaitUntil(() => isDataLoaded);
+        SingletonMono<EventGameManager>.instance.LoadEvent();
         SingletonMono<MainQuestController>.instance.CheckMainQuest();
         SingletonMono<DailyQuestController>.instance.CheckDailyQuest();
         SingletonMono<ViewManager>.instance.CurrentView.ActionWithParam(0.6f);
         yield return null;
-        // The menu opens on home; a player past the tutorial is then given the day's login reward
-        // (the tutorial gives it in its own step).
+        // The menu opens on home; a player past the tutorial is then given the day's login reward,
+        // a new player starts the tutorial (which gives it in its own step).
         SingletonMono<LoadSceneManager>.instance.LoadScence("Buffer", () =>
         {
             SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.HomeView);
             if (SingletonMono<DataManager>.instance.PlayerData.playerTutorialData.isEndTutorial)
                 CheckDailyLogin();
+            else
+                Instantiate(Resources.Load("Tutorial/TutorialManager", typeof(GameObject)), SingletonMono<DialogManager>.instance.transform.parent);
         });
     }
 

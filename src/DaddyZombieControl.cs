@@ -280,10 +280,17 @@ public class DaddyZombieControl : UnitControl
     }
 
     /// <summary>
-    /// Runs every frame for this unit, with no check on the current target.
+    /// Runs every frame: a live unit target in reach is struck once the attack timer allows;
+    /// without one, the base is checked.
     /// </summary>
     private void CheckAttack()
     {
+        timeAttack += Time.deltaTime;
+        if (currentUnitAttack && !currentUnitAttack.isDie)
+        {
+            if (CurrentState == locomotionState && timeAttack >= AttackSpeed) { isAttackingBase = false; GoToState(attackState); }
+            return;
+        }
         Vector3 posBase = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
         float distance = Vector2.Distance(trans.position, posBase);
 

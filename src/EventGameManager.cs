@@ -1,8 +1,11 @@
 using System;
+using Newtonsoft.Json;
+using UnityEngine;
 
 /// <summary>
 /// The event the game knows of; it is running while the game clock is inside its window. With no
-/// event known, none is running.
+/// event known, none is running. The event is read from its data file once the player's data is
+/// loaded; a player whose progress is of another event starts this one afresh.
 /// </summary>
 public class EventGameManager : SingletonMono<EventGameManager>
 {
@@ -18,5 +21,14 @@ public class EventGameManager : SingletonMono<EventGameManager>
             DateTime now = SingletonMono<GameTimestampManager>.instance.GetCurrentTime();
             return now >= start && now <= end;
         }
+    }
+
+    public void LoadEvent()
+    {
+        eventGameInfo = JsonConvert.DeserializeObject<EventGameInfo>(Resources.Load<TextAsset>("DataTable/EventGameInfo").text);
+        if (SingletonMono<DataManager>.instance.PlayerData.playerEventData.event_id != eventGameInfo.event_id)
+            SingletonMono<DataManager>.instance.CreateNewPlayerEventData(eventGameInfo.event_id);
+        if (IsEventActived)
+            SingletonMono<FirebaseStorageManager>.instance.InitImage();
     }
 }

@@ -40,6 +40,7 @@ public class EventView : BaseView {
 
   public override void Setup(ViewParam param) {
     base.Setup(param);
+    SingletonMono<SystemUIController>.instance.ToggleBlockUITouch(false);
     if (this.isFirstLoad) {
       this.FirstLoadView();
     }

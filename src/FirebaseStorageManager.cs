@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using Firebase.Storage;
 using UnityEngine;
-using UnityEngine.Networking;
 
 public class FirebaseStorageManager : SingletonMono<FirebaseStorageManager>
 {

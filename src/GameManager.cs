@@ -23,6 +23,8 @@ public class GameManager : SingletonMono<GameManager>
     public bool isClearedStage;
     public CharacterTextureSize characterSize;
     public string sceneCampaignName = "MissionCampaign";
+    public string scenePVPName = "MissionPVP";
+    public string sceneEventPVPName = "MissionPVPEvent";
 
     public string CharacterFolderName
     {
@@ -37,12 +39,29 @@ public class GameManager : SingletonMono<GameManager>
     }
 
     /// <summary>
+    /// The event campaign's battle of that id, in the campaign scene.
+    /// </summary>
+    public void PlayEventCampaign(int id)
+    {
+        missionType = MissionType.EventCampaign;
+        idMission = id;
+        LoadMission();
+    }
+
+    /// <summary>
     /// The battle runs on this device against the bot, so Photon is offline and this player is its
     /// master client.
     /// </summary>
     public void LoadMission()
     {
         PhotonNetwork.offlineMode = true;
+        // The PvP bot match's scene (ranked or event) is loaded already, by NetworkManager, with its
+        // bot set.
+        if (missionType == MissionType.PVE || missionType == MissionType.EventPvE)
+        {
+            MissionManager.instance.Setup();
+            return;
+        }
         SingletonMono<LoadSceneManager>.instance.LoadScence(sceneCampaignName, () => {
             MissionManager.instance.Setup();
         });
@@ -50,9 +69,22 @@ public class GameManager : SingletonMono<GameManager>
     #endregion
 
     /// <summary>
-    /// Ranked PvP is not built yet (the PvP issue adds it), so there is no match to start.
+    /// Ranked PvP: an opponent of the player's rank is searched for in the online scene's room; when
+    /// none comes, NetworkManager starts the match against a bot.
     /// </summary>
     public void PlayPVPMode()
     {
+        missionType = MissionType.PVP;
+        NetworkManager.GetInstance().StartMatch(NetworkMode.Online, scenePVPName);
+    }
+
+    /// <summary>
+    /// Event PvP: an opponent in the same event is searched for in the online event scene's room;
+    /// when none comes, NetworkManager starts the event match against a bot.
+    /// </summary>
+    public void PlayEventPVPMode()
+    {
+        missionType = MissionType.EventPvP;
+        NetworkManager.GetInstance().StartEvent(NetworkMode.Online, sceneEventPVPName);
     }
 }

@@ -73,6 +73,20 @@ public static class HelperMethods
     }
 
     /// <summary>
+    /// An event reward as shown, as GetRewardData gives a config row's.
+    /// </summary>
+    public static RewardData GetRewardEventData(EventGameRewardDetail eventReward)
+    {
+        return GetRewardData(new ConfigRewardRecord
+        {
+            reward_id = eventReward.reward_id,
+            object_type = eventReward.object_type,
+            object_id = eventReward.object_id,
+            num = eventReward.num
+        });
+    }
+
+    /// <summary>
     /// Rolls a chest: gold_min..gold_max gold, then number_card draws of card_min..card_max cards
     /// of a random unit whose rarity is drawn by the chest's weights. A card is new when the
     /// player does not own the unit. Draws of the same unit stay separate entries.

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 using DG.Tweening;
-using PT.ReusableCode;
 using System.Net.NetworkInformation;
-using Photon.Pun;
-using PT.TelneRix.Ads;
 
 public class MissionPVPEventBotManager : MissionManager
 {
@@ -263,7 +260,7 @@ public class MissionPVPEventBotManager : MissionManager
             isMonster = false
         };
         SingletonMono<PlayerControl>.instance.SubtractPoint(unitConfig);
-        SingletonMono<PlayerControl>.instance.DeployUnit(unitConfig, unitData, posSpawnUnit, PhotonNetwork.AllocateViewID(), isFromPool: true);
+        SingletonMono<PlayerControl>.instance.DeployUnit(unitConfig, unitData, posSpawnUnit, PhotonNetwork.AllocateViewID(), true);
         callbackDeploy.Invoke(true);
     }
 
@@ -296,13 +293,13 @@ public class MissionPVPEventBotManager : MissionManager
             bool isWinScorePlayerLogic = playerLogic == logicWinScore;
             if (isWinScorePlayerLogic)
             {
-                EndMission(BattleResult.WinLose, isWin: true);
+                EndMission(BattleResult.WinLose, true);
                 SingletonMono<DataManager>.instance.WinEvent(false, playerLogic.Score);
             }
             else
             {
                 SingletonMono<DataManager>.instance.LoseEvent(true, playerLogic.Score);
-                EndMission(BattleResult.WinLose, isWin: false);
+                EndMission(BattleResult.WinLose, false);
             }
 
             // Stop then start so the result dialog coroutine never runs twice if several end paths
@@ -395,7 +392,7 @@ public class MissionPVPEventBotManager : MissionManager
         {
             if (playerLogic.Score > enemyLogic.Score)
             {
-                EndMission(BattleResult.WinLose, isWin: true);
+                EndMission(BattleResult.WinLose, true);
                 SingletonMono<DataManager>.instance.WinEvent(false, playerLogic.Score);
                 isBattleEnd = true;
                 currentMatchState = PVPMatchState.End;
@@ -404,7 +401,7 @@ public class MissionPVPEventBotManager : MissionManager
             }
             else if (playerLogic.Score < enemyLogic.Score)
             {
-                EndMission(BattleResult.WinLose, isWin: false);
+                EndMission(BattleResult.WinLose, false);
                 SingletonMono<DataManager>.instance.LoseEvent(true, playerLogic.Score);
                 isBattleEnd = true;
                 currentMatchState = PVPMatchState.End;
@@ -427,7 +424,7 @@ public class MissionPVPEventBotManager : MissionManager
         // argument set to true, not through LoseEvent.
         if (playerLogic.Score == enemyLogic.Score)//nếu hết thời gian mà hòa thì win cho bên player cho xấu
         {
-            EndMission(BattleResult.Draw, isWin: false);
+            EndMission(BattleResult.Draw, false);
             SingletonMono<DataManager>.instance.WinEvent(true, playerLogic.Score);
             StopCoroutine("DelayShowDialogResult");
             StartCoroutine("DelayShowDialogResult");

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Photon;
 using System;
-using PaintCore.Function.GameCore;
 using DG.Tweening;
 using UnityEngine.UI;
 

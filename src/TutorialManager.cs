@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils;
 using I2.Loc;
 using System.Collections.Generic;
 using System.Collections;

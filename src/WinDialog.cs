@@ -87,12 +87,13 @@ public class WinDialog : BaseDialog
 
         SingletonMono<DialogManager>.instance.HideDialog(DialogIndex.WinDialog);
 
-        // A campaign win goes back to the map, where the new stars and the next mission show.
+        // A campaign win goes back to the map, where the new stars and the next mission show; the
+        // tutorial's second mission goes back to the quests instead.
         SingletonMono<LoadSceneManager>.instance.LoadScence("Buffer", () => {
             switch (SingletonMono<GameManager>.instance.missionType)
             {
                 case MissionType.Campaign:
-                    SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.HomeView);
+                    SingletonMono<ViewManager>.instance.SwitchView(TutorialManager.instance != null && TutorialManager.instance.isBackQuestView ? ViewIndex.QuestView : ViewIndex.HomeView);
                     break;
                 case MissionType.EventCampaign:
                     SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.EventView);

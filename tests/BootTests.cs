@@ -12,6 +12,7 @@ public class BootTests : GameTest
         for (int frame = 0; frame < 60; frame++)
         {
             Engine.Step(GameHost.FrameStep);
+            DropTutorial();
             var loading = GameHost.Find<LoadingView>();
             if (loading != null && SingletonMono<ViewManager>.instance.CurrentView == loading)
                 shown = System.Math.Max(shown, loading.imgLoadingBar.fillAmount);

@@ -16,10 +16,24 @@ public abstract class GameTest : IDisposable
         Debug.exceptionCount = 0;
     }
 
+    // Whether Boot leaves a new player in the tutorial; the tests of the other screens skip it.
+    protected bool playTutorial;
+
     protected void Boot()
     {
         GameHost.Start(saveFolder);
-        GameHost.Wait(1f);
+        // The tutorial is dropped before its first step unless the test plays it.
+        for (float t = 0f; t < 1f; t += GameHost.FrameStep)
+        {
+            GameHost.Wait(GameHost.FrameStep);
+            if (!playTutorial) DropTutorial();
+        }
+    }
+
+    protected static void DropTutorial()
+    {
+        var tutorial = UnityEngine.Object.FindObjectOfType<TutorialManager>();
+        if (tutorial != null) UnityEngine.Object.DestroyImmediate(tutorial.gameObject);
     }
 
     public void Dispose()

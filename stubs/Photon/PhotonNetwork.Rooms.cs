@@ -49,10 +49,9 @@ public static partial class PhotonNetwork
         if (!connected || room != null) return false;
         Later(() =>
         {
-            Purge();
-            var found = rooms.FirstOrDefault(r => r.IsOpen && r.IsVisible && (r.MaxPlayers == 0 || r.PlayerCount < r.MaxPlayers)
-                && (expectedMaxPlayers == 0 || r.MaxPlayers == expectedMaxPlayers) && !r.leftPlayers.ContainsKey(player)
-                && r.Matches(expectedCustomRoomProperties));
+            // Matchmaking offers the rooms where someone is waiting.
+            var found = rooms.FirstOrDefault(r => r.IsOpen && r.IsVisible && r.PlayerCount > 0 && (r.MaxPlayers == 0 || r.PlayerCount < r.MaxPlayers)
+                && (expectedMaxPlayers == 0 || r.MaxPlayers == expectedMaxPlayers) && r.Matches(expectedCustomRoomProperties));
             if (found == null)
             {
                 Raise(b => b.OnPhotonRandomJoinFailed(new object[] { NoRandomMatchFound, "No match found" }));

@@ -20,10 +20,27 @@ namespace UnityEngine
         public virtual int height => 1;
     }
 
+    public enum TextureFormat { DXT5Crunched }
+
     public class Texture2D : Texture
     {
+        private int sizeX = 1, sizeY = 1;
         public Texture2D() { }
-        public Texture2D(int width, int height) { }
+        public Texture2D(int width, int height) { sizeX = width; sizeY = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+        public override int width => sizeX;
+        public override int height => sizeY;
+
+        // Takes a PNG's size from its header; the pixels are not kept, as nothing is drawn.
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
+            sizeX = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+            sizeY = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+            return true;
+        }
+
+        public void Apply() { }
     }
 
     public class Sprite : Object
@@ -31,6 +48,7 @@ namespace UnityEngine
         public Texture2D texture { get; } = new Texture2D();
         public Rect rect => new Rect(0, 0, 1, 1);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture?.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
     }
 
     public class Material : Object

@@ -107,10 +107,12 @@ namespace UnityEngine
         {
             if (name.Contains('/'))
             {
+                // A path's first object must be active (and a root only after a leading '/'); the
+                // rest is followed as Transform.Find does, so the last object may be inactive.
+                bool rooted = name.StartsWith("/");
                 var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                var root = Engine.liveObjects.FirstOrDefault(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy);
-                var found = root?.transform.Find(parts[1]);
-                return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
+                return Engine.liveObjects.Where(g => g.name == parts[0] && g.activeInHierarchy && (!rooted || g.transform.parent == null))
+                    .Select(g => g.transform.Find(parts[1])).FirstOrDefault(t => t != null)?.gameObject;
             }
             return Engine.liveObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -57,7 +58,10 @@ namespace UnityEngine
             if (text == null) return null;
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                var so = (Object)JsonConvert.DeserializeObject(text, type);
+                // The asset is of the class its file is named after, when that is the type asked for
+                // or derives from it.
+                var named = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(Path.GetFileName(path))).FirstOrDefault(t => t != null && type.IsAssignableFrom(t));
+                var so = (Object)JsonConvert.DeserializeObject(text, named ?? type);
                 so.name = Path.GetFileName(path);
                 return so;
             }

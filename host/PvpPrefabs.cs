@@ -1,0 +1,226 @@
+// The host's stand-in for the PvP prefabs and scenes: the network manager and the connection check that live for the
+// whole run, the PvP view and its dialogs, and the two match scenes (online, and against the bot) with the PvP sides'
+// logic and their shields, the opponent's and the bot's controls.
+using System.Collections.Generic;
+using System.Linq;
+using PathologicalGames;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class PvpPrefabs
+{
+    public static void Register()
+    {
+        SceneManager.RegisterScene("MissionPVP", () => Mission<MissionPVPManager>(false));
+        SceneManager.RegisterScene("MissionPVPBot", () => Mission<MissionPVPBotManager>(true));
+
+        Resources.RegisterPrefab("View/PVPInfoView", PVPInfoView);
+        Resources.RegisterPrefab("Dialog/SearchingForOpponentDialog", SearchingForOpponentDialog);
+        Resources.RegisterPrefab("Dialog/RankBoardDialog", () => Dialog<RankBoardDialog>("btnClose", "OnClose", "txtRankBoard"));
+        Resources.RegisterPrefab("Dialog/WinOnlineDialog", () => Dialog<WinOnlineDialog>("btnBack", "OnClickBack", "txtNumberRankWin"));
+        Resources.RegisterPrefab("Dialog/LoseOnlineDialog", () => Dialog<LoseOnlineDialog>("btnBack", "OnClickBack", "txtNumberRankLose"));
+        Resources.RegisterPrefab("Dialog/DrawOnlineDialog", () => Dialog<DrawOnlineDialog>("btnBack", "OnClickBack"));
+        Resources.RegisterPrefab("Mission/OpponentControl", () => new GameObject("OpponentControl").AddComponent<OpponentControl>().Set("colorCircleEnemy", Color.red).gameObject);
+        Resources.RegisterPrefab("Ingame/BotControlPVP", () => new GameObject("BotControlPVP").AddComponent<BotControlPVP>().gameObject);
+        Resources.RegisterPrefab("Ingame/ShieldPlayer", () => Shield("ShieldPlayer", true));
+        Resources.RegisterPrefab("Ingame/ShieldEnemy", () => Shield("ShieldEnemy", false));
+    }
+
+    // The objects of the boot scene: the network manager (the bot match's scene named) and the lost-connection check.
+    public static void Boot(GameObject game)
+    {
+        new GameObject("NetworkManager").AddComponent<NetworkManager>().Set("scenePlayWithBotName", "MissionPVPBot").Set("scenePlayWithBotEventName", "MissionPVPEventBot");
+        var check = Prefabs.Child<CheckNetworkConnection>(game.transform.Find("Canvas").gameObject, "CheckNetworkConnection");
+        check.goLostConnect = Prefabs.Child(check.gameObject, "goLostConnect");
+        check.goLostConnect.SetActive(false);
+    }
+
+    private static T Ui<T>(GameObject parent, string name, bool active = true) where T : Component
+    {
+        var c = Prefabs.Child<T>(parent, name);
+        c.gameObject.SetActive(active);
+        return c;
+    }
+
+    private static GameObject Obj(GameObject parent, string name, float x = 0f, float y = 0f, int layer = 0)
+    {
+        var go = new GameObject(name) { layer = layer };
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = new Vector3(x, y, 0f);
+        return go;
+    }
+
+    // A dialog with its button calling the handler, and the texts the code fills.
+    private static GameObject Dialog<T>(string button, string handler, params string[] texts) where T : BaseDialog
+    {
+        var go = Prefabs.Child(null, typeof(T).Name);
+        var dialog = go.AddComponent<T>();
+        Ui<Button>(go, button).onClick.AddListener(() => typeof(T).GetMethod(handler).Invoke(dialog, null));
+        foreach (var text in texts) dialog.Set(text, Ui<Text>(go, text));
+        return go;
+    }
+
+    // The search's dialog: its cancel button goes away once the match is being made.
+    private static GameObject SearchingForOpponentDialog()
+    {
+        var go = Dialog<SearchingForOpponentDialog>("btnCancel", "OnCancel");
+        go.GetComponent<SearchingForOpponentDialog>().Set("btnCancel", go.transform.Find("btnCancel").GetComponent<Button>());
+        return go;
+    }
+
+    // The PvP view: the rank, its points and icon, the four chest slots and the day's wins; play and rank-info buttons.
+    private static GameObject PVPInfoView()
+    {
+        var go = Prefabs.Child(null, "PVPInfoView");
+        var view = go.AddComponent<PVPInfoView>();
+        var anim = Prefabs.Child<Animator>(go, "animRankUpDown");
+        anim.AddState("Idle", 1f);
+        anim.AddState("AnimRankUp", 1.8f);
+        anim.AddState("AnimRankDown", 1.8f);
+        view.Set("animRankUpDown", anim);
+        view.Set("imgAnimation", Ui<Image>(go, "imgAnimation"));
+        view.Set("txtCurrentRank", Ui<Text>(go, "txtCurrentRank"));
+        view.Set("imgCurrentRank", Ui<Image>(go, "imgCurrentRank"));
+        view.Set("txtCurrentPoint", Ui<Text>(go, "txtCurrentPoint"));
+        view.Set("listChestInfo", Enumerable.Range(1, 4).Select(i => ChestInfo(go, "Chest" + i)).ToList());
+        var daily = Prefabs.Child<PVPDailyLoginInfo>(go, "PVPDailyLoginInfo");
+        daily.Set("txtNumberWin", Ui<Text>(daily.gameObject, "txtNumberWin"));
+        daily.Set("goReceived", Prefabs.Child(daily.gameObject, "goReceived"));
+        view.Set("pvpDailyLogin", daily);
+        Ui<Button>(go, "btnPlayPVP").onClick.AddListener(view.OnPlayPVP);
+        Ui<Button>(go, "btnRankInfo").onClick.AddListener(view.OnShowCurrentRankInfo);
+        return go;
+    }
+
+    private static PVPChestInfo ChestInfo(GameObject parent, string name)
+    {
+        var chest = Prefabs.Child<PVPChestInfo>(parent, name);
+        chest.Set("goEmpty", Prefabs.Child(chest.gameObject, "goEmpty"));
+        var goChest = Prefabs.Child(chest.gameObject, "goChest");
+        chest.Set("goChest", goChest);
+        chest.Set("imgChest", Ui<Image>(goChest, "imgChest"));
+        chest.Set("txtTimeOpen", Ui<Text>(goChest, "txtTime" + name));
+        return chest;
+    }
+
+    // A shield marker of an HP bar (broken when that side loses a score) or a won shield; its animator plays the side's
+    // colour.
+    private static GameObject Shield(string name, bool isPlayer)
+    {
+        var go = Prefabs.Child(null, name);
+        var shield = go.AddComponent<PlayerHealthUIShield>();
+        shield.Set("rectTranform", go.GetComponent<RectTransform>());
+        shield.Set("imgShield", Ui<Image>(go, "imgShield"));
+        shield.Set("spriteShield", new Sprite { name = name });
+        var anim = go.AddComponent<Animator>();
+        anim.AddState("Idle", 1f);
+        foreach (var state in new[] { "AnimShieldBlueLose", "AnimShieldRedLose", "AnimShieldBlueWin", "AnimShieldRedWin" }) anim.AddState(state, 0.5f);
+        shield.Set("animShield", anim);
+        shield.Set("isShieldPlayer", isPlayer);
+        return go;
+    }
+
+    // A match scene: the battlefield of the campaign (the player's base on the left, the opponent's on the right), the
+    // top bar with both sides' HP, shields and the clock, and the mission manager. Online, the manager's view has the
+    // scene's ID and the sides get theirs from the room; against the bot they have views of their own.
+    public static void Mission<T>(bool isBot) where T : MissionManager
+    {
+        var cam = Obj(null, "Main Camera");
+        cam.tag = "MainCamera";
+        cam.transform.position = new Vector3(0f, 0f, -10f);
+        cam.AddComponent<Camera>();
+        cam.AddComponent<CameraPanIngame>();
+
+        var scene = Obj(null, "SceneConfig");
+        var config = scene.AddComponent<SceneConfig>();
+        config.transLeftBase = Obj(scene, "transLeftBase", -8f, -1.5f).transform;
+        config.transRightBase = Obj(scene, "transRightBase", 8f, -1.5f).transform;
+        config.unitSpawnTransLeft = Obj(scene, "unitSpawnTransLeft", -7f, -2.2f).transform;
+        config.unitSpawnTransRight = Obj(scene, "unitSpawnTransRight", 7f, -2.2f).transform;
+        config.transSpawnShipLeft = Obj(scene, "transSpawnShipLeft", -16f, 0f).transform;
+        config.transSpawnShipRight = Obj(scene, "transSpawnShipRight", 16f, 0f).transform;
+        config.transMoveEndShipLeft = Obj(scene, "transMoveEndShipLeft", -10f, 0f).transform;
+        config.transMoveEndShipRight = Obj(scene, "transMoveEndShipRight", 10f, 0f).transform;
+        config.goFenceZoneDeploy = Zone(scene, "goFenceZoneDeploy", BattlePrefabs.LayerFenceZone, -7.5f, 0f, -3f, -1.4f);
+        config.goSpellZoneDeploy = Zone(scene, "goSpellZoneDeploy", BattlePrefabs.LayerSpellZone, -8f, 8f, -3f, -1.4f);
+
+        var map = Obj(null, "MapInGameConfig").AddComponent<MapInGameConfig>();
+        var blocker = Obj(map.gameObject, "EnemyBlock", 8f, -1.5f).AddComponent<SpriteOutline>();
+        blocker.spriteRenderer = blocker.gameObject.AddComponent<SpriteRenderer>();
+        map.listEnemyBlock = new List<GroupSpriteOutline>
+        {
+            new GroupSpriteOutline { minY = -3f, maxY = 0f, listSpOutline = new List<SpriteOutline> { blocker } }
+        };
+        map.listFXBlocker = Enumerable.Range(0, 2).Select(i => Explosion(map.gameObject, "FXBlocker" + i, 8f, -1f + i)).ToList();
+        map.listFXShip = Enumerable.Range(0, 2).Select(i => Explosion(map.gameObject, "FXShip" + i, -10f, -1f + i)).ToList();
+
+        Obj(null, "PartMixerManager").AddComponent<PartMixerManager>();
+        Obj(null, "BulletUnit").AddComponent<SpawnPool>().poolName = "BulletUnit";
+        Obj(null, "BulletCommander").AddComponent<SpawnPool>().poolName = "BulletCommander";
+
+        var ui = Prefabs.Child(null, "IngameUI");
+        var uiControl = ui.AddComponent<IngameUIControl>();
+        uiControl.rectTopUiIngame = Prefabs.Child(ui, "rectTopUiIngame").GetComponent<RectTransform>();
+        uiControl.rectTopUiIngame.anchoredPosition = new Vector2(0f, 250f);
+        var top = uiControl.rectTopUiIngame.gameObject;
+        uiControl.btnPause = Ui<Button>(top, "btnPause").gameObject;
+        uiControl.prefabHpControl = Resources.Load<GameObject>("Ingame/HpControl").GetComponent<HpControl>();
+        uiControl.containerHealthBar = Prefabs.Child(ui, "containerHealthBar").transform;
+
+        var manager = Obj(null, typeof(T).Name);
+        if (!isBot) manager.AddComponent<PhotonView>().viewID = 1;
+        var mission = manager.AddComponent<T>();
+        mission.Set("playerLogic", Logic(top, "Player", true, isBot, new Color(0.2f, 0.6f, 1f, 1f)));
+        mission.Set("enemyLogic", Logic(top, "Enemy", false, isBot, new Color(1f, 0.3f, 0.3f, 1f)));
+        mission.Set("txtTimeLimit", Ui<Text>(top, "txtTimeLimit"));
+        mission.Set("txtCountEnd", Ui<Text>(ui, "txtCountEnd", false));
+        var goMatchOver = Prefabs.Child(ui, "goMatchOver");
+        goMatchOver.SetActive(false);
+        mission.Set("goMatchOver", goMatchOver);
+        if (!isBot) mission.Set("minYSpawn", -2.6f).Set("maxYSpawn", -1.8f);
+    }
+
+    private static GameObject Zone(GameObject parent, string name, int layer, float xMin, float xMax, float yMin, float yMax)
+    {
+        var go = Obj(parent, name, (xMin + xMax) / 2f, (yMin + yMax) / 2f, layer);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(xMax - xMin, yMax - yMin);
+        return go;
+    }
+
+    private static FXExplosive Explosion(GameObject parent, string name, float x, float y)
+    {
+        var fx = Obj(parent, name, x, y).AddComponent<FXExplosive>();
+        fx.gameObject.SetActive(false);
+        return fx;
+    }
+
+    // One side's logic: its base HP bar with the shield markers at the HP thresholds, its won shields, names and the
+    // ping shown by the wifi mark.
+    private static LogicPlayerPVP Logic(GameObject topBar, string side, bool isPlayer, bool isBot, Color outline)
+    {
+        var go = Obj(null, side + "Logic");
+        if (isBot) go.AddComponent<PhotonView>();
+        var logic = go.AddComponent<LogicPlayerPVP>();
+        go.AddComponent<LogicPlayerNetworkBehaviour>();
+        logic.isPlayer = isPlayer;
+        logic.Set("colorOutline", outline);
+        logic.Set("commanderScaleValue", Vector3.one);
+        var hpBar = Ui<Image>(topBar, "img" + side + "BaseHP");
+        ((RectTransform)hpBar.transform).sizeDelta = new Vector2(400f, 30f);
+        logic.Set("imgBaseHP", hpBar);
+        logic.Set("rectHpBar", hpBar.GetComponent<RectTransform>());
+        logic.Set("prefabShieldUI", Resources.Load<GameObject>(isPlayer ? "Ingame/ShieldPlayer" : "Ingame/ShieldEnemy"));
+        logic.Set("prefabShieldWinUI", Resources.Load<GameObject>(isPlayer ? "Ingame/ShieldPlayer" : "Ingame/ShieldEnemy"));
+        logic.Set("transContainWinShields", Prefabs.Child(topBar, "trans" + side + "WinShields").GetComponent<RectTransform>());
+        logic.Set("txtPlayerName", Ui<Text>(topBar, "txt" + side + "Name"));
+        logic.Set("txtPlayerLevel", Ui<Text>(topBar, "txt" + side + "Level"));
+        logic.Set("txtPlayerHP", Ui<Text>(topBar, "txt" + side + "HP"));
+        logic.imgPlayerAvatar = Ui<Image>(topBar, "img" + side + "Avatar");
+        var wifi = Prefabs.Child(topBar, "go" + side + "Wifi");
+        logic.Set("goWifi", wifi);
+        logic.Set("wifiImage", Ui<Image>(wifi, "img" + side + "Wifi"));
+        logic.Set("currentPingTxt", Ui<Text>(wifi, "txt" + side + "Ping"));
+        return logic;
+    }
+}

@@ -1,0 +1,5 @@
+public enum EventGameType
+{
+    campaign = 1,
+    pvp = 2
+}

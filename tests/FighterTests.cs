@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FighterTests : GameTest
+{
+    private static DataManager Data => SingletonMono<DataManager>.instance;
+    private static PlayerControl Player => SingletonMono<PlayerControl>.instance;
+    private static EnemyTroopControl Bot => SingletonMono<EnemyTroopControl>.instance;
+    private static LogicPlayer PlayerLogic => UnityEngine.Object.FindObjectsOfType<LogicPlayer>().First(l => l.isPlayer);
+    private static LogicPlayer EnemyLogic => UnityEngine.Object.FindObjectsOfType<LogicPlayer>().First(l => !l.isPlayer);
+
+    // Plays mission 1 with these cards in the deck and this commander weapon; the bot is kept quiet.
+    private void Battle(int weapon, params int[] deck)
+    {
+        Boot();
+        foreach (int id in deck) Data.PlayerListUnitData.AddUnitCard(id, 1);
+        Data.PlayerListUnitData.objectListCurrentUnit = deck.ToList();
+        Data.PlayerData.playerWeaponData.currentWeapon = new WeaponLevelData { id = weapon, level = 1 };
+        GameHost.Tap("MapNodeControl#0", "PlayMission");
+        GameHost.Tap("PlayMissionDialog", "OnPlay");
+        GameHost.Wait(3f);
+        Bot.currentAttackPoint = 0;
+        Bot.maxCostAttack = 0;
+        foreach (var enemy in EnemyLogic.listUnit.ToArray()) enemy.OnHit(enemy.currentHp);
+        GameHost.Wait(1.5f);
+    }
+
+    private static void WaitUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0f; t < seconds && !done(); t += GameHost.FrameStep) GameHost.Wait(GameHost.FrameStep);
+        Assert.True(done());
+    }
+
+    private static string Card(int unitId) =>
+        "InGameUnitButton#" + Array.FindIndex(UnityEngine.Object.FindObjectsOfType<InGameUnitButton>(), c => c.configUnit.id == unitId);
+
+    private static InGameUnitButton CardOf(int unitId) => UnityEngine.Object.FindObjectsOfType<InGameUnitButton>().First(c => c.configUnit.id == unitId);
+
+    // Waits for the card's cooldown and pays for it.
+    private static void Ready(int unitId)
+    {
+        Player.CurrentAttackPoint = 10;
+        Player.CurrentDefendPoint = 10;
+        WaitUntil(() => !CardOf(unitId).goBlockDragging.activeSelf, 15f);
+    }
+
+    // Taps (attack cards) or drags (defence cards and spells) the card once it is ready.
+    private static T Deploy<T>(int unitId, float x = 0f, float y = 0f) where T : UnitControl
+    {
+        Ready(unitId);
+        if (CardOf(unitId).isUnitAttack) GameHost.Tap(Card(unitId), "DeployUnitAttack");
+        else GameHost.Drag(Card(unitId), x, y);
+        return PlayerLogic.listUnit.OfType<T>().Last();
+    }
+
+    private static UnitControl Enemy(int enemyId, float x, float y = -2.2f, int level = 1)
+    {
+        Bot.DeployUnit(ConfigManager.configEnemy.GetRecord(enemyId), new Vector3(x, y, 0f), level, 1, false);
+        return EnemyLogic.listUnit.Last();
+    }
+
+    #region Jobs
+    [Fact]
+    public void TheBikerDrivesRearsUpFasterAndHarderAndDiesWithItsOneBlow()
+    {
+        Battle(1, 4);
+        var biker = Deploy<UnitBikerControl>(4);
+        float x = biker.trans.position.x;
+        int damage = biker.Damage;
+        GameHost.Wait(1f);
+        Assert.Equal(x + biker.SpeedMove * 1f, biker.trans.position.x, 1);
+        WaitUntil(() => biker.SpeedMove > ConfigManager.configUnit.GetRecord(4).move_speed, 5f);
+        Assert.Equal(ConfigManager.configUnit.GetRecord(4).move_speed * 1.5f, biker.SpeedMove, 3);
+        Assert.Equal(Mathf.FloorToInt(damage * 1.3f), biker.Damage);
+
+        var enemy = Enemy(1, biker.trans.position.x + 3f, biker.trans.position.y);
+        int hp = enemy.currentHp;
+        int defend = Bot.currentDefendPoint;
+        WaitUntil(() => biker.isDie, 10f);
+        Assert.Equal(hp - Mathf.FloorToInt(damage * 1.3f), enemy.currentHp);
+        Assert.DoesNotContain(biker, PlayerLogic.listUnit);
+        Assert.Equal(defend + 1, Bot.currentDefendPoint);
+        GameHost.Wait(1.5f);
+        Assert.True(biker == null);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    [Fact]
+    public void TheJumperFliesOutOfReachBlastsAGroupAndLandsAtHalfHealth()
+    {
+        Battle(1, 5);
+        var jumper = Deploy<UnitJumperControl>(5);
+        Assert.Equal(ZoneType.Flying, jumper.ZoneActiveType);
+        var first = Enemy(1, jumper.trans.position.x + 4f, jumper.trans.position.y);
+        var second = Enemy(1, jumper.trans.position.x + 4.4f, jumper.trans.position.y);
+        int hp = first.currentHp;
+        WaitUntil(() => first.currentHp < hp && second.currentHp < hp, 10f);
+        Assert.Equal(0, (hp - first.currentHp) % jumper.Damage);
+        Assert.Equal(jumper.HP, jumper.currentHp);
+
+        jumper.OnHit(jumper.HP / 2);
+        Assert.Equal(ZoneType.Ground, jumper.ZoneActiveType);
+        WaitUntil(() => jumper.transSkeleton.localPosition.y == 0f, 3f);
+        var third = Enemy(1, jumper.trans.position.x + 1f, jumper.trans.position.y);
+        WaitUntil(() => jumper.currentHp < jumper.HP - jumper.HP / 2, 10f);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    [Fact]
+    public void TheSteelDollChargesAimsAndShootsAndCallsOffAChargeWhoseTargetDied()
+    {
+        Battle(1, 6);
+        var doll = Deploy<UnitSteelDollControl>(6);
+        var charge = doll.transform.Find("particleEffect").gameObject;
+        var upperBody = doll.skeletonAnim.transform.Find("Upper_body");
+        Assert.False(charge.activeSelf);
+        var enemy = Enemy(1, doll.trans.position.x + 3.5f, doll.trans.position.y + 0.4f);
+        int hp = enemy.currentHp;
+        WaitUntil(() => doll.isBuildingUpEnergy, 10f);
+        Assert.True(charge.activeSelf);
+        Assert.Same(enemy, doll.currentUnitAttack);
+        WaitUntil(() => enemy.currentHp < hp, 3f);
+        Assert.Equal(hp - doll.Damage, enemy.currentHp);
+        Assert.NotEqual(0f, upperBody.localRotation.z);
+
+        // A charge whose target dies before the shot is called off.
+        WaitUntil(() => doll.isBuildingUpEnergy, 5f);
+        enemy.OnHit(enemy.currentHp);
+        WaitUntil(() => !doll.isBuildingUpEnergy, 1f);
+        Assert.False(charge.activeSelf);
+        GameHost.Wait(0.2f);
+        Assert.False(doll.isAttacking);
+        Assert.Same(doll.locomotionState, doll.CurrentState);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    [Fact]
+    public void TheAeroGunDropsInZapsAndStunsTheNearestEnemyAheadAndBurnsOutInTenSeconds()
+    {
+        Battle(1, 7);
+        var gun = Deploy<AeroGunControl>(7, -4f, -2.2f);
+        Assert.True(gun.trans.position.y > 0f);
+        GameHost.Wait(0.6f);
+        Assert.Equal(new Vector3(-4f, -2.2f, 0f), gun.trans.position);
+        var far = Enemy(1, 3f);
+        var near = Enemy(1, 0f, -2.5f);
+        int hp = near.currentHp;
+        bool stunned = false;
+        WaitUntil(() => (stunned |= near.CurrentState == ((EnemyNormalControl)near).lightState) && near.currentHp < hp, 5f);
+        Assert.Same(near, gun.currentUnitAttack);
+        Assert.Equal(hp - gun.Damage, near.currentHp);
+        Assert.Equal(far.HP, far.currentHp);
+
+        int drain = Math.Max(1, Mathf.FloorToInt(gun.HP / gun.timeLife));
+        Assert.True(gun.currentHp <= gun.HP - drain);
+        WaitUntil(() => gun.isDie, 12f);
+        Assert.DoesNotContain(gun, PlayerLogic.listUnit);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void TheBazookaFiresAHomingRocketThatBlastsTheGroupAroundItsTarget()
+    {
+        Battle(1, 8);
+        var bazooka = Deploy<AIBazookaControl>(8, -4f, -2.2f);
+        GameHost.Wait(0.6f);
+        var first = Enemy(1, 0f);
+        var second = Enemy(1, 0.5f);
+        var away = Enemy(1, 5f);
+        int hp = first.currentHp;
+        WaitUntil(() => first.currentHp < hp, 6f);
+        Assert.Equal(hp - bazooka.Damage, first.currentHp);
+        Assert.Equal(hp - bazooka.Damage, second.currentHp);
+        Assert.Equal(away.HP, away.currentHp);
+        WaitUntil(() => bazooka.isDie, 12f);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    // Once the spell's card is ready, sends strong enemies around a point: two near it and one out of the blast.
+    private static UnitControl[] Group(int spellId, float x, float away)
+    {
+        Ready(spellId);
+        return new[] { Enemy(1, x, -2.2f, 5), Enemy(1, x + 0.4f, -2.0f, 5), Enemy(1, x + away, -2.2f, 5) };
+    }
+
+    [Fact]
+    public void TheB52DropsABombThatHitsAndStunsEveryEnemyInItsBlastAndIsGone()
+    {
+        Battle(1, 9);
+        var enemies = Group(9, 2f, 4f);
+        int hp = enemies[0].currentHp;
+        var bomb = Deploy<SpellB52BombControl>(9, 2f, -2.2f);
+        Assert.Equal(new Vector3(2f, -2.2f, 0f), bomb.trans.position);
+        Assert.Null(bomb.hpControl);
+        var stunned = new HashSet<UnitControl>();
+        WaitUntil(() => { stunned.UnionWith(enemies.Where(e => e.CurrentState == ((EnemyNormalControl)e).lightState)); return bomb.isDie; }, 2f);
+        Assert.Equal(hp - bomb.Damage, enemies[0].currentHp);
+        Assert.Equal(hp - bomb.Damage, enemies[1].currentHp);
+        Assert.Equal(hp, enemies[2].currentHp);
+        Assert.Equal(new HashSet<UnitControl> { enemies[0], enemies[1] }, stunned);
+        Assert.True(bomb.transImpact.gameObject.activeSelf);
+        GameHost.Wait(1.5f);
+        Assert.True(bomb == null);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void TheRocketFliesInFromThePlayersSideAndExplodesOnThePoint()
+    {
+        Battle(1, 10);
+        var enemies = Group(10, 3f, 4f);
+        int hp = enemies[0].currentHp;
+        var rocket = Deploy<SpellRocketControl>(10, 3f, -2.2f);
+        Assert.True(rocket.trans.position.x < -6f && rocket.trans.position.y > 2f);
+        WaitUntil(() => rocket.isDie, 4f);
+        Assert.Equal(3f, rocket.trans.position.x, 3);
+        Assert.Equal(hp - rocket.Damage, enemies[0].currentHp);
+        Assert.Equal(hp - rocket.Damage, enemies[1].currentHp);
+        Assert.Equal(hp, enemies[2].currentHp);
+        GameHost.Wait(1.5f);
+        Assert.True(rocket == null);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void ThunderStrikesAtOnceAndStunsWhatItHits()
+    {
+        Battle(1, 11);
+        var enemies = Group(11, 3f, 4f);
+        int hp = enemies[0].currentHp;
+        var thunder = Deploy<SpellThunderControl>(11, 3f, -2.2f);
+        Assert.True(thunder.particleSys.isPlaying);
+        var stunned = new HashSet<UnitControl>();
+        WaitUntil(() => { stunned.UnionWith(enemies.Where(e => e.CurrentState == ((EnemyNormalControl)e).lightState)); return thunder.isDie; }, 1f);
+        Assert.Equal(hp - thunder.Damage, enemies[0].currentHp);
+        Assert.Equal(hp - thunder.Damage, enemies[1].currentHp);
+        Assert.Equal(hp, enemies[2].currentHp);
+        Assert.Equal(new HashSet<UnitControl> { enemies[0], enemies[1] }, stunned);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void TheGrenadeIsThrownFromThePlayersSideAndSetsWhatItHitsBurningForAWhile()
+    {
+        Battle(1, 12);
+        Ready(12);
+        var grenade = Deploy<SpellThrowObjectControl>(12, 3f, -2.2f);
+        Assert.True(grenade.trans.position.x < -6f);
+        WaitUntil(() => grenade.trans.position.x > 2f, 3f);
+        var enemies = new[] { Enemy(1, 3f, -2.2f, 5), Enemy(1, 3.3f, -2.0f, 5), Enemy(1, 6f, -2.2f, 5) };
+        int hp = enemies[0].currentHp;
+        WaitUntil(() => grenade.isDie, 1f);
+        Assert.True(grenade.goImpact.activeSelf);
+        Assert.Single(enemies[0].listEffectOverTime);
+        Assert.Single(enemies[1].listEffectOverTime);
+        Assert.Empty(enemies[2].listEffectOverTime);
+        Assert.Equal(hp, enemies[0].currentHp);
+        GameHost.Wait(1.05f);
+        Assert.Equal(hp - grenade.Damage, enemies[0].currentHp);
+        GameHost.Wait(1.5f);
+        Assert.Empty(enemies[0].listEffectOverTime);
+        Assert.Equal(hp - 2 * grenade.Damage, enemies[0].currentHp);
+        Assert.Equal(hp, enemies[2].currentHp);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    #endregion
+}
