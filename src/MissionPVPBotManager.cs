@@ -93,7 +93,7 @@ public class MissionPVPBotManager : MissionManager
                 if (res.IsSuccess)
                 {
                     PhotonNetwork.player.SetWinLosePoint(newRank,
-                        currentRankPoint);
+                        currentRankPoint + int.Parse(res.DataAsText));
                 }
             }, (req) =>
             {

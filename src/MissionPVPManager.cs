@@ -154,7 +154,7 @@ public class MissionPVPManager : MissionManager
             {
                 int totalPoint = int.Parse(res.DataAsText);
                    
-                PhotonNetwork.player.SetWinLosePoint(pointWin, pointLose);
+                PhotonNetwork.player.SetWinLosePoint(pointWin, pointLose + totalPoint);
             }
         });
 

@@ -76,9 +76,16 @@ public class FirebaseTests : GameTest, IDisposable
         SingletonMono<FireBaseFunctionControl>.instance.OnPost(URLConfig.POST_CHANGEPOINTRANK,
             new PointRankUpdateServer { pointChange = -30 }, false, res => answer = res.DataAsText);
         GameHost.Wait(0.1f);
-        Assert.Equal("1220", answer);
+        Assert.Equal("0", answer);
         Assert.Equal(1220, Data.PlayerData.playerMultiPlayerData.rankPoint);
         Assert.Equal(1220, (int)Player()["playerData"]["playerMultiPlayerData"]["rankPoint"]);
+
+        // A loss larger than the points takes them to 0 and answers the part it could not take.
+        SingletonMono<FireBaseFunctionControl>.instance.OnPost(URLConfig.POST_CHANGEPOINTRANK,
+            new PointRankUpdateServer { pointChange = -1300 }, false, res => answer = res.DataAsText);
+        GameHost.Wait(0.1f);
+        Assert.Equal("-80", answer);
+        Assert.Equal(0, Data.PlayerData.playerMultiPlayerData.rankPoint);
         Assert.Equal(0, Debug.exceptionCount);
     }
 

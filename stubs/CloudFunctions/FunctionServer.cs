@@ -39,9 +39,11 @@ namespace CloudFunctions
                 case "changePointRank":
                     DatabaseReference rank = player.Child("playerMultiPlayerData/rankPoint");
                     DataSnapshot snapshot = rank.GetValueAsync().Result;
+                    // Points never go below 0; the answer is the part of a loss that found no points
+                    // (0 or less), so the caller knows how much was really taken.
                     int point = (snapshot.Exists ? int.Parse(snapshot.GetRawJsonValue()) : 0) + body.Value<int>("pointChange");
-                    rank.SetRawJsonValueAsync(point.ToString());
-                    return new HTTPResponse(200, point.ToString());
+                    rank.SetRawJsonValueAsync(Math.Max(0, point).ToString());
+                    return new HTTPResponse(200, Math.Min(0, point).ToString());
             }
             return new HTTPResponse(404, "no such function");
         }
