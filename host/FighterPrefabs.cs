@@ -23,6 +23,27 @@ public static class FighterPrefabs
         Resources.RegisterPrefab(folder + "SpellRocket", SpellRocket);
         Resources.RegisterPrefab(folder + "SpellThunder", SpellThunder);
         Resources.RegisterPrefab(folder + "SpellThrowObject", SpellThrowObject);
+        Resources.RegisterPrefab(folder + "EnemyDefender", EnemyDefender);
+        Resources.RegisterPrefab(folder + "EnemyBabyZombie", EnemyBabyZombie);
+        Resources.RegisterPrefab(folder + "DaddyZombie", DaddyZombie);
+        Resources.RegisterPrefab(folder + "MommyZombie", MommyZombie);
+        Resources.RegisterPrefab("Weapon/WeaponFlamer", WeaponFlamer);
+        Resources.RegisterPrefab("Weapon/WeaponZeus", WeaponZeus);
+        Resources.RegisterPrefab("Weapon/WeaponMachineGun", () => Rifle<BulletMachineGun>("WeaponMachineGun"));
+        Resources.RegisterPrefab("Weapon/WeaponExoGun", () => Rifle<BulletExoGun>("WeaponExoGun"));
+    }
+
+    // The ships crossing the menu map: the mission ship runs its path once; the two others wait paused on
+    // their looping paths until ShipMove sets one of them off.
+    public static void MenuShips()
+    {
+        var go = new GameObject("ShipMove");
+        var ships = go.AddComponent<ShipMove>();
+        ships.shipMission = Obj(go, "shipMission", -4f, 1f).transform;
+        ships.groupShip = new[] { Obj(go, "groupShip1", -9f, -1f).transform, Obj(go, "groupShip2", 9f, -3f).transform };
+        foreach (var ship in ships.groupShip)
+            ship.DOPath(new[] { new Vector3(-ship.position.x, ship.position.y - 1f, 1f), ship.position }, 20f, PathType.CatmullRom, PathMode.Sidescroller2D)
+                .SetEase(Ease.Linear).SetLoops(-1).Pause();
     }
 
     private static GameObject Obj(GameObject parent, string name, float x = 0f, float y = 0f, int layer = 0)
@@ -158,11 +179,13 @@ public static class FighterPrefabs
         return unit.gameObject;
     }
 
-    // The steel doll builds up energy (its charge glowing) before each shot, and turns body and gun to aim.
+    // The steel doll builds up energy (its charge glowing) before each shot, turns body and gun to aim, and may
+    // slow the attacks of the enemies it sees.
     private static GameObject UnitSteelDoll()
     {
         var unit = Body<UnitSteelDollControl>("UnitSteelDoll");
         unit.gameObject.AddComponent<SteelDollDataBinding>();
+        unit.gameObject.AddComponent<DownAttackSpeed>();
         Gun(unit, Obj(null, "UnitSteelDollBullet").AddComponent<UnitBulletControl>());
         Walker(unit.animator, 1.2f, Mecanim<StateMecanimSteelDollEffect>(("isStateEnter", true), ("isStateExit", true)), Blow(0.8f));
         unit.animator.AddState("EndBuildingUpEnergy", 0.1f);
@@ -278,5 +301,108 @@ public static class FighterPrefabs
         spell.goImpact.SetActive(false);
         spell.damageEffectPrefab = Lingering<EffectOverTime>("EffectBurn", spell.effectOvertimeType);
         return spell.gameObject;
+    }
+
+    private static GameObject EnemyDefender()
+    {
+        var unit = Body<EnemyDefenderControl>("EnemyDefender");
+        unit.gameObject.AddComponent<EnemyDefenderDataBinding>();
+        Walker(unit.animator, 0.8f, Blow(0.5f));
+        unit.animator.AddState("DropShield", 0.5f, Mecanim<StateMecanimEnemyDefenderDropShield>());
+        return unit.gameObject;
+    }
+
+    // The baby zombie lobs poison that slows and weakens what it splashes.
+    private static GameObject EnemyBabyZombie()
+    {
+        var unit = Body<EnemyBabyZombieControl>("EnemyBabyZombie");
+        unit.gameObject.AddComponent<EnemyBabyZombieDataBinding>();
+        Gun(unit, Obj(null, "BabyZombieBullet").AddComponent<BabyZombieBulletControl>());
+        unit.damageEffectPrefab = Lingering<BabyZombieEffectOverTime>("BabyZombiePoison", EffectOverTimeType.BabyZombieEffect);
+        Walker(unit.animator, 0.8f, Blow(0.4f));
+
+        var aim = unit.gameObject.AddComponent<SkeletonCommanderControl>();
+        var upper = AimBone(unit, "Upper_body", 0f, 0.6f);
+        aim.Set("bones", new[] { upper });
+        aim.Set("skeletonAnim", unit.skeletonAnim);
+        aim.Set("transUpperBody", upper.transform);
+        aim.Set("transUpperBodyCenter", Obj(unit.skeletonAnim.gameObject, "transUpperBodyCenter", 0f, 0.6f).transform);
+        return unit.gameObject;
+    }
+
+    // The daddy zombie leaps at targets out of its reach (attack index 3).
+    private static GameObject DaddyZombie()
+    {
+        var unit = Body<DaddyZombieControl>("DaddyZombie");
+        unit.gameObject.AddComponent<DaddyZombieDataBinding>();
+        unit.animator.AddState("Locomotion", 1f);
+        unit.animator.AddState("Attack", "AttackIndex", 3, 0.8f, Mecanim<StateMecanimDaddyZombieAttackJump>(("timeMiddle", 0.4f)));
+        unit.animator.AddState("Attack", 0.8f, Blow(0.5f));
+        unit.animator.AddState("Die", 1f);
+        unit.animator.AddState("Lighting", 0.5f);
+        return unit.gameObject;
+    }
+
+    // The mommy zombie builds up energy before each shot and carries a baby zombie that jumps off when she dies.
+    private static GameObject MommyZombie()
+    {
+        var unit = Body<MommyZombieControl>("MommyZombie");
+        unit.gameObject.AddComponent<MommyZombieDataBinding>();
+        Gun(unit, Obj(null, "MommyZombieBullet").AddComponent<UnitBulletControl>());
+        Walker(unit.animator, 1.2f, Mecanim<StateMecanimMommyZombieEffect>(("isStateEnter", true)), Blow(0.8f));
+        unit.animator.AddState("EndBuildingUpEnergy", 0.1f);
+
+        var aim = unit.gameObject.AddComponent<UpperBodySkeletonControl>();
+        var upper = AimBone(unit, "Upper_body", 0f, 0.6f);
+        aim.Set("bones", new[] { upper });
+        aim.Set("skeletonAnim", unit.skeletonAnim);
+        aim.Set("transUpperBody", upper.transform);
+        aim.Set("transUpperBodyCenter", Obj(unit.skeletonAnim.gameObject, "transUpperBodyCenter", 0f, 0.6f).transform);
+
+        var baby = Obj(unit.gameObject, "BabyOnBack", -0.3f, 0.8f);
+        var rider = baby.AddComponent<AttachedUnitControl>();
+        var anim = baby.AddComponent<Animator>();
+        anim.AddState("Idle", 1f);
+        anim.AddState("Lighting", 0.5f);
+        rider.Set("anim", anim);
+        rider.Set("idUnit", 3);
+        rider.Set("unitHost", unit);
+        rider.Set("transCreateUnit", Obj(baby, "transCreateUnit").transform);
+        rider.Set("transPosJumpBack", Obj(unit.gameObject, "transPosJumpBack", -1f, 0f).transform);
+        rider.Set("render", Obj(baby, "render").AddComponent<SpriteRenderer>());
+        return unit.gameObject;
+    }
+
+    // The flamer's stream reaches its aim point and sets what is there burning.
+    private static GameObject WeaponFlamer()
+    {
+        var go = Obj(null, "WeaponFlamer");
+        var weapon = go.AddComponent<WeaponShootParticleSystem>();
+        var flame = Obj(go, "particleShoot").AddComponent<ParticleSystem>();
+        var main = flame.main;
+        main.startSpeedMultiplier = 12f;
+        weapon.Set("particleShoot", flame);
+        weapon.damageEffectPrefab = Lingering<EffectOverTime>("EffectBurnFlamer", weapon.effectOvertimeType);
+        return go;
+    }
+
+    // The Zeus's bolt blasts an area and knocks back what it hits.
+    private static GameObject WeaponZeus()
+    {
+        var go = Obj(null, "WeaponZeus");
+        var weapon = go.AddComponent<WeaponZeus>();
+        weapon.Set("bulletTrans", Obj(null, "BulletZeus").AddComponent<BulletBumGun>().transform);
+        weapon.Set("impactTrans", Impact("ImpactZeus").transform);
+        weapon.Set("parSysMuzzle", Obj(go, "parSysMuzzle").AddComponent<ParticleSystem>());
+        return go;
+    }
+
+    private static GameObject Rifle<TBullet>(string name) where TBullet : BulletControl
+    {
+        var go = Obj(null, name);
+        var weapon = go.AddComponent<WeaponShootBulletNormal>();
+        weapon.Set("bulletTrans", Obj(null, name + "Bullet").AddComponent<TBullet>().transform);
+        weapon.Set("impactTrans", Impact(name + "Impact").transform);
+        return go;
     }
 }

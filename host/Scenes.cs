@@ -49,5 +49,6 @@ public static class Scenes
         new GameObject("Buffer");
         TutorialPrefabs.MenuCamera();
         HomePrefabs.Map();
+        FighterPrefabs.MenuShips();
     }
 }

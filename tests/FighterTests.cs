@@ -13,9 +13,12 @@ public class FighterTests : GameTest
     private static LogicPlayer EnemyLogic => UnityEngine.Object.FindObjectsOfType<LogicPlayer>().First(l => !l.isPlayer);
 
     // Plays mission 1 with these cards in the deck and this commander weapon; the bot is kept quiet.
-    private void Battle(int weapon, params int[] deck)
+    private void Battle(int weapon, params int[] deck) => Battle(null, weapon, deck);
+
+    private void Battle(Action beforePlay, int weapon, params int[] deck)
     {
         Boot();
+        beforePlay?.Invoke();
         foreach (int id in deck) Data.PlayerListUnitData.AddUnitCard(id, 1);
         Data.PlayerListUnitData.objectListCurrentUnit = deck.ToList();
         Data.PlayerData.playerWeaponData.currentWeapon = new WeaponLevelData { id = weapon, level = 1 };
@@ -261,6 +264,290 @@ public class FighterTests : GameTest
         Assert.Equal(hp - 2 * grenade.Damage, enemies[0].currentHp);
         Assert.Equal(hp, enemies[2].currentHp);
         Assert.Equal(0, Debug.exceptionCount);
+    }
+    [Fact]
+    public void TheEnemyDefendersShieldSoaksShotsUntilMeleeBlowsBreakItAndItFightsBack()
+    {
+        Battle(1, 1, 2);
+        var rifleman = Deploy<UnitNormalControl>(1);
+        var defender = (EnemyDefenderControl)Enemy(2, rifleman.trans.position.x + 6f, rifleman.trans.position.y);
+        Assert.True(defender.isShield);
+        WaitUntil(() => defender.currentHp < defender.HP, 10f);
+        Assert.Equal(defender.HP - 1, defender.currentHp);
+
+        var guard = Deploy<DefenderControl>(2);
+        WaitUntil(() => !defender.isShield, 30f);
+        Assert.True(defender.currentHp <= defender.HP * 0.8f);
+        int hp = defender.currentHp;
+        WaitUntil(() => defender.currentHp <= hp - rifleman.Damage || defender.isDie, 10f);
+        Assert.True(guard.currentHp < guard.HP || rifleman.currentHp < rifleman.HP);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    [Fact]
+    public void TheBabyZombieLobsPoisonThatHurtsSlowsAndWeakensItsTargetForAWhile()
+    {
+        Battle(1, 1);
+        var rifleman = Deploy<UnitNormalControl>(1);
+        float attackSpeed = rifleman.AttackSpeed;
+        int damage = rifleman.Damage;
+        var baby = (EnemyBabyZombieControl)Enemy(3, rifleman.trans.position.x + 5f, rifleman.trans.position.y, 5);
+        WaitUntil(() => rifleman.listEffectOverTime.Count > 0, 15f);
+        Assert.IsType<BabyZombieEffectOverTime>(rifleman.listEffectOverTime.Single());
+        Assert.True(rifleman.currentHp < rifleman.HP);
+        Assert.Equal(2f * attackSpeed, rifleman.AttackSpeed);
+        Assert.Equal(Mathf.FloorToInt(damage * (1f - 0.3f)), rifleman.Damage);
+
+        baby.OnHit(baby.currentHp);
+        WaitUntil(() => rifleman.listEffectOverTime.Count == 0, 3f);
+        Assert.Equal(attackSpeed, rifleman.AttackSpeed);
+        Assert.Equal(damage, rifleman.Damage);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void TheDaddyZombieLeapsAtATargetOutOfReachAndKeepsSmashingIt()
+    {
+        Battle(1, 1);
+        var rifleman = Deploy<UnitNormalControl>(1);
+        var daddy = (DaddyZombieControl)Enemy(4, rifleman.trans.position.x + 3.8f, rifleman.trans.position.y);
+        WaitUntil(() => daddy.isAttacking, 3f);
+        WaitUntil(() => rifleman.currentHp < rifleman.HP, 2f);
+        Assert.Equal(rifleman.HP - daddy.Damage, rifleman.currentHp);
+        Assert.Equal(rifleman.trans.position.x + daddy.AttackRange, daddy.trans.position.x, 1);
+
+        int hp = rifleman.currentHp;
+        WaitUntil(() => rifleman.currentHp < hp, 5f);
+        Assert.Same(rifleman, daddy.currentUnitAttack);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void TheMommyZombieChargesEachShotAndWhenSheDiesHerBabyJumpsOffAndFights()
+    {
+        Battle(1, 1);
+        var rifleman = Deploy<UnitNormalControl>(1);
+        var mommy = (MommyZombieControl)Enemy(5, rifleman.trans.position.x + 4f, rifleman.trans.position.y, 3);
+        var upperBody = mommy.skeletonAnim.transform.Find("Upper_body");
+        WaitUntil(() => mommy.isBuildingUpEnergy, 10f);
+        Assert.Same(rifleman, mommy.currentUnitAttack);
+        WaitUntil(() => rifleman.currentHp < rifleman.HP, 3f);
+        Assert.Equal(rifleman.HP - mommy.Damage, rifleman.currentHp);
+        Assert.False(mommy.isBuildingUpEnergy);
+        Assert.NotEqual(0f, upperBody.localRotation.z);
+
+        var pos = mommy.trans.position;
+        mommy.OnHit(mommy.currentHp);
+        WaitUntil(() => EnemyLogic.listUnit.OfType<EnemyBabyZombieControl>().Any(), 2f);
+        var baby = EnemyLogic.listUnit.OfType<EnemyBabyZombieControl>().Single();
+        Assert.Equal(pos.x + 1f, baby.trans.position.x, 2);
+        Assert.Equal(3, baby.dataCreateUnit.level);
+        int hp = rifleman.currentHp;
+        WaitUntil(() => rifleman.currentHp < hp, 10f);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    // Sends enemies into the commander's range (in front of its ship) and waits for its weapon.
+    private static CommanderControl Commander => PlayerLogic.commander;
+
+    [Fact]
+    public void TheZeusBuildsUpEnergyThenBlastsAGroupAndKnocksItBack()
+    {
+        Battle(3);
+        var first = Enemy(1, -1f, -2.2f, 5);
+        var second = Enemy(1, -0.6f, -2.0f, 5);
+        int hp = first.currentHp;
+        var weapon = (WeaponZeus)Commander.currentWeapon;
+        WaitUntil(() => Commander.isProcessAnimAttack, 5f);
+        Assert.True(weapon.transform.Find("parSysMuzzle").GetComponent<ParticleSystem>().isPlaying);
+        WaitUntil(() => first.currentHp < hp, 8f);
+        Assert.Equal(hp - weapon.dataCreateWeapon.damage, first.currentHp);
+        Assert.Equal(hp - weapon.dataCreateWeapon.damage, second.currentHp);
+        // Knocked back against its walk, away from the ship.
+        float x = second.trans.position.x;
+        GameHost.Wait(0.1f);
+        Assert.True(second.trans.position.x > x);
+        Assert.Equal(weapon.dataCreateWeapon.clipSize, weapon.currentBullet);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void TheFlamerStreamsAtItsTargetAndSetsItBurning()
+    {
+        Battle(2);
+        var enemy = Enemy(1, -4f, -2.2f, 5);
+        int hp = enemy.currentHp;
+        var weapon = (WeaponShootParticleSystem)Commander.currentWeapon;
+        var flame = weapon.transform.Find("particleShoot").GetComponent<ParticleSystem>();
+        WaitUntil(() => flame.emission.enabled, 5f);
+        Assert.True(flame.isPlaying);
+        // The stream's burn is dealt 0.1 s after its last shot, when it stops or reloads.
+        WaitUntil(() => enemy.listEffectOverTime.Count > 0, 6f);
+        Assert.Single(enemy.listEffectOverTime);
+        WaitUntil(() => enemy.currentHp < hp, 1f);
+        Assert.Equal(0, (hp - enemy.currentHp) % weapon.dataCreateWeapon.damage);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void TheExoGunsBulletHitsAndStunsItsTarget()
+    {
+        Battle(() => ConfigManager.configWeapon.GetRecord(1).prefab_name = "WeaponExoGun", 1);
+        var enemy = (EnemyNormalControl)Enemy(1, -3f, -2.2f, 5);
+        int hp = enemy.currentHp;
+        bool stunned = false;
+        WaitUntil(() => (stunned |= enemy.CurrentState == enemy.lightState) && enemy.currentHp < hp, 6f);
+        Assert.Equal(0, (hp - enemy.currentHp) % Commander.currentWeapon.dataCreateWeapon.damage);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void TheMachineGunsBulletHitsOneEnemyNearWhereItLands()
+    {
+        Battle(() => ConfigManager.configWeapon.GetRecord(1).prefab_name = "WeaponMachineGun", 1);
+        var weapon = Commander.currentWeapon;
+        weapon.dataCreateWeapon.radiusEffect = 1f;
+        var enemies = new[] { Enemy(1, -3f, -2.2f, 5), Enemy(1, -2.8f, -2.1f, 5) };
+        int hp = enemies[0].HP;
+        WaitUntil(() => weapon.currentBullet <= weapon.dataCreateWeapon.clipSize - 4, 6f);
+        GameHost.Wait(1f);
+        int lost = enemies.Sum(e => hp - e.currentHp);
+        Assert.True(lost > 0);
+        Assert.Equal(0, lost % weapon.dataCreateWeapon.damage);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    [Fact]
+    public void ShipsCrossTheMenuMap()
+    {
+        Boot();
+        var ships = GameHost.Find<ShipMove>();
+        var start = ships.shipMission.position;
+        var groups = ships.groupShip.Select(s => s.position).ToArray();
+        GameHost.Wait(4f);
+        Assert.NotEqual(start, ships.shipMission.position);
+        Assert.Single(ships.groupShip.Where((s, i) => s.position != groups[i]));
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    [Fact]
+    public void TheHordesBotSendsEveryEnemyKindIntoTheBattle()
+    {
+        Boot();
+        SingletonMono<GameManager>.instance.PlayMission(9);
+        GameHost.Wait(1f);
+        Player.IsImmortal = true;
+        var seen = new HashSet<string>();
+        WaitUntil(() =>
+        {
+            seen.UnionWith(EnemyLogic.listUnit.Where(u => u).Select(u => u.dataCreateUnit.prefabName));
+            return seen.Count == 5;
+        }, 240f);
+        Assert.Equal(new HashSet<string> { "EnemyNormal", "EnemyDefender", "EnemyBabyZombie", "DaddyZombie", "MommyZombie" }, seen);
+        Assert.True(PlayerLogic.CurrentBaseHP < PlayerLogic.TotalHP);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    #endregion
+
+    #region Rules
+    [Fact]
+    public void EveryEnemyKindThatReachesThePlayersBaseHitsIt()
+    {
+        Battle(1);
+        var enemies = new[] { 2, 3, 4, 5 }.Select((id, i) => Enemy(id, -6f + 0.3f * i, -2.6f + 0.25f * i, 5)).ToArray();
+        var hitters = new HashSet<UnitControl>();
+        int hp = PlayerLogic.CurrentBaseHP;
+        PlayerLogic.baseOnDamageEvent += () => hitters.UnionWith(enemies.Where(e => e.isAttackingBase));
+        WaitUntil(() => hitters.Count == enemies.Length, 20f);
+        Assert.True(PlayerLogic.CurrentBaseHP <= hp - enemies.Min(e => e.Damage) * enemies.Length);
+    }
+
+    [Fact]
+    public void EveryWalkingUnitThatReachesTheEnemyBaseHitsIt()
+    {
+        Battle(1, 4, 5, 6);
+        var units = new List<UnitControl> { Deploy<UnitBikerControl>(4), Deploy<UnitJumperControl>(5), Deploy<UnitSteelDollControl>(6) };
+        foreach (var unit in units) unit.trans.position = new Vector3(5.5f, unit.trans.position.y, 0f);
+        var hitters = new HashSet<UnitControl>();
+        int hp = EnemyLogic.CurrentBaseHP;
+        EnemyLogic.baseOnDamageEvent += () => hitters.UnionWith(units.Where(u => u.isAttackingBase));
+        WaitUntil(() => hitters.Count == units.Count, 15f);
+        Assert.True(EnemyLogic.CurrentBaseHP < hp);
+        // The biker's blow on the base is its last.
+        Assert.True(units[0].isDie);
+    }
+
+    [Fact]
+    public void AKillingBlowCountsOneDeathOfEveryKindOnce()
+    {
+        Battle(1, 4, 5, 6, 7, 8);
+        var player = new List<UnitControl> { Deploy<UnitBikerControl>(4), Deploy<UnitJumperControl>(5), Deploy<UnitSteelDollControl>(6), Deploy<AeroGunControl>(7, -5f, -2.2f), Deploy<AIBazookaControl>(8, -6f, -2.6f) };
+        var enemies = new[] { 2, 3, 4, 5 }.Select(id => Enemy(id, 6f)).ToList();
+        GameHost.Wait(0.6f);
+        foreach (var (units, own, other) in new[] { (player, PlayerLogic, EnemyLogic), (enemies, EnemyLogic, PlayerLogic) })
+            foreach (var unit in units)
+            {
+                int deaths = 0, counted = 0;
+                unit.unitDieEvent += () => deaths++;
+                Action<int> count = _ => counted++;
+                own.enemyDieEvent += count;
+                unit.OnHit(100000);
+                unit.OnHit(100000);
+                own.enemyDieEvent -= count;
+                Assert.True(unit.isDie);
+                Assert.Equal(1, deaths);
+                Assert.Equal(1, counted);
+                Assert.DoesNotContain(unit, own.listUnit);
+            }
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void TheEnemyDefendersShieldCutsShotsToAFifthOfATenthButNotBlowsAndDropsOnceAtFourFifths()
+    {
+        Battle(1, 1, 2);
+        var rifleman = Deploy<UnitNormalControl>(1);
+        var guard = Deploy<DefenderControl>(2);
+        var defender = (EnemyDefenderControl)Enemy(2, 6f, -2.2f, 5);
+        int hp = defender.currentHp;
+        defender.OnHit(100, rifleman);
+        Assert.Equal(hp - 5, defender.currentHp);
+        defender.OnHit(100);
+        Assert.Equal(hp - 10, defender.currentHp);
+        defender.OnHit(hp / 5 - 10 - 1, guard);
+        Assert.True(defender.isShield);
+        defender.OnHit(1, guard);
+        Assert.False(defender.isShield);
+        hp = defender.currentHp;
+        defender.OnHit(100, rifleman);
+        Assert.Equal(hp - 100, defender.currentHp);
+    }
+
+    [Fact]
+    public void AnEffectOverTimeOnAUnitIsProlongedNotStacked()
+    {
+        Battle(1, 1);
+        var rifleman = Deploy<UnitNormalControl>(1);
+        float attackSpeed = rifleman.AttackSpeed;
+        var babies = new[] { Enemy(3, rifleman.trans.position.x + 4.5f, rifleman.trans.position.y, 5), Enemy(3, rifleman.trans.position.x + 4.8f, rifleman.trans.position.y, 5) };
+        var hits = new List<float>();
+        int hp = rifleman.currentHp;
+        WaitUntil(() => { if (rifleman.currentHp < hp) { hits.Add(Time.time); hp = rifleman.currentHp; } return hits.Count >= 2 && rifleman.listEffectOverTime.Count > 0; }, 15f);
+        Assert.Single(rifleman.listEffectOverTime);
+        Assert.Equal(2f * attackSpeed, rifleman.AttackSpeed);
+        foreach (var baby in babies) baby.OnHit(baby.currentHp);
+        WaitUntil(() => rifleman.listEffectOverTime.Count == 0, 3f);
+        Assert.Equal(attackSpeed, rifleman.AttackSpeed);
+    }
+
+    [Fact]
+    public void TheSteelDollCanSlowTheAttacksOfTheEnemiesItSeesUntilItDies()
+    {
+        Battle(1, 6);
+        var doll = Deploy<UnitSteelDollControl>(6);
+        doll.GetComponent<DownAttackSpeed>().Set("percentActive", 1f);
+        var enemy = Enemy(1, doll.trans.position.x + 3.5f, doll.trans.position.y, 5);
+        float attackSpeed = enemy.AttackSpeed;
+        WaitUntil(() => enemy.AttackSpeed > attackSpeed, 5f);
+        Assert.Equal(1.5f * attackSpeed, enemy.AttackSpeed);
+        doll.OnHit(doll.currentHp);
+        Assert.Equal(attackSpeed, enemy.AttackSpeed);
     }
     #endregion
 }
