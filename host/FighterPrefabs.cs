@@ -1,9 +1,9 @@
 // The host's stand-in for the other fighters of the tables: the walking units, turrets, spells and enemies
 // with their animator states and behaviours, their bullets, impacts and lingering effects; the commander's
-// flamer and Zeus (and rifles firing the machine-gun and exo-gun bullets); and the ships crossing the menu map.
+// flamer and Zeus (and rifle bodies firing the machine-gun and exo-gun bullets, which no weapon row names
+// yet); and the ships crossing the menu map.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using DG.Tweening;
 using Spine.Unity;

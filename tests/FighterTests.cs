@@ -11,6 +11,7 @@ public class FighterTests : GameTest
     private static EnemyTroopControl Bot => SingletonMono<EnemyTroopControl>.instance;
     private static LogicPlayer PlayerLogic => UnityEngine.Object.FindObjectsOfType<LogicPlayer>().First(l => l.isPlayer);
     private static LogicPlayer EnemyLogic => UnityEngine.Object.FindObjectsOfType<LogicPlayer>().First(l => !l.isPlayer);
+    private static CommanderControl Commander => PlayerLogic.commander;
 
     // Plays mission 1 with these cards in the deck and this commander weapon; the bot is kept quiet.
     private void Battle(int weapon, params int[] deck) => Battle(null, weapon, deck);
@@ -59,6 +60,7 @@ public class FighterTests : GameTest
         return PlayerLogic.listUnit.OfType<T>().Last();
     }
 
+    // The bot's deploy at x (it puts attack enemies at a random height on the ground).
     private static UnitControl Enemy(int enemyId, float x, float y = -2.2f, int level = 1)
     {
         Bot.DeployUnit(ConfigManager.configEnemy.GetRecord(enemyId), new Vector3(x, y, 0f), level, 1, false);
@@ -345,9 +347,6 @@ public class FighterTests : GameTest
         WaitUntil(() => rifleman.currentHp < hp, 10f);
         Assert.Equal(0, Debug.exceptionCount);
     }
-    // Sends enemies into the commander's range (in front of its ship) and waits for its weapon.
-    private static CommanderControl Commander => PlayerLogic.commander;
-
     [Fact]
     public void TheZeusBuildsUpEnergyThenBlastsAGroupAndKnocksItBack()
     {
@@ -414,6 +413,27 @@ public class FighterTests : GameTest
         Assert.Equal(0, lost % weapon.dataCreateWeapon.damage);
         Assert.Equal(0, Debug.exceptionCount);
     }
+
+    [Fact]
+    public void TheCommanderSkillSwapsInTheSkillWeaponForAWhileThenGivesTheZeusBack()
+    {
+        Battle(3);
+        var zeus = Commander.currentWeapon;
+        Player.CurrentDefendPoint = 10;
+        GameHost.Tap("InGameCardSkill", "OnClickUse");
+        WaitUntil(() => Commander.isFreeFight, 4f);
+        var skill = Commander.currentWeapon;
+        Assert.IsType<WeaponShootBulletNormal>(skill);
+        var enemy = Enemy(1, -2f, -2.2f, 5);
+        int hp = enemy.currentHp;
+        WaitUntil(() => enemy.currentHp < hp, 4f);
+        Assert.Equal(0, (hp - enemy.currentHp) % ConfigManager.configWeaponSkill.records[0].damage);
+        WaitUntil(() => Commander.currentWeapon == zeus, 8f);
+        Assert.False(skill.gameObject.activeSelf);
+        Assert.True(zeus.gameObject.activeSelf);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
     [Fact]
     public void ShipsCrossTheMenuMap()
     {
@@ -499,7 +519,7 @@ public class FighterTests : GameTest
     }
 
     [Fact]
-    public void TheEnemyDefendersShieldCutsShotsToAFifthOfATenthButNotBlowsAndDropsOnceAtFourFifths()
+    public void ShieldsCutShotsToOneTwentiethButNotBlowsAndDropOnceAtFourFifthsHealth()
     {
         Battle(1, 1, 2);
         var rifleman = Deploy<UnitNormalControl>(1);
@@ -517,6 +537,16 @@ public class FighterTests : GameTest
         hp = defender.currentHp;
         defender.OnHit(100, rifleman);
         Assert.Equal(hp - 100, defender.currentHp);
+
+        // The shield guard's shield does the same, and it stops while dropping it.
+        hp = guard.currentHp;
+        guard.OnHit(100);
+        Assert.Equal(hp - 5, guard.currentHp);
+        Assert.True(guard.isStart);
+        guard.OnHit(guard.currentHp - guard.HP * 4 / 5, defender);
+        Assert.False(guard.isShield);
+        GameHost.Wait(0.1f);
+        Assert.False(guard.isStart);
     }
 
     [Fact]
