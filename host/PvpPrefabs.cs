@@ -126,24 +126,8 @@ public static class PvpPrefabs
     // scene's ID and the sides get theirs from the room; against the bot they have views of their own.
     public static void Mission<T>(bool isBot) where T : MissionManager
     {
-        var cam = Obj(null, "Main Camera");
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0f, 0f, -10f);
-        cam.AddComponent<Camera>();
-        cam.AddComponent<CameraPanIngame>();
-
-        var scene = Obj(null, "SceneConfig");
-        var config = scene.AddComponent<SceneConfig>();
-        config.transLeftBase = Obj(scene, "transLeftBase", -8f, -1.5f).transform;
-        config.transRightBase = Obj(scene, "transRightBase", 8f, -1.5f).transform;
-        config.unitSpawnTransLeft = Obj(scene, "unitSpawnTransLeft", -7f, -2.2f).transform;
-        config.unitSpawnTransRight = Obj(scene, "unitSpawnTransRight", 7f, -2.2f).transform;
-        config.transSpawnShipLeft = Obj(scene, "transSpawnShipLeft", -16f, 0f).transform;
-        config.transSpawnShipRight = Obj(scene, "transSpawnShipRight", 16f, 0f).transform;
-        config.transMoveEndShipLeft = Obj(scene, "transMoveEndShipLeft", -10f, 0f).transform;
-        config.transMoveEndShipRight = Obj(scene, "transMoveEndShipRight", 10f, 0f).transform;
-        config.goFenceZoneDeploy = Zone(scene, "goFenceZoneDeploy", BattlePrefabs.LayerFenceZone, -7.5f, 0f, -3f, -1.4f);
-        config.goSpellZoneDeploy = Zone(scene, "goSpellZoneDeploy", BattlePrefabs.LayerSpellZone, -8f, 8f, -3f, -1.4f);
+        var config = BattlePrefabs.Battlefield();
+        var scene = config.gameObject;
 
         var map = Obj(null, "MapInGameConfig").AddComponent<MapInGameConfig>();
         var blocker = Obj(map.gameObject, "EnemyBlock", 8f, -1.5f).AddComponent<SpriteOutline>();
@@ -179,13 +163,6 @@ public static class PvpPrefabs
         goMatchOver.SetActive(false);
         mission.Set("goMatchOver", goMatchOver);
         if (!isBot) mission.Set("minYSpawn", -2.6f).Set("maxYSpawn", -1.8f);
-    }
-
-    private static GameObject Zone(GameObject parent, string name, int layer, float xMin, float xMax, float yMin, float yMax)
-    {
-        var go = Obj(parent, name, (xMin + xMax) / 2f, (yMin + yMax) / 2f, layer);
-        go.AddComponent<BoxCollider2D>().size = new Vector2(xMax - xMin, yMax - yMin);
-        return go;
     }
 
     private static FXExplosive Explosion(GameObject parent, string name, float x, float y)
