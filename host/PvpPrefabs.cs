@@ -126,31 +126,9 @@ public static class PvpPrefabs
     // scene's ID and the sides get theirs from the room; against the bot they have views of their own.
     public static void Mission<T>(bool isBot) where T : MissionManager
     {
-        var config = BattlePrefabs.Battlefield();
-        var scene = config.gameObject;
-
-        var map = Obj(null, "MapInGameConfig").AddComponent<MapInGameConfig>();
-        var blocker = Obj(map.gameObject, "EnemyBlock", 8f, -1.5f).AddComponent<SpriteOutline>();
-        blocker.spriteRenderer = blocker.gameObject.AddComponent<SpriteRenderer>();
-        map.listEnemyBlock = new List<GroupSpriteOutline>
-        {
-            new GroupSpriteOutline { minY = -3f, maxY = 0f, listSpOutline = new List<SpriteOutline> { blocker } }
-        };
-        map.listFXBlocker = Enumerable.Range(0, 2).Select(i => Explosion(map.gameObject, "FXBlocker" + i, 8f, -1f + i)).ToList();
-        map.listFXShip = Enumerable.Range(0, 2).Select(i => Explosion(map.gameObject, "FXShip" + i, -10f, -1f + i)).ToList();
-
-        Obj(null, "PartMixerManager").AddComponent<PartMixerManager>();
-        Obj(null, "BulletUnit").AddComponent<SpawnPool>().poolName = "BulletUnit";
-        Obj(null, "BulletCommander").AddComponent<SpawnPool>().poolName = "BulletCommander";
-
-        var ui = Prefabs.Child(null, "IngameUI");
-        var uiControl = ui.AddComponent<IngameUIControl>();
-        uiControl.rectTopUiIngame = Prefabs.Child(ui, "rectTopUiIngame").GetComponent<RectTransform>();
-        uiControl.rectTopUiIngame.anchoredPosition = new Vector2(0f, 250f);
+        var uiControl = BattlePrefabs.Battlefield();
+        var ui = uiControl.gameObject;
         var top = uiControl.rectTopUiIngame.gameObject;
-        uiControl.btnPause = Ui<Button>(top, "btnPause").gameObject;
-        uiControl.prefabHpControl = Resources.Load<GameObject>("Ingame/HpControl").GetComponent<HpControl>();
-        uiControl.containerHealthBar = Prefabs.Child(ui, "containerHealthBar").transform;
 
         var manager = Obj(null, typeof(T).Name);
         if (!isBot) manager.AddComponent<PhotonView>().viewID = 1;
@@ -163,13 +141,6 @@ public static class PvpPrefabs
         goMatchOver.SetActive(false);
         mission.Set("goMatchOver", goMatchOver);
         if (!isBot) mission.Set("minYSpawn", -2.6f).Set("maxYSpawn", -1.8f);
-    }
-
-    private static FXExplosive Explosion(GameObject parent, string name, float x, float y)
-    {
-        var fx = Obj(parent, name, x, y).AddComponent<FXExplosive>();
-        fx.gameObject.SetActive(false);
-        return fx;
     }
 
     // One side's logic: its base HP bar with the shield markers at the HP thresholds, its won shields, names and the
