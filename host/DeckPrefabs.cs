@@ -56,6 +56,8 @@ public static class DeckPrefabs
         left.arrayInfoUnit = Enumerable.Range(0, 8).Select(i => Prefabs.Child<InfomationUnit>(left.rectContainer.gameObject, "InfomationUnit" + i).gameObject).ToArray();
         dialog.detailCardLeftSide = left;
         dialog.detailCardRightSide = Prefabs.Child<DetailCardRightSide>(dialog.gameObject, "DetailCardRightSide");
+        dialog.btnUpgrade = Prefabs.Child<Button>(dialog.gameObject, "btnUpgrade");
+        dialog.btnUpgrade.onClick.AddListener(dialog.OnUpgrade);
         return dialog.gameObject;
     }
 

@@ -106,6 +106,14 @@ public static class GameHost
         Wait(FrameStep);
     }
 
+    // Types the text into the input field, as a player would.
+    public static void Type(string typeName, string text)
+    {
+        var field = Find(typeName) as InputField ?? throw new InvalidOperationException("No live input field " + typeName + " on screen");
+        field.text = text;
+        Wait(FrameStep);
+    }
+
     // The Android back key.
     public static void Back()
     {
@@ -129,6 +137,11 @@ public static class GameHost
                 if (words.Length != 4) throw new ArgumentException("usage: drag Component x y");
                 Drag(words[1], float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
                 break;
+            case "type":
+                if (words.Length < 2) throw new ArgumentException("usage: type InputField text...");
+                var rest = line.TrimStart().Substring(words[0].Length).TrimStart();
+                Type(words[1], rest.Length > words[1].Length ? rest.Substring(words[1].Length + 1) : "");
+                break;
             case "back":
                 Back();
                 break;
@@ -139,7 +152,7 @@ public static class GameHost
                 Application.Quit();
                 break;
             default:
-                throw new ArgumentException("unknown command '" + words[0] + "' (tap, drag, back, wait, quit)");
+                throw new ArgumentException("unknown command '" + words[0] + "' (tap, drag, type, back, wait, quit)");
         }
         return !Application.isQuitting;
     }
@@ -157,14 +170,14 @@ public static class GameHost
         {
             switch (c)
             {
-                case Text t when !string.IsNullOrEmpty(t.text):
+                case Text t when !string.IsNullOrEmpty(t.text) && t.transform.localScale != Vector3.zero:
                     sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
                     break;
                 case InputField f:
                     sb.AppendLine("  [input " + f.name + "] " + f.text);
                     break;
                 case Button b:
-                    sb.AppendLine("  [button " + b.name + "]");
+                    sb.AppendLine("  [button " + b.name + "]" + (b.interactable ? "" : " (off)"));
                     break;
             }
         }

@@ -1,6 +1,6 @@
 // The host's stand-in for the tutorial's objects: the tutorial manager with each step's action wired
 // to its Step method, and its overlays (talk dialog, tap hint, drag hand, tap block, balloon) whose
-// buttons move the tutorial on; and the menu scene's camera.
+// buttons move the tutorial on; the name dialog that it shows; and the menu scene's camera.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -13,6 +13,18 @@ public static class TutorialPrefabs
     public static void Register()
     {
         Resources.RegisterPrefab("Tutorial/TutorialManager", TutorialManager);
+        Resources.RegisterPrefab("Dialog/EnterNameDialog", EnterNameDialog);
+    }
+
+    // The name's warning label is hidden (scale 0) until a name out of the limits pops it up.
+    private static GameObject EnterNameDialog()
+    {
+        var dialog = Prefabs.Child<EnterNameDialog>(null, "EnterNameDialog");
+        var label = Prefabs.Child<Text>(dialog.gameObject, "lblRequire");
+        label.text = "The name must have 6 to 32 characters";
+        label.transform.localScale = Vector3.zero;
+        Set(dialog, "lblRequire", label.transform);
+        return dialog.gameObject;
     }
 
     // The menu scene's camera: the map's nodes are seen through it.

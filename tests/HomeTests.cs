@@ -146,7 +146,8 @@ public class HomeTests : GameTest
         Assert.Equal("Vietnamese", LocalizationManager.CurrentLanguage);
         var screen = GameHost.Screen();
         Assert.Contains("txtPlayerUUID: Khách", screen);
-        Assert.Contains("txtUnlockPVPMode: Mở khóa ở cấp 1", screen);
+        // The PvP lock's label, hidden with the lock while PvP is open.
+        Assert.Equal("Mở khóa ở cấp 1", Object.FindObjectOfType<MapController>().transform.Find("golock/txtUnlockPVPMode").GetComponent<UnityEngine.UI.Text>().text);
 
         GameHost.Tap("SettingUI", "OnSendEmail");
         Assert.Contains("txtNotifyDetails: " + ScriptLocalization.Get("KEY_UI_115"), GameHost.Screen());
