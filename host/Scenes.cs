@@ -22,7 +22,8 @@ public static class Scenes
         game.AddComponent<AuthenticationController>();
         game.AddComponent<BootLoaderManager>();
         game.AddComponent<EventGameManager>();
-        game.AddComponent<FirebaseStorageManager>();
+        // The scene leaves the event image empty (None reads as a destroyed sprite), so the download runs.
+        Object.DestroyImmediate(game.AddComponent<FirebaseStorageManager>().dataImage = new Sprite());
         game.AddComponent<FirebaseDB>();
         game.AddComponent<FireBaseFunctionControl>();
         game.AddComponent<QuestController>();

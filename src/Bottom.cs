@@ -93,8 +93,8 @@ public class Bottom : MonoBehaviour
     }
 
     /// <summary>
-    /// The badge shows for any new card, or for any unit with enough cards and enough cash to
-    /// upgrade. Cash is checked here whatever item the unit actually needs.
+    /// The badge shows for any new card, or for any unit with enough cards and enough of its own
+    /// upgrade item to upgrade.
     /// </summary>
     public void CheckStatusOfDeckView()
     {
@@ -102,7 +102,7 @@ public class Bottom : MonoBehaviour
             SingletonMono<DataManager>.instance.PlayerListUnitData.listUnitAvailable.Exists(unit => unit.isNewCard);
         foreach (UnitData unit in SingletonMono<DataManager>.instance.PlayerListUnitData.listUnitAvailable)
             if (unit.currentCardCollect >= unit.numCardNeedToUprade &&
-                SingletonMono<DataManager>.instance.GetItemAmount(ItemType.cash) >= unit.numItemNeedToUpgrade)
+                SingletonMono<DataManager>.instance.GetItemAmount(unit.itemUpgrade) >= unit.numItemNeedToUpgrade)
                 isCollectedNewUnit = true;
         goNotifyDeckView.SetActive(isCollectedNewUnit);
     }
@@ -128,10 +128,11 @@ public class Bottom : MonoBehaviour
             ConfigItemRecord itemUpgrade = ConfigManager.configItem.GetRecord(weaponLevelData2.item_upgrade);
 
             bool isCanUpgrade = false;
-            // An upgrade counts only when the player's level meets the requirement. Item types
-            // other than gold and cash pass with no amount check.
+            // An upgrade counts only when the weapon has a next level and the player's level meets
+            // the requirement. Item types other than gold and cash pass with no amount check.
             if (weaponLevelData2.user_level_upgrade <=
-                SingletonMono<DataManager>.instance.PlayerData.playerInfoData.playerCurrentLevel)
+                SingletonMono<DataManager>.instance.PlayerData.playerInfoData.playerCurrentLevel &&
+                ConfigManager.configWeaponLevel.GetConfig(weaponData.id, weaponLevelData.level + 1) != null)
             {
                 isCanUpgrade = true;
                 switch (itemUpgrade.item_type)

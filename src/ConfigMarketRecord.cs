@@ -1,6 +1,7 @@
 /// <summary>
 /// A card offer of the market, shown from player level user_level: numCard cards of unit_id, paid
-/// with the store product payDollarID or, when that is empty, payObjectNum of payObjectID.
+/// with the store product payDollarID (price in dollars) or, when that is empty, payObjectNum of
+/// payObjectID.
 /// </summary>
 public class ConfigMarketRecord : ConfigRecord
 {
@@ -11,4 +12,5 @@ public class ConfigMarketRecord : ConfigRecord
     public ObjectType payObjectType;
     public int payObjectID;
     public int payObjectNum;
+    public float price;
 }

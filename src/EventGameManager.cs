@@ -3,9 +3,10 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// The event the game knows of; it is running while the game clock is inside its window. With no
-/// event known, none is running. The event is read from its data file once the player's data is
-/// loaded; a player whose progress is of another event starts this one afresh.
+/// The event the game knows of; it is active until the game clock passes its end, counting down
+/// to its start before that. With no event known, none is active. The event is read from its data
+/// file once the player's data is loaded; a player whose progress is of another event starts this
+/// one afresh.
 /// </summary>
 public class EventGameManager : SingletonMono<EventGameManager>
 {
@@ -19,7 +20,7 @@ public class EventGameManager : SingletonMono<EventGameManager>
             if (string.IsNullOrEmpty(eventGameInfo.event_id) || !DateTime.TryParse(eventGameInfo.event_time_start, out start) || !DateTime.TryParse(eventGameInfo.event_time_end, out end))
                 return false;
             DateTime now = SingletonMono<GameTimestampManager>.instance.GetCurrentTime();
-            return now >= start && now <= end;
+            return now <= end;
         }
     }
 

@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 
 /// <summary>
-/// Store purchases: opens the store with the products of the purchase config (id and price), and
-/// buys a consumable, telling the caller whether it was paid.
+/// Store purchases: opens the store with the products of the purchase and market configs (id and
+/// price), and buys a consumable, telling the caller whether it was paid.
 /// </summary>
 public class Purchaser : SingletonMono<Purchaser>, IStoreListener
 {
@@ -23,6 +23,13 @@ public class Purchaser : SingletonMono<Purchaser>, IStoreListener
             if (!string.IsNullOrEmpty(record.pay_dolla_id) && !prices.ContainsKey(record.pay_dolla_id))
             {
                 prices.Add(record.pay_dolla_id, record.price);
+            }
+        }
+        foreach (ConfigMarketRecord record in ConfigManager.configMarket.records)
+        {
+            if (!string.IsNullOrEmpty(record.payDollarID) && !prices.ContainsKey(record.payDollarID))
+            {
+                prices.Add(record.payDollarID, record.price);
             }
         }
         UnityPurchasing.Initialize(this, prices);

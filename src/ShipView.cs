@@ -332,12 +332,36 @@ public class ShipView : BaseView
     }
 
     /// <summary>
-    /// Sets the upgrade button state. Checks run in this order: user level, lock, currency, then
-    /// max level. Any failure disables the button.
+    /// Sets the upgrade button state. The cost and its icon are set first; checks run in this
+    /// order: currency, user level, lock, then max level. Any failure disables the button.
     /// </summary>
     public void CheckUpgradeBtn()
     {
         bool isCanUpgrade = true;
+
+        txtUpgradeCost.text = configWeaponLevel.num_item_upgrade.ToString();
+        ConfigItemRecord configItem = ConfigManager.configItem.GetRecord(configWeaponLevel.item_upgrade);
+
+        // Item types other than gold and cash leave the icon unchanged and pass the
+        // affordability check.
+        switch (configItem.item_type)
+        {
+            case ItemType.gold:
+                imgUpgradeItem.sprite = goldIconSprite;
+                if (SingletonMono<DataManager>.instance.PlayerData.playerInventoryData.Gold < configWeaponLevel.num_item_upgrade)
+                {
+                    isCanUpgrade = false;
+                }
+                break;
+            case ItemType.cash:
+                imgUpgradeItem.sprite = cashIconSprite;
+                if (SingletonMono<DataManager>.instance.PlayerData.playerInventoryData.Cash < configWeaponLevel.num_item_upgrade)
+                {
+                    isCanUpgrade = false;
+
+                }
+                break;
+        }
 
         if (userLevel < configWeaponLevel.user_level_upgrade)
         {
@@ -352,32 +376,6 @@ public class ShipView : BaseView
             if (weaponDetail.imgLock.gameObject.activeSelf)
             {
                 isCanUpgrade = false;
-            }
-            else
-            {
-                txtUpgradeCost.text = configWeaponLevel.num_item_upgrade.ToString();
-                ConfigItemRecord configItem = ConfigManager.configItem.GetRecord(configWeaponLevel.item_upgrade);
-
-                // Item types other than gold and cash leave the icon unchanged and pass the
-                // affordability check.
-                switch (configItem.item_type)
-                {
-                    case ItemType.gold:
-                        imgUpgradeItem.sprite = goldIconSprite;
-                        if (SingletonMono<DataManager>.instance.PlayerData.playerInventoryData.Gold < configWeaponLevel.num_item_upgrade)
-                        {
-                            isCanUpgrade = false;
-                        }
-                        break;
-                    case ItemType.cash:
-                        imgUpgradeItem.sprite = cashIconSprite;
-                        if (SingletonMono<DataManager>.instance.PlayerData.playerInventoryData.Cash < configWeaponLevel.num_item_upgrade)
-                        {
-                            isCanUpgrade = false;
-
-                        }
-                        break;
-                }
             }
         }
 
@@ -427,8 +425,8 @@ public class ShipView : BaseView
     }
 
     /// <summary>
-    /// Recomputes the upgrade badge on every owned row. Weapons still flagged new never show the
-    /// badge, and unowned rows are skipped.
+    /// Recomputes the upgrade badge on every owned row. Weapons still flagged new or at their top
+    /// level never show the badge, and unowned rows are skipped.
     /// </summary>
     public void CheckNotifyUpgrade()
     {
@@ -447,7 +445,7 @@ public class ShipView : BaseView
             ConfigItemRecord configItem = ConfigManager.configItem.GetRecord(configCurrentWeaponLevel.item_upgrade);
             bool isCanUpgrade = false;
 
-            if (configCurrentWeaponLevel.user_level_upgrade <= userLevel)
+            if (configCurrentWeaponLevel.user_level_upgrade <= userLevel && ConfigManager.configWeaponLevel.GetConfig(configWeapon.id, weaponLevelData.level + 1) != null)
             {
                 if (!weaponLevelData.isNew)
                 {
@@ -491,7 +489,7 @@ public class ShipView : BaseView
         ConfigItemRecord configItem = ConfigManager.configItem.GetRecord(configCurrentWeaponLevel.item_upgrade);
         bool isCanUpgrade = false;
 
-        if (configCurrentWeaponLevel.user_level_upgrade <= userLevel)
+        if (configCurrentWeaponLevel.user_level_upgrade <= userLevel && ConfigManager.configWeaponLevel.GetConfig(configWeapon.id, weaponLevelData.level + 1) != null)
         {
             if (!weaponLevelData.isNew)
             {

@@ -226,4 +226,22 @@ public class DeckTests : GameTest
         Assert.Contains("<color=green>+50</color>", GameHost.Screen());
         Assert.Equal(0, Debug.exceptionCount);
     }
+
+    [Fact]
+    public void TheDeckBadgeShowsAnUpgradeOnceThereIsEnoughOfTheUnitsOwnItem()
+    {
+        // The rifleman's cards are ready; he upgrades with gold, so cash does not light the badge.
+        OpenDeck(() =>
+        {
+            Data.AddUnitCard(1, 2);
+            Data.ChangeItemAmount(ItemType.cash, 100);
+        });
+        var badge = GameHost.Find<Bottom>().goNotifyDeckView;
+        GameHost.Tap("Top", "OnBackHome");
+        Assert.False(badge.activeSelf);
+        Data.ChangeItemAmount(ItemType.gold, 20);
+        GameHost.Tap("Top", "OnBackHome");
+        Assert.True(badge.activeSelf);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
 }

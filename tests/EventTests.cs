@@ -211,6 +211,18 @@ public class EventTests : GameTest
         Assert.True(EventButton.interactable);
         Assert.StartsWith("txtUnlockEvent: Ends in: / ", Line("txtUnlockEvent"));
     }
+
+    [Fact]
+    public void AnEventNotYetStartedCountsDownToItsStartOnTheMap()
+    {
+        Boot();
+        Info.event_time_start = DateTime.Now.AddHours(3).ToString("yyyy-MM-dd HH:mm:ss");
+        SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.HomeView);
+        GameHost.Wait(0.5f);
+        Assert.False(EventButton.interactable);
+        Assert.Matches(@"^txtUnlockEvent: Starts in: / 02:5\d:\d\d$", Line("txtUnlockEvent"));
+        Assert.Equal(0, Debug.exceptionCount);
+    }
     #endregion
 
     #region Rules

@@ -92,6 +92,22 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void ClaimingTheLaterStagesCreditsEveryRewardTheyShow()
+    {
+        Boot();
+        Win((1, 3), (2, 3), (3, 3), (4, 3), (5, 3), (6, 3), (7, 3), (8, 3), (9, 3));
+        GameHost.Tap("HomeView", "OnChooseStageDialog");
+        Stage(2).OnClaimReward();
+        Stage(3).OnClaimReward();
+        GameHost.Wait(1f);
+        Assert.Equal(1000, Data.GetItemAmount(ItemType.gold));
+        Assert.Equal(70, Data.GetItemAmount(ItemType.cash));
+        Assert.Equal(1, Data.GetItemAmount(ItemType.goldKey));
+        Assert.Equal(1, Data.GetItemAmount(ItemType.platinumKey));
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
     public void TheBottomBarSwitchesViewsAndTheTopBarsHomeButtonReturnsHome()
     {
         Boot();
@@ -222,18 +238,11 @@ public class HomeTests : GameTest
         player.playerDateTimeData.listChestTimeData.Clear();
         Assert.Equal(new[] { false, false, false, false, false }, badges());
 
-        // Deck: a new card, or enough cards and cash to upgrade.
+        // Deck: a new card (an upgrade ready: DeckTests).
         var unit = Data.PlayerListUnitData.listUnitAvailable[0];
         unit.isNewCard = true;
         Assert.True(badges()[0]);
         unit.isNewCard = false;
-        unit.currentCardCollect = unit.numCardNeedToUprade;
-        Data.ChangeItemAmount(ItemType.cash, unit.numItemNeedToUpgrade - 1);
-        Assert.False(badges()[0]);
-        Data.ChangeItemAmount(ItemType.cash, 1);
-        Assert.True(badges()[0]);
-        unit.currentCardCollect = 0;
-        Data.ChangeItemAmount(ItemType.cash, -Data.GetItemAmount(ItemType.cash));
 
         // Ship: a new weapon.
         player.playerWeaponData.listAvailableWeapon[0].isNew = true;

@@ -202,6 +202,17 @@ public class PvpTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void AnIdlePlayerLosesTheBotMatch()
+    {
+        // The bot deploys for as long as its points come: the base falls, and the points the loss took at the start stay taken.
+        PlayBotMatch(150);
+        WaitUntil(() => Showing("LoseOnlineDialog"), 150f);
+        Assert.True(PlayerLogic.CurrentBaseHP <= 0);
+        Assert.Equal(135, RankPointInTree());
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
     public void TheSearchCanBeCancelledUntilTheMatchIsBeingMade()
     {
         Boot();

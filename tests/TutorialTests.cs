@@ -39,12 +39,12 @@ public class TutorialTests : GameTest
         return "InGameUnitButton#" + Array.FindIndex(cards, c => c.configUnit.id == unitId);
     }
 
-    // The player's riflemen take the enemy base down; then back to the menu.
+    // The player's riflemen and shield guards, sent in turn, take the enemy base down; then back to the menu.
     private static void WinMission()
     {
         for (int i = 0; i < 300 && Dialogs.NumberDialogShow == 0; i++)
         {
-            GameHost.Tap(Card(1), "DeployUnitAttack");
+            GameHost.Tap(Card(1 + i % 2), "DeployUnitAttack");
             GameHost.Wait(1f);
         }
         Assert.Contains("dialogs: WinDialog", GameHost.Screen());
