@@ -85,6 +85,7 @@ public class AttachedUnitControl : MonoBehaviour
 				zoneType = record.zone_type,
 				listAttackZoneType = record.GetListTargetType(),
 				isPlayer = false,
+				posBase = unitHost.dataCreateUnit.posBase,
 				posTargetBase = unitHost.posBase,
 				listComradeUnit = unitHost.listUnitComrade,
 				listTargetUnit = SingletonMono<PlayerControl>.instance.GetListUnit,
@@ -95,6 +96,8 @@ public class AttachedUnitControl : MonoBehaviour
 				rangeDetectY = UnityEngine.Random.Range(record.minDetectRangeY, record.maxDetectRangeY),
 				minTimeMove = record.minTimeMove,
 				maxTimeMove = record.maxTimeMove,
+				minTimeWait = record.minTimeWait,
+				maxTimeWait = record.maxTimeWait,
 				unitType = record.enemy_type,
 				classType = record.class_type,
 				attackType = record.attack_type,
@@ -106,7 +109,8 @@ public class AttachedUnitControl : MonoBehaviour
 				nameAttackClipSFX = record.nameAttackClipSFX,
 				nameDieClipSFX = record.nameDieClipSFX,
 				isEnemy = true,
-				level = unitHost.dataCreateUnit.level + levelUnitPlus
+				level = unitHost.dataCreateUnit.level + levelUnitPlus,
+				isMonster = unitHost.dataCreateUnit.isMonster
 			};
 			if ((bool)render)
 			{

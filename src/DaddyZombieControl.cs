@@ -174,7 +174,7 @@ public class DaddyZombieControl : UnitControl
     public override void UpdateSystem()
     {
         base.UpdateSystem();
-        if (isDie)
+        if (isDie || CurrentState == lightState)
         {
             return;
         }

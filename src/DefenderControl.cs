@@ -194,7 +194,7 @@ public class DefenderControl : UnitControl
         }
 
         base.UpdateSystem();
-        if (isDie) return;
+        if (isDie || CurrentState == lightState) return;
 
         DetectUnit();
 

@@ -225,7 +225,7 @@ public class EnemyBabyZombieControl : UnitControl
     public override void UpdateSystem()
     {
         base.UpdateSystem();
-        if (isDie)
+        if (isDie || CurrentState == lightState)
         {
             return;
         }

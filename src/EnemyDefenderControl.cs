@@ -219,7 +219,7 @@ public class EnemyDefenderControl : UnitControl
     public override void UpdateSystem()
     {
         base.UpdateSystem();
-        if (isDie) return;
+        if (isDie || CurrentState == lightState) return;
         // Detection runs before the attack check so CheckAttack sees the target chosen this frame.
         DetectUnit();
         CheckAttack();

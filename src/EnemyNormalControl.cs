@@ -142,10 +142,10 @@ public class EnemyNormalControl : UnitControl {
 
     public override void UpdateSystem() {
         base.UpdateSystem();
-        // During a move pause neither detection nor attack runs, so the unit does not react until
-        // it starts walking again.
+        // During a move pause or a stun neither detection nor attack runs, so the unit does not
+        // react until it starts walking again.
         if (isDie ||
-            isWaitingToMove) {
+            isWaitingToMove || CurrentState == lightState) {
             return;
         }
 

@@ -161,7 +161,7 @@ public class MommyZombieControl : UnitControl {
 
     public override void UpdateSystem() {
         base.UpdateSystem();
-        if (isDie) {
+        if (isDie || CurrentState == lightState) {
             return;
         }
 

@@ -279,8 +279,8 @@ public class UnitBikerControl : UnitControl
 
 	private void CheckAttack()
 	{
-		// Attack timer is frozen while the attack animation plays.
-		if (isAttacking)
+		// Attack timer is frozen while the attack animation plays or the biker is stunned.
+		if (isAttacking || CurrentState == lightState)
 		{
 			return;
 		}

@@ -33,9 +33,9 @@ public class UnitJumperAttackState : FSMState
 	{
 		timeAttack -= Time.deltaTime;
 
-        // Ends the attack on timeout, when no target remains, or once the jumper is within 1 unit
-        // of the target or past it in its facing direction.
-        if (timeAttack <= 0 || (parent.currentUnitAttack && (parent.trans.position.x - parent.currentUnitAttack.trans.position.x + 1f) * parent.checkPosXLeftRight > 0) || !parent.currentUnitAttack)
+        // Ends the attack on timeout, when no target remains outside a base attack, or once the
+        // jumper is within 1 unit of the target or past it in its facing direction.
+        if (timeAttack <= 0 || (parent.currentUnitAttack && (parent.trans.position.x - parent.currentUnitAttack.trans.position.x + 1f) * parent.checkPosXLeftRight > 0) || !parent.currentUnitAttack && !parent.isAttackingBase)
         {
 			parent.isStart = false;
 			parent.dataBinding.EndAttack = true;

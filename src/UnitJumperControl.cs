@@ -297,7 +297,7 @@ public class UnitJumperControl : UnitControl
 
         base.UpdateSystem();
 
-        if (isDie)
+        if (isDie || CurrentState == lightState)
         {
             return;
         }           

@@ -184,7 +184,7 @@ public class UnitNormalControl : UnitControl
 
         base.UpdateSystem();
 
-        if (isDie)
+        if (isDie || CurrentState == lightState)
             return;
 
         DetectUnit();

@@ -157,7 +157,7 @@ public class UnitSteelDollControl : UnitControl
             return;
         }
         base.UpdateSystem();
-        if (isDie)
+        if (isDie || CurrentState == lightState)
         {
             return;
         }

@@ -17,6 +17,7 @@ public class WeaponShootParticleSystem : WeaponObject
 
     [SerializeField]
     public GameObject damageEffectPrefab;
+    float timeMakeDamage;
 
     public override void Setup(DataCreateWeapon _dataCreateWeapon, Transform _transSpawnBullet)
     {
@@ -62,10 +63,13 @@ public class WeaponShootParticleSystem : WeaponObject
         
         main.startLifetime = timeFollowTarget;
 
-        // Restarting the coroutine means only the last shot within 0.1 seconds deals damage, so
-        // rapid fire does not stack hits.
-        StopCoroutine("MakeDamage");
-        StartCoroutine("MakeDamage");
+        // A shot while damage is pending leaves that 0.1 second wait running, so rapid fire deals
+        // one hit each 0.1 seconds rather than stacking them.
+        if (Time.time >= timeMakeDamage)
+        {
+            timeMakeDamage = Time.time + 0.1f;
+            StartCoroutine("MakeDamage");
+        }
         currentBullet--;
         if (currentBullet <= 0)
         {

@@ -7,7 +7,7 @@ public enum ZoneType
     Ground = 1,
     Sky = 2,
     Defense = 3,
-    Flying = 4,
+    Flying = Sky,
     Offense = 5,
     Defend = 6
 }

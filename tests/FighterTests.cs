@@ -98,14 +98,20 @@ public class FighterTests : GameTest
         Battle(1, 5);
         var jumper = Deploy<UnitJumperControl>(5);
         Assert.Equal(ZoneType.Flying, jumper.ZoneActiveType);
+        // A ranger's shots reach it in the sky, a tanker's blows don't.
+        var ranger = Enemy(3, jumper.trans.position.x + 4f, jumper.trans.position.y);
+        WaitUntil(() => jumper.currentHp < jumper.HP, 10f);
+        ranger.OnHit(ranger.currentHp);
+        WaitUntil(() => jumper.listEffectOverTime.Count == 0, 5f);
+        int flying = jumper.currentHp;
         var first = Enemy(1, jumper.trans.position.x + 4f, jumper.trans.position.y);
         var second = Enemy(1, jumper.trans.position.x + 4.4f, jumper.trans.position.y);
         int hp = first.currentHp;
         WaitUntil(() => first.currentHp < hp && second.currentHp < hp, 10f);
         Assert.Equal(0, (hp - first.currentHp) % jumper.Damage);
-        Assert.Equal(jumper.HP, jumper.currentHp);
+        Assert.Equal(flying, jumper.currentHp);
 
-        jumper.OnHit(jumper.HP / 2);
+        jumper.OnHit(jumper.currentHp - jumper.HP / 2);
         Assert.Equal(ZoneType.Ground, jumper.ZoneActiveType);
         WaitUntil(() => jumper.transSkeleton.localPosition.y == 0f, 3f);
         var third = Enemy(1, jumper.trans.position.x + 1f, jumper.trans.position.y);
@@ -240,6 +246,9 @@ public class FighterTests : GameTest
         Assert.Equal(hp - thunder.Damage, enemies[1].currentHp);
         Assert.Equal(hp, enemies[2].currentHp);
         Assert.Equal(new HashSet<UnitControl> { enemies[0], enemies[1] }, stunned);
+        // The stun holds them for its 0.2 s.
+        GameHost.Wait(0.1f);
+        Assert.All(stunned, e => Assert.Same(((EnemyNormalControl)e).lightState, e.CurrentState));
         Assert.Equal(0, Debug.exceptionCount);
     }
 
@@ -328,6 +337,8 @@ public class FighterTests : GameTest
     {
         Battle(1, 1);
         var rifleman = Deploy<UnitNormalControl>(1);
+        // Far out on the enemy's side, where the baby must see and be seen as she does.
+        rifleman.trans.position = new Vector3(1.5f, rifleman.trans.position.y, 0f);
         var mommy = (MommyZombieControl)Enemy(5, rifleman.trans.position.x + 4f, rifleman.trans.position.y, 3);
         var upperBody = mommy.skeletonAnim.transform.Find("Upper_body");
         WaitUntil(() => mommy.isBuildingUpEnergy, 10f);
@@ -344,7 +355,7 @@ public class FighterTests : GameTest
         Assert.Equal(pos.x + 1f, baby.trans.position.x, 2);
         Assert.Equal(3, baby.dataCreateUnit.level);
         int hp = rifleman.currentHp;
-        WaitUntil(() => rifleman.currentHp < hp, 10f);
+        WaitUntil(() => rifleman.currentHp < hp && baby.currentHp < baby.HP, 10f);
         Assert.Equal(0, Debug.exceptionCount);
     }
     [Fact]
@@ -378,8 +389,8 @@ public class FighterTests : GameTest
         var flame = weapon.transform.Find("particleShoot").GetComponent<ParticleSystem>();
         WaitUntil(() => flame.emission.enabled, 5f);
         Assert.True(flame.isPlaying);
-        // The stream's burn is dealt 0.1 s after its last shot, when it stops or reloads.
-        WaitUntil(() => enemy.listEffectOverTime.Count > 0, 6f);
+        // The stream sets its target burning 0.1 s after it starts.
+        WaitUntil(() => enemy.listEffectOverTime.Count > 0, 0.2f);
         Assert.Single(enemy.listEffectOverTime);
         WaitUntil(() => enemy.currentHp < hp, 1f);
         Assert.Equal(0, (hp - enemy.currentHp) % weapon.dataCreateWeapon.damage);
@@ -486,7 +497,7 @@ public class FighterTests : GameTest
         foreach (var unit in units) unit.trans.position = new Vector3(5.5f, unit.trans.position.y, 0f);
         var hitters = new HashSet<UnitControl>();
         int hp = EnemyLogic.CurrentBaseHP;
-        EnemyLogic.baseOnDamageEvent += () => hitters.UnionWith(units.Where(u => u.isAttackingBase));
+        EnemyLogic.baseOnDamageEvent += () => hitters.UnionWith(units.Where(u => u.isAttackingBase && u.isAttacking));
         WaitUntil(() => hitters.Count == units.Count, 15f);
         Assert.True(EnemyLogic.CurrentBaseHP < hp);
         // The biker's blow on the base is its last.
