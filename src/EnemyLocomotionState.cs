@@ -42,19 +42,7 @@ public abstract class EnemyLocomotionState<T> : FSMState where T : UnitControl
 
     public override void OnEnter(object userData)
     {
-        isIdle = (bool)userData;
-        if (isIdle)
-        {
-            parent.isStart = false;
-            Velocity = 0;
-        }
-        else
-        {
-            parent.isStart = true;
-            Velocity = 1;
-            timeMove = TimeMove();
-            IsWaitingToMove = false;
-        }
+        OnLocomotion((bool)userData);
     }
 
     public void OnLocomotion(bool _isIdle)

@@ -28,17 +28,7 @@ public abstract class UnitLocomotionState<T> : FSMState where T : UnitControl
 	public override void OnEnter(object userData)
 	{
 		// userData must be a boxed bool; true means standing still.
-		isIdle = (bool)userData;
-		if (isIdle)
-		{
-			parent.isStart = false;
-			Velocity = 0f;
-		}
-		else
-		{
-			parent.isStart = true;
-			Velocity = 1f;
-		}
+		OnLocomotion((bool)userData);
 	}
 
 	public void OnLocomotion(bool _isIdle)
