@@ -1,36 +1,15 @@
 using System;
-using System.IO;
 using System.Linq;
 using BestHTTP;
-using Firebase.Auth;
 using Firebase.Database;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
 // The online save: started with the GAME_ONLINE setting, the cloud functions at the in-process stand-in.
-public class FirebaseTests : GameTest, IDisposable
+public class FirebaseTests : OnlineGameTest
 {
     private static DataManager Data => SingletonMono<DataManager>.instance;
-
-    private static string UserPath => URLConfig.USERS + "/" + FirebaseAuth.DefaultInstance.CurrentUser.UserId + "/";
-
-    public FirebaseTests()
-    {
-        Environment.SetEnvironmentVariable("GAME_ONLINE", "1");
-        Environment.SetEnvironmentVariable("GAME_FUNCTIONS_URL", CloudFunctions.FunctionServer.Address);
-    }
-
-    void IDisposable.Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_ONLINE", null);
-        Environment.SetEnvironmentVariable("GAME_FUNCTIONS_URL", null);
-        Dispose();
-    }
-
-    // The player's node as the database file holds it.
-    private JToken Player() =>
-        JObject.Parse(File.ReadAllText(Path.Combine(saveFolder, "database.json")))[URLConfig.USERS][FirebaseAuth.DefaultInstance.CurrentUser.UserId];
 
     private static void SetInTree(string path, string json) =>
         FirebaseDatabase.DefaultInstance.GetReference(UserPath + path).SetRawJsonValueAsync(json);

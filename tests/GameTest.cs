@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Firebase.Auth;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -41,4 +43,27 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
         if (Directory.Exists(saveFolder)) Directory.Delete(saveFolder, true);
     }
+}
+
+// The online save: started with the GAME_ONLINE setting, the cloud functions at the in-process stand-in.
+public abstract class OnlineGameTest : GameTest, IDisposable
+{
+    protected static string UserPath => URLConfig.USERS + "/" + FirebaseAuth.DefaultInstance.CurrentUser.UserId + "/";
+
+    protected OnlineGameTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_ONLINE", "1");
+        Environment.SetEnvironmentVariable("GAME_FUNCTIONS_URL", CloudFunctions.FunctionServer.Address);
+    }
+
+    void IDisposable.Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_ONLINE", null);
+        Environment.SetEnvironmentVariable("GAME_FUNCTIONS_URL", null);
+        Dispose();
+    }
+
+    // The player's node as the database file holds it.
+    protected JToken Player() =>
+        JObject.Parse(File.ReadAllText(Path.Combine(saveFolder, "database.json")))[URLConfig.USERS][FirebaseAuth.DefaultInstance.CurrentUser.UserId];
 }

@@ -1,9 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
-using Firebase.Auth;
 using Firebase.Database;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -11,30 +8,15 @@ using Xunit;
 
 // Ranked PvP, with the online save (the rank points are the server's): the PvP view, the search for an opponent who
 // never comes, and the match against the bot that stands in for him.
-public class PvpTests : GameTest, IDisposable
+public class PvpTests : OnlineGameTest
 {
     private static DataManager Data => SingletonMono<DataManager>.instance;
     private static PlayerMultiPlayData Multi => Data.PlayerData.playerMultiPlayerData;
     private static LogicPlayer PlayerLogic => UnityEngine.Object.FindObjectsOfType<LogicPlayer>().First(l => l.isPlayer);
     private static LogicPlayer EnemyLogic => UnityEngine.Object.FindObjectsOfType<LogicPlayer>().First(l => !l.isPlayer);
-    private static string UserPath => URLConfig.USERS + "/" + FirebaseAuth.DefaultInstance.CurrentUser.UserId + "/";
-
-    public PvpTests()
-    {
-        Environment.SetEnvironmentVariable("GAME_ONLINE", "1");
-        Environment.SetEnvironmentVariable("GAME_FUNCTIONS_URL", CloudFunctions.FunctionServer.Address);
-    }
-
-    void IDisposable.Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_ONLINE", null);
-        Environment.SetEnvironmentVariable("GAME_FUNCTIONS_URL", null);
-        Dispose();
-    }
 
     // The rank points as the database file holds them.
-    private int RankPointInTree() =>
-        (int)JObject.Parse(File.ReadAllText(Path.Combine(saveFolder, "database.json")))[URLConfig.USERS][FirebaseAuth.DefaultInstance.CurrentUser.UserId]["playerData"]["playerMultiPlayerData"]["rankPoint"];
+    private int RankPointInTree() => (int)Player()["playerData"]["playerMultiPlayerData"]["rankPoint"];
 
     private static void WaitUntil(Func<bool> done, float seconds)
     {
