@@ -1,7 +1,6 @@
 // The host's stand-in for the deck screen's prefabs: the deck view with its scrolled content, the
 // three sections and their unit cards, and the unit info dialog with its stat rows.
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,7 +28,7 @@ public static class DeckPrefabs
         view.scrollRect = scroll.AddComponent<ScrollRect>();
         view.transContent = Prefabs.Child(Prefabs.Child(scroll, "Viewport"), "Content").transform;
         view.goCover = Prefabs.Child<Image>(go, "goCover").gameObject;
-        Set(view, "spriteFrameArray", Sprites(rarities.SelectMany(r => new[] { "BGFrame" + r, "Frame" + r, "bg_progress_" + r + "_0" }).ToArray()));
+        view.Set("spriteFrameArray", Sprites(rarities.SelectMany(r => new[] { "BGFrame" + r, "Frame" + r, "bg_progress_" + r + "_0" }).ToArray()));
         return go;
     }
 
@@ -46,11 +45,11 @@ public static class DeckPrefabs
     private static GameObject InfoUnitDialog()
     {
         var dialog = Prefabs.Child<InfoUnitDialog>(null, "InfoUnitDialog");
-        Set(dialog, "spriteArray", Sprites("icon_Attack", "icon_Defend", "bg_Frame_brown_0", "bg_Frame_silver_0", "bg_Frame_yellow_0",
+        dialog.Set("spriteArray", Sprites("icon_Attack", "icon_Defend", "bg_Frame_brown_0", "bg_Frame_silver_0", "bg_Frame_yellow_0",
             "bg_progress_Brone_0", "bg_progress_Silver_0", "bg_progress_Gold_0", "icon_hitpoint", "icon_attackdamage", "icon_aoedamage",
             "icon_targets", "icon_attackspeed", "icon_speed", "icon_prepair", "icon_range", "icon_radius"));
-        Set(dialog, "lstRareUnit", new[] { "KEY_UNIT_RARE_1", "KEY_UNIT_RARE_2", "KEY_UNIT_RARE_3" });
-        Set(dialog, "lstTypeUnit", new[] { "KEY_UNIT_TYPE_1", "KEY_UNIT_TYPE_2" });
+        dialog.Set("lstRareUnit", new[] { "KEY_UNIT_RARE_1", "KEY_UNIT_RARE_2", "KEY_UNIT_RARE_3" });
+        dialog.Set("lstTypeUnit", new[] { "KEY_UNIT_TYPE_1", "KEY_UNIT_TYPE_2" });
         var left = Prefabs.Child<DetailCardLeftSide>(dialog.gameObject, "DetailCardLeftSide");
         left.rectContainer = (RectTransform)Prefabs.Child(left.gameObject, "rectContainer").transform;
         left.arrayInfoUnit = Enumerable.Range(0, 8).Select(i => Prefabs.Child<InfomationUnit>(left.rectContainer.gameObject, "InfomationUnit" + i).gameObject).ToArray();
@@ -62,8 +61,4 @@ public static class DeckPrefabs
     }
 
     private static Sprite[] Sprites(params string[] names) => names.Select(n => new Sprite { name = n }).ToArray();
-
-    // Sets a serialized private field, as the prefab's inspector would.
-    private static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 }

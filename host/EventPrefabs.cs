@@ -4,7 +4,6 @@
 // dialog with its reward slots.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -18,10 +17,6 @@ public static class EventPrefabs
         Resources.RegisterPrefab("View/EventView", EventView);
         Resources.RegisterPrefab("Dialog/ResultEventOnlineDialog", ResultEventOnlineDialog);
     }
-
-    // A private serialized field, as the prefab sets it.
-    private static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
     private static GameObject Inactive(GameObject go)
     {
@@ -63,7 +58,7 @@ public static class EventPrefabs
         var go = Prefabs.Child(null, "RewardItem");
         go.AddComponent<Button>();
         var node = go.AddComponent<EventRewardDetail>();
-        Set(node, "lsSpriteCard", new List<Sprite> { new Sprite { name = "card_brone" }, new Sprite { name = "card_silver" }, new Sprite { name = "card_gold" } });
+        node.Set("lsSpriteCard", new List<Sprite> { new Sprite { name = "card_brone" }, new Sprite { name = "card_silver" }, new Sprite { name = "card_gold" } });
         node.imgReward = Prefabs.Child<Image>(go, "imgReward");
         node.goTick = Inactive(Prefabs.Child(go, "goTick"));
         node.goRewardDetail = Inactive(Prefabs.Child(go, "goRewardDetail"));

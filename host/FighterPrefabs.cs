@@ -2,12 +2,11 @@
 // with their animator states and behaviours, their bullets, impacts and lingering effects; the commander's
 // flamer and Zeus (and rifle bodies firing the machine-gun and exo-gun bullets, which no weapon row names
 // yet); and the ships crossing the menu map.
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using DG.Tweening;
 using Spine.Unity;
 using UnityEngine;
+using static BattlePrefabs;
 
 public static class FighterPrefabs
 {
@@ -44,37 +43,6 @@ public static class FighterPrefabs
         foreach (var ship in ships.groupShip)
             ship.DOPath(new[] { new Vector3(-ship.position.x, ship.position.y - 1f, 1f), ship.position }, 20f, PathType.CatmullRom, PathMode.Sidescroller2D)
                 .SetEase(Ease.Linear).SetLoops(-1).Pause();
-    }
-
-    private static GameObject Obj(GameObject parent, string name, float x = 0f, float y = 0f, int layer = 0)
-    {
-        var go = new GameObject(name) { layer = layer };
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        go.transform.localPosition = new Vector3(x, y, 0f);
-        return go;
-    }
-
-    private static T Mecanim<T>(params (string field, object value)[] fields) where T : StateMachineBehaviour, new()
-    {
-        var b = new T { name = typeof(T).Name };
-        foreach (var (field, value) in fields) b.Set(field, value);
-        return b;
-    }
-
-    // The serialized state objects of a state machine, as the inspector creates them.
-    private static void NewStates(FSMSystem system)
-    {
-        for (var t = system.GetType(); t != typeof(FSMSystem); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                if (typeof(FSMState).IsAssignableFrom(f.FieldType)) f.SetValue(system, Activator.CreateInstance(f.FieldType));
-    }
-
-    private static EffectParticlePlay Impact(string name)
-    {
-        var effect = Obj(null, name).AddComponent<EffectParticlePlay>();
-        effect.particle = effect.gameObject.AddComponent<ParticleSystem>();
-        effect.timeLife = 0.5f;
-        return effect;
     }
 
     // An effect that stays on the unit it hurts (burning, poison).

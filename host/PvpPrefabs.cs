@@ -7,6 +7,7 @@ using PathologicalGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static BattlePrefabs;
 
 public static class PvpPrefabs
 {
@@ -34,21 +35,6 @@ public static class PvpPrefabs
         var check = Prefabs.Child<CheckNetworkConnection>(game.transform.Find("Canvas").gameObject, "CheckNetworkConnection");
         check.goLostConnect = Prefabs.Child(check.gameObject, "goLostConnect");
         check.goLostConnect.SetActive(false);
-    }
-
-    private static T Ui<T>(GameObject parent, string name, bool active = true) where T : Component
-    {
-        var c = Prefabs.Child<T>(parent, name);
-        c.gameObject.SetActive(active);
-        return c;
-    }
-
-    private static GameObject Obj(GameObject parent, string name, float x = 0f, float y = 0f, int layer = 0)
-    {
-        var go = new GameObject(name) { layer = layer };
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        go.transform.localPosition = new Vector3(x, y, 0f);
-        return go;
     }
 
     // A dialog with its button calling the handler, and the texts the code fills.

@@ -2,7 +2,6 @@
 // the bonus dialog with its reward slots.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,10 +12,6 @@ public static class QuestPrefabs
         Resources.RegisterPrefab("View/QuestView", QuestView);
         Resources.RegisterPrefab("Dialog/BigRewardDialog", BigRewardDialog);
     }
-
-    // A private serialized field, as the prefab sets it.
-    private static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
     private static List<RewardUI> Rewards(GameObject parent, int count) =>
         Enumerable.Range(1, count).Select(i => Prefabs.Child<RewardUI>(parent, "reward" + i)).ToList();
@@ -29,19 +24,19 @@ public static class QuestPrefabs
         var middle = Prefabs.Child(Prefabs.Child(Prefabs.Child(Prefabs.Child(Prefabs.Child(go, "AnimationContainer"), "Content"), "Background"), "Content"), "Middle");
         var mainGo = Prefabs.Child(middle, "mainQuestTab");
         var main = view.mainQuestTab = mainGo.AddComponent<QuestViewMainQuestTab>();
-        Set(main, "questView", view);
+        main.Set("questView", view);
         main.container = Prefabs.Child(mainGo, "Right").transform;
         main.prefabQuestUI = QuestRow();
         main.prefabSumQuestReward = Prefabs.Child<PrefabSumQuestReward>(null, "prefabSumQuestReward").gameObject;
         main.containerSumQuestReward = Prefabs.Child(mainGo, "containerSumQuestReward").transform;
         main.spriteWeaponArray = ConfigManager.configWeapon.records.Select(w => new Sprite { name = w.prefab_name }).ToArray();
         var weaponUnlocked = Prefabs.Child(mainGo, "goWeaponUnlocked");
-        Set(main, "goWeaponUnlocked", weaponUnlocked);
-        Set(main, "arrayImgWeaponUnlock", new[] { Prefabs.Child<Image>(weaponUnlocked, "imgWeaponUnlock1"), Prefabs.Child<Image>(weaponUnlocked, "imgWeaponUnlock2") });
+        main.Set("goWeaponUnlocked", weaponUnlocked);
+        main.Set("arrayImgWeaponUnlock", new[] { Prefabs.Child<Image>(weaponUnlocked, "imgWeaponUnlock1"), Prefabs.Child<Image>(weaponUnlocked, "imgWeaponUnlock2") });
 
         var dailyGo = Prefabs.Child(go, "dailyQuestTab");
         var daily = view.dailyQuestTab = dailyGo.AddComponent<QuestViewDailyQuestTab>();
-        Set(daily, "questView", view);
+        daily.Set("questView", view);
         daily.container = Prefabs.Child(dailyGo, "container").transform;
         daily.prefabQuestUI = DailyQuestRow();
         daily.prefabSumQuestReward = Prefabs.Child<PrefabSumQuestReward>(null, "prefabSumQuestReward").gameObject;
@@ -60,8 +55,8 @@ public static class QuestPrefabs
         row.goRewardBtn = Prefabs.Child<Button>(go, "goRewardBtn").gameObject;
         row.goRewardBtn.GetComponent<Button>().onClick.AddListener(row.RewardQuest);
         var info = new[] { Prefabs.Child(row.goContainerInfo, "goUnitInfo1"), Prefabs.Child(row.goContainerInfo, "goUnitInfo2") };
-        Set(row, "arrayGoUnitInfo", info);
-        Set(row, "arrayImageUnitInfo", info.Select(g => Prefabs.Child<Image>(g, "imgUnitInfo")).ToArray());
+        row.Set("arrayGoUnitInfo", info);
+        row.Set("arrayImageUnitInfo", info.Select(g => Prefabs.Child<Image>(g, "imgUnitInfo")).ToArray());
         return go;
     }
 

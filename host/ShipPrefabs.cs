@@ -2,10 +2,10 @@
 // the preview model (InGame/ModelShowControl): a skeleton whose gun slot holds every weapon's gun
 // image, and an animator with the preview's states (Idle, Attack, Reload, ChangeWeapon).
 using System.Linq;
-using System.Reflection;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
+using static BattlePrefabs;
 
 public static class ShipPrefabs
 {
@@ -62,24 +62,14 @@ public static class ShipPrefabs
         skeletonAnim.skeleton.AddSlot("Guns_All", "Upper_body", ConfigManager.configWeapon.records.Select(w => w.nameImageGun).Distinct().ToArray());
 
         var anim = model.AddComponent<Animator>();
-        anim.AddState("Idle", 0f, Behaviour<StateMecanimCharacterUIAction>());
-        anim.AddState("Attack", 2f, Behaviour<StateMecanimCharacterUIAttack>(("weaponName", "Gun"), ("timeExit", 1.5f), ("timeAudioShoot", 0.25f)),
-            Behaviour<StateMecanimCharacterUIAction>());
-        anim.AddState("Reload", 1f, Behaviour<StateMecanimCharacterUIAction>());
-        anim.AddState("ChangeWeapon", 1f, Behaviour<StateMecanimCharacterUIChangeWeapon>(("timeChangeDone", 0.3f)));
+        anim.AddState("Idle", 0f, Mecanim<StateMecanimCharacterUIAction>());
+        anim.AddState("Attack", 2f, Mecanim<StateMecanimCharacterUIAttack>(("weaponName", "Gun"), ("timeExit", 1.5f), ("timeAudioShoot", 0.25f)),
+            Mecanim<StateMecanimCharacterUIAction>());
+        anim.AddState("Reload", 1f, Mecanim<StateMecanimCharacterUIAction>());
+        anim.AddState("ChangeWeapon", 1f, Mecanim<StateMecanimCharacterUIChangeWeapon>(("timeChangeDone", 0.3f)));
 
-        Set(ui, "skeletonAnim", skeletonAnim);
-        Set(ui, "anim", anim);
+        ui.Set("skeletonAnim", skeletonAnim);
+        ui.Set("anim", anim);
         return root;
     }
-
-    private static T Behaviour<T>(params (string field, object value)[] values) where T : StateMachineBehaviour, new()
-    {
-        var b = ScriptableObject.CreateInstance<T>();
-        foreach (var (field, value) in values) Set(b, field, value);
-        return b;
-    }
-
-    private static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 }

@@ -2,7 +2,6 @@
 // market, the gacha view, its chest, and the open chest dialog with its reward card.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,9 +16,6 @@ public static class ShopPrefabs
     }
 
     private static Sprite Sprite(string name) => new Sprite { name = name };
-
-    private static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
     private static RectTransform Rect(GameObject parent, string name, float y)
     {
@@ -37,7 +33,7 @@ public static class ShopPrefabs
         var go = Prefabs.Child(null, "ShopView");
         var view = go.AddComponent<ShopView>();
         var layout = Rect(go, "layoutContainer", 0f);
-        Set(view, "layoutContainer", layout);
+        view.Set("layoutContainer", layout);
         view.rectMarketControler = Rect(layout.gameObject, "rectMarketControler", 0f);
         view.rectCashBanner = Rect(layout.gameObject, "rectCashBanner", -1200f);
         view.rectGoldBanner = Rect(layout.gameObject, "rectGoldBanner", -1800f);
@@ -46,19 +42,19 @@ public static class ShopPrefabs
             "icon_silver_key", "icon_gold_key", "icon_platinum_key", "combo_starter", "combo_keys" }.Select(Sprite).ToArray();
 
         var market = view.rectMarketControler.gameObject.AddComponent<MarketController>();
-        Set(view, "marketController", market);
+        view.Set("marketController", market);
         for (int i = 0; i < 4; i++) market.listMarketObject.Add(Prefabs.Child(market.gameObject, "MarketObject" + i).AddComponent<MarketObject>());
-        Set(market, "lstImgFrameCard", new List<Sprite> { Sprite("frame_card_brone"), Sprite("frame_card_silver"), Sprite("frame_card_gold") });
-        Set(market, "lstImgFrameProcessCard", new List<Sprite> { Sprite("frame_process_brone"), Sprite("frame_process_silver"), Sprite("frame_process_gold") });
-        Set(market, "lstColorText", new List<Color> { Color.white, Color.cyan, Color.yellow });
+        market.Set("lstImgFrameCard", new List<Sprite> { Sprite("frame_card_brone"), Sprite("frame_card_silver"), Sprite("frame_card_gold") });
+        market.Set("lstImgFrameProcessCard", new List<Sprite> { Sprite("frame_process_brone"), Sprite("frame_process_silver"), Sprite("frame_process_gold") });
+        market.Set("lstColorText", new List<Color> { Color.white, Color.cyan, Color.yellow });
 
         var goods = Prefabs.Child(layout.gameObject, "ShopViewShowGoods").AddComponent<ShopViewShowGoods>();
         view.shopViewShowGoods = goods;
         goods.shopView = view;
-        Set(goods, "packetContainer", Rect(layout.gameObject, "packetContainer", -300f));
-        Set(goods, "cashContainer", Rect(view.rectCashBanner.gameObject, "cashContainer", -100f));
-        Set(goods, "goldContainer", Rect(view.rectGoldBanner.gameObject, "goldContainer", -100f));
-        Set(goods, "keyContainer", Rect(view.rectKeyBanner.gameObject, "keyContainer", -100f));
+        goods.Set("packetContainer", Rect(layout.gameObject, "packetContainer", -300f));
+        goods.Set("cashContainer", Rect(view.rectCashBanner.gameObject, "cashContainer", -100f));
+        goods.Set("goldContainer", Rect(view.rectGoldBanner.gameObject, "goldContainer", -100f));
+        goods.Set("keyContainer", Rect(view.rectKeyBanner.gameObject, "keyContainer", -100f));
         goods.itemComboPacket = Prefabs.Child(null, "ItemComboPacket").AddComponent<ItemComboPacketDetail>().gameObject;
         goods.itemCash = OfferRow<ItemCashDetail>("ItemCash");
         goods.itemGold = OfferRow<ItemGoldDetail>("ItemGold");
@@ -72,8 +68,8 @@ public static class ShopPrefabs
         var go = Prefabs.Child(null, name);
         var row = go.AddComponent<T>();
         var bonus = Prefabs.Child(go, "goBonus");
-        Set(row, "goBonus", bonus);
-        Set(row, "txtPercentBonus", Prefabs.Child<Text>(bonus, "txtPercentBonus"));
+        row.Set("goBonus", bonus);
+        row.Set("txtPercentBonus", Prefabs.Child<Text>(bonus, "txtPercentBonus"));
         return go;
     }
 

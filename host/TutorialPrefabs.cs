@@ -23,7 +23,7 @@ public static class TutorialPrefabs
         var label = Prefabs.Child<Text>(dialog.gameObject, "lblRequire");
         label.text = "The name must have 6 to 32 characters";
         label.transform.localScale = Vector3.zero;
-        Set(dialog, "lblRequire", label.transform);
+        dialog.Set("lblRequire", label.transform);
         return dialog.gameObject;
     }
 
@@ -34,9 +34,6 @@ public static class TutorialPrefabs
         cam.transform.position = new Vector3(0f, 0f, -10f);
         cam.AddComponent<Camera>();
     }
-
-    private static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
     private static GameObject TutorialManager()
     {
@@ -51,63 +48,63 @@ public static class TutorialPrefabs
         }
         var blockClick = Prefabs.Child(go, "goBlockClick");
         blockClick.SetActive(false);
-        Set(manager, "goBlockClick", blockClick);
+        manager.Set("goBlockClick", blockClick);
 
         var ui = Prefabs.Child<TutorialUI>(go, "TutorialUI");
-        Set(manager, "tutorialUI", ui);
+        manager.Set("tutorialUI", ui);
         UnityAction next = manager.OnNextStep;
 
         var talk = Prefabs.Child<TutorialUITalkDialog>(ui.gameObject, "talkTut");
         var dialog = Prefabs.Child(talk.gameObject, "goDialog");
-        Set(talk, "goDialog", dialog);
+        talk.Set("goDialog", dialog);
         var transName = Prefabs.Child(dialog, "transName");
-        Set(talk, "transName", transName.transform);
-        Set(talk, "txtStepName", Prefabs.Child<Text>(transName, "txtStepName"));
-        Set(talk, "txtStepDescription", Prefabs.Child<Text>(dialog, "txtStepDescription"));
-        Set(talk, "transContent", Prefabs.Child(dialog, "transContent").transform);
+        talk.Set("transName", transName.transform);
+        talk.Set("txtStepName", Prefabs.Child<Text>(transName, "txtStepName"));
+        talk.Set("txtStepDescription", Prefabs.Child<Text>(dialog, "txtStepDescription"));
+        talk.Set("transContent", Prefabs.Child(dialog, "transContent").transform);
         var btnNext = Prefabs.Child<Button>(dialog, "btnNextStep");
         btnNext.onClick.AddListener(next);
-        Set(talk, "btnNextStep", btnNext);
-        Set(ui, "talkTut", talk);
+        talk.Set("btnNextStep", btnNext);
+        ui.Set("talkTut", talk);
 
         var tap = Prefabs.Child<TutorialUITapInfo>(ui.gameObject, "tapTut");
         var goTap = Prefabs.Child(tap.gameObject, "goTap");
-        Set(tap, "goTap", goTap);
-        Set(tap, "transTap", Prefabs.Child(goTap, "transTap").transform);
-        Set(tap, "txtDescription", Prefabs.Child<Text>(goTap, "txtTapDescription"));
-        Set(ui, "tapTut", tap);
+        tap.Set("goTap", goTap);
+        tap.Set("transTap", Prefabs.Child(goTap, "transTap").transform);
+        tap.Set("txtDescription", Prefabs.Child<Text>(goTap, "txtTapDescription"));
+        ui.Set("tapTut", tap);
 
         var drag = Prefabs.Child<TutorialUIDragInfo>(ui.gameObject, "dragTut");
         var goDrag = Prefabs.Child(drag.gameObject, "goDrag");
-        Set(drag, "goDrag", goDrag);
+        drag.Set("goDrag", goDrag);
         var hand = Prefabs.Child<Image>(goDrag, "imgHand");
-        Set(drag, "imgHand", hand);
-        Set(drag, "transHand", hand.transform);
-        Set(drag, "spriteNormalHand", new Sprite { name = "hand_normal" });
-        Set(drag, "spriteClickedHand", new Sprite { name = "hand_clicked" });
-        Set(ui, "dragTut", drag);
+        drag.Set("imgHand", hand);
+        drag.Set("transHand", hand.transform);
+        drag.Set("spriteNormalHand", new Sprite { name = "hand_normal" });
+        drag.Set("spriteClickedHand", new Sprite { name = "hand_clicked" });
+        ui.Set("dragTut", drag);
 
         var block = Prefabs.Child<TutorialUITapBlock>(ui.gameObject, "tapBlock");
         var goTapBlock = Prefabs.Child(block.gameObject, "goTapBlock");
-        Set(block, "goTapBlock", goTapBlock);
+        block.Set("goTapBlock", goTapBlock);
         var circle = Prefabs.Child<Button>(goTapBlock, "btnTapBlock");
         circle.onClick.AddListener(next);
-        Set(block, "transCircle", circle.transform);
+        block.Set("transCircle", circle.transform);
         var description = Prefabs.Child(goTapBlock, "transDescription");
-        Set(block, "transDescription", description.transform);
-        Set(block, "txtDescription", Prefabs.Child<Text>(description, "txtBlockDescription"));
-        Set(ui, "tapBlock", block);
+        block.Set("transDescription", description.transform);
+        block.Set("txtDescription", Prefabs.Child<Text>(description, "txtBlockDescription"));
+        ui.Set("tapBlock", block);
 
         var balloon = Prefabs.Child<TutorialUIBalloonInfo>(ui.gameObject, "balloonTut");
         var goBalloon = Prefabs.Child(balloon.gameObject, "goBalloon");
-        Set(balloon, "goBalloon", goBalloon);
+        balloon.Set("goBalloon", goBalloon);
         var balloonCircle = Prefabs.Child<Button>(goBalloon, "btnBalloon");
         balloonCircle.onClick.AddListener(balloon.OnCLick);
-        Set(balloon, "transCircle", balloonCircle.transform);
+        balloon.Set("transCircle", balloonCircle.transform);
         var transBalloon = Prefabs.Child(balloonCircle.gameObject, "transBalloon");
-        Set(balloon, "transBalloon", transBalloon.transform);
-        Set(balloon, "txtDescription", Prefabs.Child<Text>(transBalloon, "txtBalloonDescription"));
-        Set(ui, "balloonTut", balloon);
+        balloon.Set("transBalloon", transBalloon.transform);
+        balloon.Set("txtDescription", Prefabs.Child<Text>(transBalloon, "txtBalloonDescription"));
+        ui.Set("balloonTut", balloon);
         return go;
     }
 }
