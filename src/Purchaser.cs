@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -18,18 +19,13 @@ public class Purchaser : SingletonMono<Purchaser>, IStoreListener
     {
         yield return new WaitUntil(() => ConfigManager.configPurchase != null);
         Dictionary<string, float> prices = new Dictionary<string, float>();
-        foreach (ConfigPurchaseRecord record in ConfigManager.configPurchase.records)
+        var products = ConfigManager.configPurchase.records.Select(record => (id: record.pay_dolla_id, record.price))
+            .Concat(ConfigManager.configMarket.records.Select(record => (id: record.payDollarID, record.price)));
+        foreach (var (id, price) in products)
         {
-            if (!string.IsNullOrEmpty(record.pay_dolla_id) && !prices.ContainsKey(record.pay_dolla_id))
+            if (!string.IsNullOrEmpty(id))
             {
-                prices.Add(record.pay_dolla_id, record.price);
-            }
-        }
-        foreach (ConfigMarketRecord record in ConfigManager.configMarket.records)
-        {
-            if (!string.IsNullOrEmpty(record.payDollarID) && !prices.ContainsKey(record.payDollarID))
-            {
-                prices.Add(record.payDollarID, record.price);
+                prices.TryAdd(id, price);
             }
         }
         UnityPurchasing.Initialize(this, prices);
