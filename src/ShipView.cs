@@ -432,48 +432,10 @@ public class ShipView : BaseView
     {
         foreach (WeaponDetail weaponDetail in listWeaponDetail)
         {
-            WeaponLevelData weaponLevelData = listAvailableWeapon.Find(data => weaponDetail.idWeapon == data.id);
-
-            if (weaponLevelData == null)
+            if (listAvailableWeapon.Find(data => weaponDetail.idWeapon == data.id) != null)
             {
-                continue;
+                CheckNotifyUpgrade(weaponDetail);
             }
-            ConfigWeaponRecord configWeapon = ConfigManager.configWeapon.GetRecord(weaponLevelData.id);
-            // This looks up level config with configWeapon.id, while SetCurrentWeapon uses
-            // weapon_level. The two agree only when those values match.
-            ConfigWeaponLevelRecord configCurrentWeaponLevel = ConfigManager.configWeaponLevel.GetConfig(configWeapon.id, weaponLevelData.level);
-            ConfigItemRecord configItem = ConfigManager.configItem.GetRecord(configCurrentWeaponLevel.item_upgrade);
-            bool isCanUpgrade = false;
-
-            if (configCurrentWeaponLevel.user_level_upgrade <= userLevel && ConfigManager.configWeaponLevel.GetConfig(configWeapon.id, weaponLevelData.level + 1) != null)
-            {
-                if (!weaponLevelData.isNew)
-                {
-
-                    isCanUpgrade = true;
-                    switch (configItem.item_type)
-                    {
-                        case ItemType.gold:
-                            if (SingletonMono<DataManager>.instance.PlayerData.playerInventoryData.Gold < configCurrentWeaponLevel.num_item_upgrade)
-                            {
-                                isCanUpgrade = false;
-                            }
-                            break;
-                        case ItemType.cash:
-                            if (SingletonMono<DataManager>.instance.PlayerData.playerInventoryData.Cash < configCurrentWeaponLevel.num_item_upgrade)
-                            {
-                                isCanUpgrade = false;
-                            }
-                            break;
-                    }
-                }
-                else
-                {
-                    isCanUpgrade = false;
-                }
-
-            }
-            weaponDetail.IsCanUpgrade = isCanUpgrade;
         }
     }
 
@@ -485,6 +447,8 @@ public class ShipView : BaseView
     {
         WeaponLevelData weaponLevelData = listAvailableWeapon.Find(data => weaponDetail.idWeapon == data.id);
         ConfigWeaponRecord configWeapon = ConfigManager.configWeapon.GetRecord(weaponLevelData.id);
+        // This looks up level config with configWeapon.id, while SetCurrentWeapon uses
+        // weapon_level. The two agree only when those values match.
         ConfigWeaponLevelRecord configCurrentWeaponLevel = ConfigManager.configWeaponLevel.GetConfig(configWeapon.id, weaponLevelData.level);
         ConfigItemRecord configItem = ConfigManager.configItem.GetRecord(configCurrentWeaponLevel.item_upgrade);
         bool isCanUpgrade = false;
