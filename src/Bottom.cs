@@ -93,15 +93,15 @@ public class Bottom : MonoBehaviour
     }
 
     /// <summary>
-    /// The badge shows for any new card, or for any unit with enough cards and enough of its own
-    /// upgrade item to upgrade.
+    /// The badge shows for any new card, or for any unit below its top level with enough cards and
+    /// enough of its own upgrade item to upgrade.
     /// </summary>
     public void CheckStatusOfDeckView()
     {
         bool isCollectedNewUnit =
             SingletonMono<DataManager>.instance.PlayerListUnitData.listUnitAvailable.Exists(unit => unit.isNewCard);
         foreach (UnitData unit in SingletonMono<DataManager>.instance.PlayerListUnitData.listUnitAvailable)
-            if (unit.currentCardCollect >= unit.numCardNeedToUprade &&
+            if (unit.isEnoughCardToUpgrade &&
                 SingletonMono<DataManager>.instance.GetItemAmount(unit.itemUpgrade) >= unit.numItemNeedToUpgrade)
                 isCollectedNewUnit = true;
         goNotifyDeckView.SetActive(isCollectedNewUnit);

@@ -242,6 +242,12 @@ public class DeckTests : GameTest
         Data.ChangeItemAmount(ItemType.gold, 20);
         GameHost.Tap("Top", "OnBackHome");
         Assert.True(badge.activeSelf);
+
+        // At the top level there is nothing to upgrade, whatever the top row's card count.
+        var unit = Data.PlayerListUnitData.listUnitAvailable.Find(data => data.id == 1);
+        (unit.currentLevel, unit.currentCardCollect) = (3, 9);
+        GameHost.Tap("Top", "OnBackHome");
+        Assert.False(badge.activeSelf);
         Assert.Equal(0, Debug.exceptionCount);
     }
 }
