@@ -364,13 +364,4 @@ public static class FighterPrefabs
         weapon.Set("parSysMuzzle", Obj(go, "parSysMuzzle").AddComponent<ParticleSystem>());
         return go;
     }
-
-    private static GameObject Rifle<TBullet>(string name) where TBullet : BulletControl
-    {
-        var go = Obj(null, name);
-        var weapon = go.AddComponent<WeaponShootBulletNormal>();
-        weapon.Set("bulletTrans", Obj(null, name + "Bullet").AddComponent<TBullet>().transform);
-        weapon.Set("impactTrans", Impact(name + "Impact").transform);
-        return go;
-    }
 }
