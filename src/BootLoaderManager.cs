@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using I2.Loc;
 using UnityEngine;
@@ -57,13 +58,13 @@ public class BootLoaderManager : SingletonMono<BootLoaderManager>
         PlayerDailyLoginData dailyLogin = SingletonMono<DataManager>.instance.PlayerData.playerDailyLoginData;
         DateTime today = SingletonMono<GameTimestampManager>.instance.GetCurrentTime().Date;
         DateTime lastDay;
-        if (DateTime.TryParse(dailyLogin.lastDayLogin, out lastDay) && lastDay.Date >= today)
+        if (DateTime.TryParse(dailyLogin.lastDayLogin, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastDay) && lastDay.Date >= today)
         {
             isReceiveReward = true;
             return;
         }
         isReceiveReward = false;
-        dailyLogin.lastDayLogin = today.ToString();
+        dailyLogin.lastDayLogin = today.ToString(CultureInfo.InvariantCulture);
         if (dailyLogin.numberDayLogin >= ConfigManager.configDailyLogin.records.Count)
             dailyLogin.isDoneDailyLogin = true;
         else

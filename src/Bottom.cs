@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
@@ -209,7 +210,7 @@ public class Bottom : MonoBehaviour
         {
             if (chestTimeData.isWatchAdsGacha) continue;
             if (SingletonMono<GameTimestampManager>.instance.GetCurrentTime() >=
-                DateTime.Parse(chestTimeData.timeCanOpenFree))
+                DateTime.Parse(chestTimeData.timeCanOpenFree, CultureInfo.InvariantCulture))
             {
                 isHasKey = true;
                 break;
@@ -223,7 +224,7 @@ public class Bottom : MonoBehaviour
     {
         // The shop badge shows once the market reset time is in the past.
         goNotifyShopView.SetActive(DateTime.Parse(SingletonMono<DataManager>.instance.PlayerData.playerMarketData
-            .dateTimeResetMarket) < SingletonMono<GameTimestampManager>.instance.GetCurrentTime());
+            .dateTimeResetMarket, CultureInfo.InvariantCulture) < SingletonMono<GameTimestampManager>.instance.GetCurrentTime());
     }
 
     public void CheckStatusAll()

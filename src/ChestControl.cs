@@ -130,8 +130,7 @@ public class ChestControl : MonoBehaviour
             }
             else
             {
-                // Only one key is taken, whatever require_item_num says.
-                dataManager.ChangeItemAmount(configItem.item_type, -1); 
+                dataManager.ChangeItemAmount(configItem.item_type, -configGacha.require_item_num);
             }
 
             // Rolled rewards with the same objectType and id are merged into one entry with summed

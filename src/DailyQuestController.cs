@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// The daily quests: on the first check of a day every row of the daily quest table is given
@@ -11,7 +12,7 @@ public class DailyQuestController : SingletonMono<DailyQuestController>
     {
         PlayerDailyQuestData playerDailyQuestData = SingletonMono<DataManager>.instance.PlayerData.playerQuestObjectData.playerDailyQuestData;
         DateTime today = SingletonMono<GameTimestampManager>.instance.GetCurrentTime().Date;
-        if (!string.IsNullOrEmpty(playerDailyQuestData.dayCreated) && DateTime.Parse(playerDailyQuestData.dayCreated).Date == today)
+        if (!string.IsNullOrEmpty(playerDailyQuestData.dayCreated) && DateTime.Parse(playerDailyQuestData.dayCreated, CultureInfo.InvariantCulture).Date == today)
         {
             return;
         }
@@ -29,7 +30,7 @@ public class DailyQuestController : SingletonMono<DailyQuestController>
         }
         playerDailyQuestData.currentNumberDailyQuestDone = 0;
         playerDailyQuestData.isGetSumQuest = false;
-        playerDailyQuestData.dayCreated = today.ToString();
+        playerDailyQuestData.dayCreated = today.ToString(CultureInfo.InvariantCulture);
         SingletonMono<DataManager>.instance.SaveQuestData();
     }
 

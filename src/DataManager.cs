@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -60,7 +61,7 @@ public class DataManager : SingletonMono<DataManager>
 
         data.playerMissionData = new PlayerMissionData(true);
 
-        data.playerMarketData.dateTimeResetMarket = SingletonMono<GameTimestampManager>.instance.GetCurrentTime().ToString();
+        data.playerMarketData.dateTimeResetMarket = SingletonMono<GameTimestampManager>.instance.GetCurrentTime().ToString(CultureInfo.InvariantCulture);
         data.playerMarketData.isResetMarket = true;
 
         if (ConfigManager.configSumQuest.records.Count > 0)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,14 +34,14 @@ public class MarketController : MonoBehaviour
 			playerMarketData = SingletonMono<DataManager>.instance.PlayerData.playerMarketData;
 		}
 		// Time reset
-		nextTimeResetMarket = DateTime.Parse(playerMarketData.dateTimeResetMarket);
+		nextTimeResetMarket = DateTime.Parse(playerMarketData.dateTimeResetMarket, CultureInfo.InvariantCulture);
 		// Rolls forward from the saved time, not from now, so the next reset stays on the same
 		// schedule; if several periods have passed, only one is added.
 		if (nextTimeResetMarket <= SingletonMono<GameTimestampManager>.instance.GetCurrentTime())
 		{
 			playerMarketData.listMarketData.Clear();
 			nextTimeResetMarket = nextTimeResetMarket + TimeSpan.FromHours(ConfigManager.configDefault.market_time_reset);
-			playerMarketData.dateTimeResetMarket = nextTimeResetMarket.ToString();
+			playerMarketData.dateTimeResetMarket = nextTimeResetMarket.ToString(CultureInfo.InvariantCulture);
 			playerMarketData.isResetMarket = false;
 
 			CreateNewMarketData();
@@ -68,7 +69,7 @@ public class MarketController : MonoBehaviour
 		{
 			playerMarketData.listMarketData.Clear();
 			nextTimeResetMarket = SingletonMono<GameTimestampManager>.instance.GetCurrentTime() + TimeSpan.FromHours(ConfigManager.configDefault.market_time_reset);
-			playerMarketData.dateTimeResetMarket = nextTimeResetMarket.ToString();
+			playerMarketData.dateTimeResetMarket = nextTimeResetMarket.ToString(CultureInfo.InvariantCulture);
 			playerMarketData.isResetMarket = false;
 			CreateNewMarketData();
 

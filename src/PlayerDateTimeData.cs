@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 
 [Serializable]
@@ -23,15 +24,15 @@ public class PlayerDateTimeData
         if (chestTimeData != null)
         {
             // The time when the chest can next be opened free is the current server time plus
-            // time_get_free minutes, stored as a culture-dependent string.
-            chestTimeData.timeCanOpenFree = (SingletonMono<GameTimestampManager>.instance.GetCurrentTime() + TimeSpan.FromMinutes(configGacha.time_get_free)).ToString();
+            // time_get_free minutes, stored as a string in the invariant culture.
+            chestTimeData.timeCanOpenFree = (SingletonMono<GameTimestampManager>.instance.GetCurrentTime() + TimeSpan.FromMinutes(configGacha.time_get_free)).ToString(CultureInfo.InvariantCulture);
         }
         else
         {
             chestTimeData = new ChestTimeData
             {
                 idChest = chestID,
-                timeCanOpenFree = (SingletonMono<GameTimestampManager>.instance.GetCurrentTime() + TimeSpan.FromMinutes(configGacha.time_get_free)).ToString(),
+                timeCanOpenFree = (SingletonMono<GameTimestampManager>.instance.GetCurrentTime() + TimeSpan.FromMinutes(configGacha.time_get_free)).ToString(CultureInfo.InvariantCulture),
             };
 
             listChestTimeData.Add(chestTimeData);
@@ -46,9 +47,8 @@ public class PlayerDateTimeData
 
         if (chestTimeData != null)
         {
-            // Parsed with the current culture, so a save written under another culture may fail to
-            // parse.
-            return DateTime.Parse(chestTimeData.timeCanOpenFree);
+            // Parsed in the invariant culture it was written in, whatever the device culture is now.
+            return DateTime.Parse(chestTimeData.timeCanOpenFree, CultureInfo.InvariantCulture);
         }
         else {
             // A chest that has never been opened is free right now.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -77,7 +78,26 @@ public class GachaTests : GameTest
     }
 
     [Fact]
-    public void AChestOpensWithOneKeyAndWithoutKeysTheNoticeLeadsToTheShopKeys()
+    public void TheNextFreeTimeReadsTheSameAfterTheDeviceCultureChanges()
+    {
+        Boot();
+        Data.SaveTutorialData();
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            OpenGacha().listChestControl[0].OpenChest();
+            GameHost.Tap("OpenChestDialog", "OnClose");
+            GameHost.Tap("Top", "OnBackHome");
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            Assert.Matches(@"^03:59:5\d$", OpenGacha().listChestControl[0].txtCountDown.text);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
+    public void AChestTakesTheKeysItAsksForAndWithoutThemTheNoticeLeadsToTheShopKeys()
     {
         Boot();
         Data.SetTimeGetGachaFree(2);
@@ -94,6 +114,13 @@ public class GachaTests : GameTest
         chest.OpenChest();
         GameHost.Tap("OpenChestDialog", "OnClose");
         Assert.Equal(0, Data.GetItemAmount(ItemType.goldKey));
+
+        // A chest that asks for three keys takes three.
+        chest.configGacha.require_item_num = 3;
+        Data.ChangeItemAmount(ItemType.goldKey, 4);
+        chest.OpenChest();
+        GameHost.Tap("OpenChestDialog", "OnClose");
+        Assert.Equal(1, Data.GetItemAmount(ItemType.goldKey));
 
         int goldBefore = Data.GetItemAmount(ItemType.gold);
         chest.OpenChest();
