@@ -99,7 +99,9 @@ public class DailyLoginDialog : BaseDialog {
 
 
         // Only the missing reward widgets are created. Extra widgets left over from a longer list
-        // are not hidden.
+        // are hidden, and the rewards that OK grants are this list's alone.
+        listRewardData.Clear();
+        listPrefabReward.ForEach(reward => reward.gameObject.SetActive(false));
         if (listPrefabReward.Count < listConfigReward.Count) {
             int newRewardNeedAdd = listConfigReward.Count - listPrefabReward.Count;
             for (int i = 0; i < newRewardNeedAdd; i++) {

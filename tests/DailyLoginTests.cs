@@ -111,6 +111,17 @@ public class DailyLoginTests : GameTest
     }
 
     [Fact]
+    public void TheDialogOpenedAgainBeforeOkGrantsTheDaysRewardOnce()
+    {
+        StartReturningPlayer();
+        GameHost.Tap("MapController", "OnOpenDailyLogin");
+        GameHost.Tap("DailyLoginDialog", "OnClickOK");
+        GameHost.Wait(2f);
+        Assert.Equal(100, Data.GetItemAmount(ItemType.gold));
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
     public void TheLoginDayAdvancesOncePerNewDay()
     {
         StartReturningPlayer();
