@@ -34,9 +34,9 @@ public class CollectUnitControl : DeckUnitControl
         deckView.OnClick(this);
         goSelect.SetActive(!goSelect.activeSelf);
         goUse.SetActive(!goUse.activeSelf);
-        // Upgrade and info toggle as alternatives. If card or item counts change between taps, the
-        // other button is toggled while the first stays shown.
-        if (unitData.isEnoughCardToUpgrade && SingletonMono<DataManager>.instance.GetItemAmount(unitData.itemUpgrade) >= unitData.numItemNeedToUpgrade)
+        // Upgrade and info toggle as alternatives: the one shown is hidden again, even if card or
+        // item counts changed between taps.
+        if (goUpgrade.activeSelf || !goBtnInfo.activeSelf && unitData.isEnoughCardToUpgrade && SingletonMono<DataManager>.instance.GetItemAmount(unitData.itemUpgrade) >= unitData.numItemNeedToUpgrade)
         {
             goUpgrade.SetActive(!goUpgrade.activeSelf);
         }

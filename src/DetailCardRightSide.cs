@@ -39,7 +39,7 @@ public class DetailCardRightSide : MonoBehaviour {
         txtNumCollectCard.text = curCardCollect + "/" + configUnitLevel.num_card_upgrade;
       }).OnComplete(() => {
         txtNumCollectCard.text = currentCardAmount + "/" + configUnitLevel.num_card_upgrade;
-      }).SetEase(Ease.Linear);
+      }).SetEase(Ease.Linear).SetTarget(txtNumCollectCard);
     }
 
     // Only Attack units show attack_cost; every other unit type shows defend_cost with the defend

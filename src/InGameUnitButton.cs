@@ -132,7 +132,7 @@ public class InGameUnitButton : MonoBehaviour
             txtPointCost.color = new Color32(195, 97, 5, 255);
             isUnitAttack = true;
 
-            uiDragAndDrop.enabled = false;
+            if (uiDragAndDrop) uiDragAndDrop.enabled = false;
         }
         else
         {
@@ -141,7 +141,7 @@ public class InGameUnitButton : MonoBehaviour
 
             btnDeploy.interactable = false;
 
-            uiDragAndDrop.enabled = true;
+            if (uiDragAndDrop) uiDragAndDrop.enabled = true;
         }
 
         txtPointCost.text = configUnit.unit_type == UnitType.Attack ? configUnit.attack_cost.ToString() : configUnit.defend_cost.ToString();

@@ -149,6 +149,22 @@ public class DeckTests : GameTest
     }
 
     [Fact]
+    public void UpgradeTappedWhileTheCounterStillCountsEndsOnTheNewCount()
+    {
+        OpenDeck(() =>
+        {
+            Data.AddUnitCard(1, 3);
+            Data.ChangeItemAmount(ItemType.gold, 30);
+        });
+        Tap<BattleUnitControl>(1, "OnClick");
+        Tap<BattleUnitControl>(1, "OnUpgrade");
+        GameHost.Tap("InfoUnitDialog", "OnUpgrade");
+        GameHost.Wait(1.5f);
+        Assert.Contains("txtNumCollectCard: 1/4", GameHost.Screen());
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+
+    [Fact]
     public void LeavingTheDeckSavesItAndClearsTheNewMarks()
     {
         OpenDeck(() => Data.AddUnitCard(4, 1));
