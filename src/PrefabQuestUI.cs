@@ -206,11 +206,11 @@ public class PrefabQuestUI : MonoBehaviour
                     // The skip cost is taken only on confirm. It is charged after the reward is
                     // started, in the same callback.
                     SingletonMono<DataManager>.instance.ChangeItemAmount(itemType, -questData.skip_item_num);
+                    FirebaseAnalytics.LogEvent("MainQuestSkip", "questID", questData.questType + " ; " + questData.questDetailID);
 
                 }
             });
 
-            FirebaseAnalytics.LogEvent("MainQuestSkip", "questID", questData.questType + " ; " + questData.questDetailID);
         }
         else
         {

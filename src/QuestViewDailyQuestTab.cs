@@ -52,6 +52,11 @@ public class QuestViewDailyQuestTab : MonoBehaviour
     {
         SingletonMono<BootLoaderManager>.instance.reloadGameEvent += ReloadGame;
     }
+
+    void OnDestroy()
+    {
+        SingletonMono<BootLoaderManager>.instance.reloadGameEvent -= ReloadGame;
+    }
     public void Setup()
     {
         // The player's daily quest data is cached on first Setup. After that, later Setup calls
@@ -126,6 +131,8 @@ public class QuestViewDailyQuestTab : MonoBehaviour
             Destroy(quest.gameObject);
         }
         listPrefabDailyQuestUI = null;
+        playerDailyQuestData = null;
+        configSumQuest = null;
     }
 
     /// <summary>

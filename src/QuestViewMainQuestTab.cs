@@ -59,6 +59,11 @@ public class QuestViewMainQuestTab : MonoBehaviour
     {
         SingletonMono<BootLoaderManager>.instance.reloadGameEvent += ReloadGame;
     }
+
+    void OnDestroy()
+    {
+        SingletonMono<BootLoaderManager>.instance.reloadGameEvent -= ReloadGame;
+    }
     public void Setup()
     {
 
@@ -200,6 +205,7 @@ public class QuestViewMainQuestTab : MonoBehaviour
             Destroy(quest.gameObject);
         }
         listPrefabQuestUI = null;
+        configSumQuest = null;
     }
 
     /// <summary>

@@ -53,8 +53,9 @@ public class StageDetail : MonoBehaviour {
 					this.lsReward.Add(newReward);
 				}
 			}
-			// listRewardData is appended to and never cleared, so calling Setup again on the same
-			// entry adds the rewards a second time and GetReward will walk the whole list.
+			// listRewardData is cleared first, so calling Setup again on the same entry does not add
+			// the rewards a second time.
+			listRewardData.Clear();
 			for (int i = 0; i < this.lsConfigReward.Count; i++) {
 				RewardData rewardData = HelperMethods.GetRewardData(lsConfigReward[i]);
 				listRewardData.Add(rewardData);
