@@ -153,6 +153,7 @@ public class MapController : SingletonMono<MapController>
     private void OnDestroy()
     {
         SingletonMono<ViewManager>.instance.ChangeViewEvent -= OnChangeView;
+        LocalizationManager.OnLocalizeEvent -= OnLocalizedLanguageEvent;
     }
     /// <summary>
     /// On change view event

@@ -649,7 +649,7 @@ public class StateMecanimCharacterUIAction : StateMachineBehaviour
 
 /// <summary>
 /// Plays shot sounds during the attack state. After timeExit seconds it triggers Reload once and
-/// stops any looping sound.
+/// stops any looping sound, which also stops if the state is left before then.
 /// </summary>
 public class StateMecanimCharacterUIAttack : StateMachineBehaviour
 {
@@ -709,6 +709,15 @@ public class StateMecanimCharacterUIAttack : StateMachineBehaviour
 
 
         base.OnStateUpdate(animator, stateInfo, layerIndex);
+    }
+
+    public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        if (isLoop && !isExit)
+        {
+            SingletonMono<SoundManager>.instance.StopShootSFXUI();
+        }
+        base.OnStateExit(animator, stateInfo, layerIndex);
     }
 }
 

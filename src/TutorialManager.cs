@@ -388,7 +388,7 @@ public class TutorialManager : SingletonMono<TutorialManager>
         // Only one BlockClick may be pending; a new step cancels the previous one so an old
         // highlight cannot appear later.
         StopCoroutine("BlockClick");
-        StartCoroutine(BlockClick(() =>
+        StartCoroutine("BlockClick", (Action)(() =>
         {
             GameObject goMapRef = GameObject.Find("MapController/GroupMapNode/Stage_1/mapNode (1)/Content/3dCanvas/btnMap");
             Vector3 posRef = Camera.main.WorldToScreenPoint(goMapRef.transform.position);
@@ -408,7 +408,7 @@ public class TutorialManager : SingletonMono<TutorialManager>
             mission_id = 2
         });
         StopCoroutine("BlockClick");
-        StartCoroutine(BlockClick(() =>
+        StartCoroutine("BlockClick", (Action)(() =>
         {
             GameObject goPlayMissionRef = GameObject.Find(currentTutorialStep.gameObjectReference);
             RectTransform rtPlayMission = goPlayMissionRef.GetComponent<RectTransform>();
@@ -438,7 +438,7 @@ public class TutorialManager : SingletonMono<TutorialManager>
         isBackQuestView = false;
         yield return new WaitForEndOfFrame();
         StopCoroutine("BlockClick");
-        StartCoroutine(BlockClick(() =>
+        StartCoroutine("BlockClick", (Action)(() =>
         {
             GameObject goBackRef = GameObject.Find(currentTutorialStep.gameObjectReference);
             RectTransform rtBtnBack = goBackRef.GetComponent<RectTransform>();
@@ -480,7 +480,7 @@ public class TutorialManager : SingletonMono<TutorialManager>
     {
         yield return new WaitForEndOfFrame();
         StopCoroutine("BlockClick");
-        StartCoroutine(BlockClick(() =>
+        StartCoroutine("BlockClick", (Action)(() =>
         {
             GameObject goNextChapterRef = GameObject.Find(currentTutorialStep.gameObjectReference);
             RectTransform rtBtnNextChapter = goNextChapterRef.GetComponent<RectTransform>();
@@ -501,7 +501,7 @@ public class TutorialManager : SingletonMono<TutorialManager>
     {
         yield return new WaitForEndOfFrame();
         StopCoroutine("BlockClick");
-        StartCoroutine(BlockClick(() =>
+        StartCoroutine("BlockClick", (Action)(() =>
         {
             GameObject btnGachaMenu = GameObject.Find(currentTutorialStep.gameObjectReference);
             RectTransform rtBtnGacha = btnGachaMenu.GetComponent<RectTransform>();
@@ -522,7 +522,7 @@ public class TutorialManager : SingletonMono<TutorialManager>
     {
         yield return new WaitForEndOfFrame();
         StopCoroutine("BlockClick");
-        StartCoroutine(BlockClick(() =>
+        StartCoroutine("BlockClick", (Action)(() =>
         {
             GameObject btnOpenChest = GameObject.Find(currentTutorialStep.gameObjectReference);
             RectTransform rtBtnChest = btnOpenChest.GetComponent<RectTransform>();
@@ -549,7 +549,7 @@ public class TutorialManager : SingletonMono<TutorialManager>
         if (DataManager.instance.PlayerListUnitData.listUnitAvailable.Exists(unit => unit.isNewCard))
         {
             StopCoroutine("BlockClick");
-            StartCoroutine(BlockClick(() =>
+            StartCoroutine("BlockClick", (Action)(() =>
             {
                 GameObject goRef = GameObject.Find(currentTutorialStep.gameObjectReference);
                 RectTransform rtBtn = goRef.GetComponent<RectTransform>();
@@ -587,7 +587,7 @@ public class TutorialManager : SingletonMono<TutorialManager>
         if (goRef != null)
         {
             StopCoroutine("BlockClick");
-            StartCoroutine(BlockClick(() =>
+            StartCoroutine("BlockClick", (Action)(() =>
             {
                 RectTransform rtBtn = goRef.GetComponent<RectTransform>();
                 tutorialUI.SetTapBlock(rtBtn.position, rtBtn.sizeDelta * 1.5f, currentTutorialStep.stepDescription, currentIndexStep);
@@ -623,7 +623,7 @@ public class TutorialManager : SingletonMono<TutorialManager>
         {
             yield return new WaitForEndOfFrame();
             StopCoroutine("BlockClick");
-            StartCoroutine(BlockClick(() =>
+            StartCoroutine("BlockClick", (Action)(() =>
             {
                 RectTransform rtBtn = goRef.GetComponent<RectTransform>();
                 tutorialUI.SetTapBlock(rtBtn.position, rtBtn.sizeDelta, currentTutorialStep.stepDescription, currentIndexStep);

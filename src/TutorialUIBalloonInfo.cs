@@ -28,6 +28,7 @@ public class TutorialUIBalloonInfo : MonoBehaviour
     public void DisableBalloon()
     {
         StopCoroutine("WaitNextStep");
+        CancelInvoke("NextStep");
         goBalloon.SetActive(false);
     }
 
@@ -56,7 +57,9 @@ public class TutorialUIBalloonInfo : MonoBehaviour
     public void OnCLick()
     {
         StopCoroutine("WaitNextStep");
-        // A tap stops the auto-advance first, so the step is advanced only once.
+        // A tap stops the auto-advance and an earlier tap's advance first, so the step is advanced
+        // only once.
+        CancelInvoke("NextStep");
         Invoke("NextStep", 1);
     }
 

@@ -54,6 +54,11 @@ public class WeaponDetail : MonoBehaviour
         LocalizationManager.OnLocalizeEvent += OnLocalizedLanguageEvent;
     }
 
+    private void OnDestroy()
+    {
+        LocalizationManager.OnLocalizeEvent -= OnLocalizedLanguageEvent;
+    }
+
     // Khởi tạo
     public void Setup(int _idWeapon, ShipView _shipView)
     {
