@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,9 +21,9 @@ public class PVPDailyLoginInfo : MonoBehaviour
         DailyLoginMultiPlayData data = SingletonMono<DataManager>.instance.PlayerData.playerMultiPlayerData.dailyLoginMultiPlayData;
         DateTime today = SingletonMono<GameTimestampManager>.instance.GetCurrentTime().Date;
         DateTime lastDay;
-        if (!DateTime.TryParse(data.lastDayLogin, out lastDay) || lastDay.Date != today)
+        if (!DateTime.TryParse(data.lastDayLogin, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastDay) || lastDay.Date != today)
         {
-            data.lastDayLogin = today.ToString();
+            data.lastDayLogin = today.ToString(CultureInfo.InvariantCulture);
             data.numberWin = 0;
             data.isReceiveReward = false;
             SingletonMono<DataManager>.instance.SaveMultiPlayerDailyLoginData();
