@@ -87,11 +87,16 @@ public class DataBaseFirebaseAction : DataManager
                         _callback();
                 });
             }
+            else if (response.isFailed)
+            {
+                // A failed read says nothing of the stored record, so nothing is written over it: the
+                // profile is read again.
+                GetPlayerData(_callback);
+            }
             else
             {
                 Debug.Log("GetUserObjectData Not Success");
-                // Any failed read, not only a missing record, creates a brand-new player and saves
-                // it over the stored one.
+                // Only a missing record creates a brand-new player and saves it.
                 WriteNewPlayer();
                 if(_callback != null)
                     _callback();
@@ -110,10 +115,17 @@ public class DataBaseFirebaseAction : DataManager
             {
                 PlayerListUnitData = JsonConvert.DeserializeObject<PlayerUnitData>(response.rawData);
             }
+            else if (response.isFailed)
+            {
+                // A failed read is not a missing collection: the units are read again, so a later
+                // unit save can't write the default collection over the stored one.
+                GetListUnitData(callbackGetListUnit);
+                return;
+            }
             else
             {
-                // A failed unit read falls back to a default collection, which is not saved until
-                // a later unit save.
+                // A missing unit collection falls back to a default one, which is not saved until a
+                // later unit save.
                 PlayerListUnitData = CreatePlayerUnitData();
             }
             if (callbackGetListUnit != null)

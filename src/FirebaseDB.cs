@@ -25,7 +25,8 @@ public class FirebaseDB : SingletonMono<FirebaseDB>
     }
 
     /// <summary>
-    /// A missing value is not a success: the response then has no data.
+    /// A missing value is not a success: the response then has no data. A read that fails is marked
+    /// failed, apart from a missing value.
     /// </summary>
     public void GetUserObjectData(string path, Action<FirebaseDBResponse> callback)
     {
@@ -35,6 +36,7 @@ public class FirebaseDB : SingletonMono<FirebaseDB>
             if (task.IsFaulted || task.IsCanceled)
             {
                 Debug.LogError("Read " + path + " failed: " + task.Exception);
+                response.isFailed = true;
             }
             else if (task.Result.Exists)
             {
