@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using Firebase.Extensions;
 using Firebase.Storage;
 using UnityEngine;
 
@@ -60,8 +61,9 @@ public class FirebaseStorageManager : SingletonMono<FirebaseStorageManager>
     {
         Debug.LogError("Download URL: " + downloadURL);
         StorageReference storageReference = this.eventImageRef.Child(downloadURL);
-        // Downloads over 1048576 bytes (1 MiB) fail and reach the fault branch.
-        storageReference.GetBytesAsync(1048576L).ContinueWith(delegate (System.Threading.Tasks.Task<byte[]> task)
+        // Downloads over 1048576 bytes (1 MiB) fail and reach the fault branch. The result is handled
+        // on the main thread, where the callback may make the texture and the sprite.
+        storageReference.GetBytesAsync(1048576L).ContinueWithOnMainThread(delegate (System.Threading.Tasks.Task<byte[]> task)
         {
             // On fault or cancel the callback never runs.
             if (task.IsFaulted || task.IsCanceled)
