@@ -380,6 +380,8 @@ public class NetworkManager : PunBehaviour
             // player leaves Photon and goes back home with a notice.
             if(item.ToString().Equals("32758"))
             {
+                // A rejoin that failed goes home here, not again when WaitDisconnect ends.
+                StopCoroutine("WaitDisconnect");
                 PhotonNetwork.Disconnect();
                 LoadOfflineScene();
                 break;
@@ -557,9 +559,14 @@ public class NetworkManager : PunBehaviour
         // isDisconnectOnPurpose to true first.
         if (networkMode != NetworkMode.Offline && !isDisconnectOnPurpose)
         {
+            // StopSearching sets isDisconnectOnPurpose. Any later disconnect callback therefore
+            // skips this branch and does not start WaitDisconnect a second time. It runs before the
+            // rejoin, whose connecting its disconnect would end.
+            StopSearching();
             // This tries to get back into the same room while its PlayerTtl of 5000 ms still holds
             // the slot. WaitDisconnect gives up after the same 5 seconds.
-            if (!PhotonNetwork.ReconnectAndRejoin())
+            bool isRejoining = PhotonNetwork.ReconnectAndRejoin();
+            if (!isRejoining)
             {
                 if (PhotonNetwork.connected)
                 {
@@ -568,10 +575,8 @@ public class NetworkManager : PunBehaviour
                 LoadOfflineScene();
             }
             SingletonMono<CheckNetworkConnection>.instance.goLostConnect.SetActive(true);
-            // StopSearching sets isDisconnectOnPurpose. Any later disconnect callback therefore
-            // skips this branch and does not start WaitDisconnect a second time.
-            StopSearching();
-            StartCoroutine("WaitDisconnect");
+            if (isRejoining)
+                StartCoroutine("WaitDisconnect");
         }
     }
 

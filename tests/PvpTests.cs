@@ -195,13 +195,19 @@ public class PvpTests : OnlineGameTest
     }
 
     [Fact]
-    public void TheSearchCanBeCancelledUntilTheMatchIsBeingMade()
+    public void TheSearchGetsBackIntoItsRoomAfterADropAndCanBeCancelledUntilTheMatchIsBeingMade()
     {
         Boot();
         OpenPvp(0);
         CampaignBots();
         GameHost.Tap("PVPInfoView", "OnPlayPVP");
         GameHost.Wait(0.5f);
+        // A drop that the game didn't ask for: it gets back into its room, and the search goes on.
+        var room = PhotonNetwork.room;
+        PhotonNetwork.Disconnect();
+        GameHost.Wait(6f);
+        Assert.Same(room, PhotonNetwork.room);
+        Assert.True(Showing("SearchingForOpponentDialog"));
         GameHost.Tap("SearchingForOpponentDialog", "OnCancel");
         GameHost.Wait(0.5f);
         Assert.Contains("dialogs: \n", GameHost.Screen());
