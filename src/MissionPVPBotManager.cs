@@ -138,6 +138,12 @@ public class MissionPVPBotManager : MissionManager
         IsConnect = isHaveNetwork;
     }
 
+    private void OnDestroy()
+    {
+        // Setup's handler goes with this manager, so a later network change reaches neither it nor its bot.
+        SingletonMono<CheckNetworkConnection>.instance.NetworkChangeEvent -= CheckNetwork;
+    }
+
     private void InitMission()
     {
         //Setup Player

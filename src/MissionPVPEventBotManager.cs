@@ -113,6 +113,12 @@ public class MissionPVPEventBotManager : MissionManager
         IsConnect = isHaveNetwork;
     }
 
+    private void OnDestroy()
+    {
+        // Setup's handler goes with this manager, so a later network change reaches neither it nor its bot.
+        SingletonMono<CheckNetworkConnection>.instance.NetworkChangeEvent -= CheckNetwork;
+    }
+
     /// <summary>
     /// Khởi tạo mission
     /// </summary>

@@ -143,6 +143,8 @@ public class EventTests : GameTest
         Assert.Equal("Buffer", SceneManager.GetActiveScene().name);
         Assert.Equal(ViewIndex.EventView, SingletonMono<ViewManager>.instance.CurrentView.viewIndex);
         Assert.Contains("txtProgressNumber: PROGRESS: 1/5", GameHost.Screen());
+        // The match's network listener went with it.
+        Assert.Null(typeof(CheckNetworkConnection).GetField("NetworkChangeEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(GameHost.Find<CheckNetworkConnection>()));
         Assert.Equal(0, Debug.exceptionCount);
     }
 

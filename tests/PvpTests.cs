@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Firebase.Database;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -172,6 +173,8 @@ public class PvpTests : OnlineGameTest
         Assert.Equal("Buffer", SceneManager.GetActiveScene().name);
         Assert.Equal(0, SingletonMono<DialogManager>.instance.NumberDialogShow);
         Assert.Contains("view: PVPInfoView", GameHost.Screen());
+        // The match's network listener went with it.
+        Assert.Null(typeof(CheckNetworkConnection).GetField("NetworkChangeEvent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameHost.Find<CheckNetworkConnection>()));
         Assert.Contains("txtCurrentPoint: 90", GameHost.Screen());
         Assert.Contains("txtCurrentRank: I", GameHost.Screen());
         // Down a rank: the rank change plays and the icon changes on its way.
