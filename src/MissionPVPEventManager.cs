@@ -367,7 +367,7 @@ public class MissionPVPEventManager : MissionManager
         }
         else
         {
-            StartCoroutine("WaitShowEndDialog", !isLocalPlayerWin);
+            StartCoroutine("WaitShowEndDialog", isLocalPlayerWin);
         }
     }
 

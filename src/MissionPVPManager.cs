@@ -375,7 +375,7 @@ public class MissionPVPManager : MissionManager
         }
         else
         {
-            StartCoroutine("WaitShowEndDialog", !isLocalPlayerWin);
+            StartCoroutine("WaitShowEndDialog", isLocalPlayerWin);
         }
     }
     private IEnumerator WaitShowEndDialog(bool isLocalPlayerWin)
