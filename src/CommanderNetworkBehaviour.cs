@@ -70,7 +70,8 @@ public class CommanderNetworkBehaviour : PunBehaviour
 
     public override void OnPhotonPlayerConnected(PhotonPlayer playerRejoin)
     {
-        photonView.RPC("SyncState", playerRejoin, commanderControl.timeCheckAttack);
+        if (PhotonNetwork.isMasterClient)
+            photonView.RPC("SyncState", playerRejoin, commanderControl.timeCheckAttack);
     }
 
     private void OnApplicationFocus(bool focus)

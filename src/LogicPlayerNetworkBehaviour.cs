@@ -25,7 +25,8 @@ public class LogicPlayerNetworkBehaviour : PunBehaviour
 
     public override void OnPhotonPlayerConnected(PhotonPlayer playerRejoin)
     {
-        photonView.RPC("SyncState", playerRejoin, logicPlayer.CurrentBaseHP);
+        if (PhotonNetwork.isMasterClient)
+            photonView.RPC("SyncState", playerRejoin, logicPlayer.CurrentBaseHP);
     }
 
     private void OnApplicationFocus(bool focus)

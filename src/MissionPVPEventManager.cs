@@ -694,7 +694,8 @@ public class MissionPVPEventManager : MissionManager
 
     public override void OnPhotonPlayerConnected(PhotonPlayer playerRejoin)
     {
-        photonView.RPC("SyncState", playerRejoin, timerBattle, (int)currentMatchState);
+        if (PhotonNetwork.isMasterClient)
+            photonView.RPC("SyncState", playerRejoin, timerBattle, (int)currentMatchState);
     }
 
     private void OnApplicationFocus(bool focus)

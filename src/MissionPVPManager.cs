@@ -171,7 +171,7 @@ public class MissionPVPManager : MissionManager
         enemyLogic.SetupBaseHP(opponentPlayer.GetPlayerHealth());
         enemyLogic.SetPlayerName(opponentPlayer.GetPlayerName(), opponentPlayer.GetPlayerCurrentLevel());
         enemyLogic.gameObject.AddComponent<PhotonView>().viewID = opponentPlayer.GetLogicPlayerViewId(); // phai add sau khi setup logic o tren
-        enemyLogic.imgPlayerAvatar.sprite = Resources.Load<Sprite>("Image/ImageRank/userRank_" + currentConfigUserRank.rankLevel);
+        enemyLogic.imgPlayerAvatar.sprite = Resources.Load<Sprite>("Image/ImageRank/userRank_" + opponentPlayer.GetPlayerRank());
         
         var playerControl = Instantiate(Resources.Load("Mission/PlayerControl", typeof(GameObject))) as GameObject;
         SingletonMono<PlayerControl>.instance.SetLogicPlayer(playerLogic);
@@ -682,7 +682,8 @@ public class MissionPVPManager : MissionManager
     // Share state
     public override void OnPhotonPlayerConnected(PhotonPlayer playerRejoin)
     {
-        photonView.RPC("SyncState", playerRejoin, timerBattle, (int)currentMatchState);
+        if (PhotonNetwork.isMasterClient)
+            photonView.RPC("SyncState", playerRejoin, timerBattle, (int)currentMatchState);
     }
     private void OnApplicationFocus(bool focus)
     {

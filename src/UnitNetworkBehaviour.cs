@@ -105,7 +105,8 @@ public class UnitNetworkBehaviour : PunBehaviour
 
     public override void OnPhotonPlayerConnected(PhotonPlayer playerRejoin)
     {
-        photonView.RPC("SyncState", playerRejoin, unitControl.trans.position, unitControl.timeAttack, unitControl.currentHp);
+        if (PhotonNetwork.isMasterClient)
+            photonView.RPC("SyncState", playerRejoin, unitControl.trans.position, unitControl.timeAttack, unitControl.currentHp);
          
     }
 
