@@ -337,10 +337,12 @@ public class NetworkManager : PunBehaviour
             }
             else
             {
+                playerMultiData.botDifficultData.theLastDifficult = diff;
                 playerMultiData.botDifficultData.countNumber = 1;
             }
             break;
         }
+        SingletonMono<DataManager>.instance.SaveDifficultData();
 
         List<ConfigBotPvPRecord> listConfig = ConfigManager.configBotPvP.GetListConfig(currentConfigUserRank.rankLevel, diff);
 

@@ -127,7 +127,9 @@ public class PvpTests : OnlineGameTest
         Assert.Equal(135, RankPointInTree());
         Assert.Equal(15, PhotonNetwork.player.GetPlayerLosePoint());
         Assert.Equal(40, PhotonNetwork.player.GetPlayerWinPoint());
-        Assert.Contains(ConfigManager.configBotPvP.records.Where(b => b.userRank == 2), b => GameHost.Screen().Contains("txtEnemyName: " + b.botName));
+        var bot = ConfigManager.configBotPvP.records.Single(b => b.userRank == 2 && GameHost.Screen().Contains("txtEnemyName: " + b.botName));
+        // The difficulty drawn is kept, to be turned down after three in a row.
+        Assert.Equal(bot.difficult, (int)Player()["playerData"]["playerMultiPlayerData"]["botDifficultData"]["theLastDifficult"]);
 
         WaitUntil(() => PlayerLogic.isMoveDone, 3f);
         GameHost.Wait(1f);
