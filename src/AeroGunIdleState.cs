@@ -35,8 +35,8 @@ public class AeroGunIdleState : FSMState {
 
 			if(parent.currentUnitAttack != null)
 			{
-				// A target is dropped once it is behind the turret or out of AttackRange.
-				if((parent.trans.position.x - parent.currentUnitAttack.trans.position.x) * parent.checkPosXLeftRight > 0 || Vector2.Distance(parent.trans.position, parent.currentUnitAttack.trans.position) > parent.AttackRange)
+				// A target is dropped once it is dead, behind the turret or out of AttackRange.
+				if(parent.currentUnitAttack.isDie || (parent.trans.position.x - parent.currentUnitAttack.trans.position.x) * parent.checkPosXLeftRight > 0 || Vector2.Distance(parent.trans.position, parent.currentUnitAttack.trans.position) > parent.AttackRange)
 					parent.currentUnitAttack = null;
 			}else if(parent.currentUnitAttack == null || parent.currentUnitAttack.isDie)
 			{

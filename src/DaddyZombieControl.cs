@@ -194,11 +194,11 @@ public class DaddyZombieControl : UnitControl
             return;
         }
         timeCheckDetect = 0.1f;
-        // A live attack target is dropped once it is more than half a unit behind this unit in its
-        // facing direction; otherwise it is kept without rescanning.
+        // An attack target is dropped once it is dead or more than half a unit behind this unit in
+        // its facing direction; otherwise it is kept without rescanning.
         if (currentUnitAttack)
         {
-            if ((trans.position.x - currentUnitAttack.trans.position.x + 0.5f) * checkPosXLeftRight > 0)
+            if (currentUnitAttack.isDie || (trans.position.x - currentUnitAttack.trans.position.x + 0.5f) * checkPosXLeftRight > 0)
             {
                 currentUnitAttack = null;
             }

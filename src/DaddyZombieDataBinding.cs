@@ -79,7 +79,8 @@ public class DaddyZombieDataBinding : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops tweens on the animator and transform so no callback runs after the object is gone.
+    /// Stops tweens on the animator and transform so no callback runs after the object is gone;
+    /// the untargeted Velocity tween may run out its 0.25 s, writing only to a live animator.
     /// </summary>
     private void OnDestroy() {
         animator.DOKill();

@@ -94,8 +94,8 @@ public class DaddyZombieLocomotionState : FSMState
                 }
             }
         }
-        // Stops half a unit short of the base, on the side this unit comes from, and keeps its own
-        // y.
+        // Stops within attack range of a point half a unit past the base in its facing direction,
+        // and keeps its own y.
         Vector3 posBaseAttack = new Vector3(parent.posBase.x + 0.5f * parent.checkPosXLeftRight, parent.trans.position.y, parent.posBase.z);
         // Ranged units keep moving while they have a live target even when already at base range.
         if( Math.Abs(parent.trans.position.x - posBaseAttack.x)> parent.AttackRange || (parent.dataCreateUnit.attackType == AttackType.Range && parent.currentUnitTarget && !parent.currentUnitTarget.isDie))

@@ -419,8 +419,9 @@ public class EnemyBabyZombieControl : UnitControl
 
     public override void MakeDamageAOE(Vector2 position)
     {
-        // Only layer 10 (bit mask 1024) is checked; the array is reused, so slots past size can
-        // still hold colliders from earlier calls, and these pass the same checks.
+        // Only layer 10 (bit mask 1024) is checked; the reused array is cleared first, as the loop
+        // walks all of it and would otherwise hit colliders left from earlier calls.
+        Array.Clear(colliderArrayDetectAOE, 0, colliderArrayDetectAOE.Length);
         int size = Physics2D.OverlapCircleNonAlloc(position, dataCreateUnit.radiusEffect, colliderArrayDetectAOE, 1024);
         if (size > 0)
         {

@@ -20,10 +20,11 @@ public class EnemyBabyZombieDataBinding : MonoBehaviour
                 twn.Kill();
             }
             // Velocity eases to the new value over 0.25 seconds and is pushed to the animator
-            // every tween update.
+            // every tween update while the animator lives (OnDestroy's DOKill misses this tween).
             twn = DOTween.To(() => vel, x => vel = x, value, 0.25f).OnUpdate(() =>
             {
-                animator.SetFloat(AnimVelocity, vel);
+                if (animator)
+                    animator.SetFloat(AnimVelocity, vel);
             });
         }
     }

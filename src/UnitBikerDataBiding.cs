@@ -30,9 +30,9 @@ public class UnitBikerDataBiding : MonoBehaviour
                 twn.Kill();
             }
 
-            // Unlike the defender binding, this callback does not check that animator still
-            // exists.
-            twn = DOTween.To(() => vel, x => { vel = x; }, value, 0.25f).OnUpdate(() => { animator.SetFloat(AnimVelocity, vel); });
+            // As in the defender binding, the callback writes only to an animator that still
+            // exists, since OnDestroy's DOKill misses this tween.
+            twn = DOTween.To(() => vel, x => { vel = x; }, value, 0.25f).OnUpdate(() => { if (animator) animator.SetFloat(AnimVelocity, vel); });
         }
     }
 

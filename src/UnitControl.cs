@@ -514,8 +514,8 @@ public class UnitControl : FSMSystem {
 	}
 
 	protected virtual void AttackBase() {
-		// The strike point sits half a unit in front of the base on this unit's side, at the
-		// unit's own height.
+		// The strike point is where the walkers' locomotion stops: half a unit past the base in
+		// this unit's facing direction, at the unit's own height.
 		Vector3 _posAttackBase = new Vector3 (posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, posBase.z);
 		float _distance = Vector2.Distance (trans.position, _posAttackBase);
 		if (_distance > AttackRange) {

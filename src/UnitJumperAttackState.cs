@@ -13,6 +13,8 @@ public class UnitJumperAttackState : FSMState
     public override void OnEnter()
     {
         parent.timeAttack = 0f;
+        // The timeout covers the 0.25 second delay too; its end sets the attack's own 0.3 seconds.
+        timeAttack = 0.25f + 0.3f;
         float timeCount = 0;
         float beforeTimeAttack = 0.5f;
         // Acts as a 0.25 second delay before the attack starts; the tweened value itself goes
@@ -23,8 +25,7 @@ public class UnitJumperAttackState : FSMState
 			parent.dataBinding.Attack = true;
 			parent.timeAttack = 0;
 			parent.isStart = true;
-            // Gives 0.3 seconds to the attack once it begins. Until this runs, the field still
-            // holds its old value.
+            // Gives 0.3 seconds to the attack once it begins.
             timeAttack = 0.3f;
 		});
     }

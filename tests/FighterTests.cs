@@ -476,6 +476,55 @@ public class FighterTests : GameTest
     }
     #endregion
 
+    #region Targets and blasts
+    [Fact]
+    public void TheAeroGunTurnsToTheNextEnemyAsSoonAsItsTargetDies()
+    {
+        Battle(1, 7);
+        var gun = Deploy<AeroGunControl>(7, -4f, -2.2f);
+        GameHost.Wait(0.6f);
+        TurnsToTheNext(() => gun.currentUnitAttack, Enemy(1, 0f), Enemy(1, 0.5f));
+    }
+
+    // Once the attacker holds the first as its target, the first dies: the attacker takes the second within 0.5 s.
+    private static void TurnsToTheNext(Func<UnitControl> target, UnitControl first, UnitControl second)
+    {
+        WaitUntil(() => target() == first, 3f);
+        first.OnHit(first.currentHp);
+        WaitUntil(() => target() == second, 0.5f);
+    }
+
+    [Fact]
+    public void TheDaddyZombieTurnsToTheNextUnitAsSoonAsItsTargetDies()
+    {
+        Battle(1, 1);
+        var first = Deploy<UnitNormalControl>(1);
+        var second = Deploy<UnitNormalControl>(1);
+        first.trans.position = new Vector3(0f, -2.2f, 0f);
+        second.trans.position = new Vector3(-0.5f, -2.2f, 0f);
+        var daddy = (DaddyZombieControl)Enemy(4, 3.8f);
+        TurnsToTheNext(() => daddy.currentUnitAttack, first, second);
+    }
+
+    [Fact]
+    public void TheBabyZombiesBlastHitsOnlyTheUnitsInItsCircle()
+    {
+        Battle(1, 1);
+        var first = Deploy<UnitNormalControl>(1);
+        var second = Deploy<UnitNormalControl>(1);
+        first.trans.position = new Vector3(-3f, -2.2f, 0f);
+        second.trans.position = new Vector3(-2.2f, -2.2f, 0f);
+        var baby = Enemy(3, 6f);
+        // A blast on both, then one that reaches only the second.
+        baby.MakeDamageAOE(new Vector2(-2.6f, -2.2f));
+        int hp = first.currentHp, hpSecond = second.currentHp;
+        Assert.True(hp < first.HP && hpSecond < second.HP);
+        baby.MakeDamageAOE(new Vector2(-1.6f, -2.2f));
+        Assert.Equal(hp, first.currentHp);
+        Assert.Equal(hpSecond - baby.Damage, second.currentHp);
+    }
+    #endregion
+
     #region Rules
     [Fact]
     public void EveryEnemyKindThatReachesThePlayersBaseHitsIt()
