@@ -523,6 +523,21 @@ public class FighterTests : GameTest
         Assert.Equal(hp, first.currentHp);
         Assert.Equal(hpSecond - baby.Damage, second.currentHp);
     }
+
+    [Fact]
+    public void AStunnedWalkerOfEitherSideStaysStunnedUntilItsStunEnds()
+    {
+        Battle(1, 1, 2);
+        var units = new List<UnitControl> { Deploy<UnitNormalControl>(1), Deploy<DefenderControl>(2) };
+        units.AddRange(new[] { 2, 3, 4, 5 }.Select(id => Enemy(id, 2f + id)));
+        GameHost.Wait(0.5f);
+        foreach (var unit in units) unit.OnLightState(1f);
+        var stuns = units.Select(u => u.CurrentState).ToList();
+        GameHost.Wait(0.8f);
+        Assert.Equal(stuns, units.Select(u => u.CurrentState));
+        GameHost.Wait(0.5f);
+        Assert.All(units, u => Assert.DoesNotContain(u.CurrentState, stuns));
+    }
     #endregion
 
     #region Rules
