@@ -289,38 +289,38 @@ public class BotControlCampaign : BotControl
             return;
 
 
+        //get position of defense
+        foreach (var unit in listPlayerUnit)
+        {
+            if (unit.GetClassType == ClassType.Ranger)
+            {
+                num_ranger += 1;
+                if (!unitRangerClosedBase)
+                    unitRangerClosedBase = unit;
+                else
+                {
+                    if (unitRangerClosedBase.trans.position.x < unit.trans.position.x)
+                        unitRangerClosedBase = unit;
+                }
+            }
+            if (unit.GetClassType == ClassType.Tanker)
+            {
+                num_tanker += 1;
+                if (!unitTankerClosedBase)
+                    unitTankerClosedBase = unit;
+                else
+                {
+                    if (unitTankerClosedBase.trans.position.x < unit.trans.position.x)
+                        unitTankerClosedBase = unit;
+                }
+            }
+        }
         // Only the first priority 0 entry is considered. It is kept only when the player has at
         // least two Rangers, or a Ranger and a Tanker.
         if (listEnemyDefenseNotOnCoolDown.Exists(data => data.priority == 0))
         {
             //exsit turret
             enemyDefenseBotData = listEnemyDefenseNotOnCoolDown.Find(data => data.priority == 0);
-            //get position of defense
-            foreach (var unit in listPlayerUnit)
-            {
-                if (unit.GetClassType == ClassType.Ranger)
-                {
-                    num_ranger += 1;
-                    if (!unitRangerClosedBase)
-                        unitRangerClosedBase = unit;
-                    else
-                    {
-                        if (unitRangerClosedBase.trans.position.x < unit.trans.position.x)
-                            unitRangerClosedBase = unit;
-                    }
-                }
-                if (unit.GetClassType == ClassType.Tanker)
-                {
-                    num_tanker += 1;
-                    if (!unitTankerClosedBase)
-                        unitTankerClosedBase = unit;
-                    else
-                    {
-                        if (unitTankerClosedBase.trans.position.x < unit.trans.position.x)
-                            unitTankerClosedBase = unit;
-                    }
-                }
-            }
             if (num_ranger >= 2 || (num_ranger >= 1 && num_tanker >= 1))
             {
                 // A priority 0 entry that is too expensive ends the call, with no fallback to
@@ -395,13 +395,9 @@ public class BotControlCampaign : BotControl
                 }
                 break;
         }
-        //check position Defense
-        //check enemy in base
-        if (vectorDefense.x <=SingletonMono<SceneConfig>.instance.transLeftBase.position.x + 2)
-            return;
-        // Positions within 2 of the left base x cancel the deploy. A zero position is replaced by
-        // a random point up to one base-to-base width left of the right base, e.g. right 8 and
-        // left -8 give x in [-8, 8].
+        // A zero position is replaced by a random point up to one base-to-base width left of the
+        // right base, e.g. right 8 and left -8 give x in [-8, 8]; then positions within 2 of the
+        // left base x cancel the deploy.
         if (vectorDefense==Vector3.zero)
         {
             float yRandom = Random.Range(SingletonMono<EnemyTroopControl>.instance.GetMinY, SingletonMono<EnemyTroopControl>.instance.GetMaxY);
@@ -410,6 +406,10 @@ public class BotControlCampaign : BotControl
             float xRandom = Random.Range(minBaseX, maxBaseX);
             vectorDefense = new Vector2(xRandom, yRandom);
         }
+        //check position Defense
+        //check enemy in base
+        if (vectorDefense.x <=SingletonMono<SceneConfig>.instance.transLeftBase.position.x + 2)
+            return;
         
         // Defense always deploys one unit and restarts the full cooldown.
         SingletonMono<EnemyTroopControl>.instance.DeployUnit(configDefense, vectorDefense, enemyDefenseBotData.level, 1);

@@ -324,4 +324,34 @@ public class BattleTests : GameTest
         Assert.True(SingletonMono<GameManager>.instance.isClearedStage);
     }
     #endregion
+
+    #region The bot's defenses
+    [Fact]
+    public void TheBotPutsADefenseOfNoZoneOnThePlayersFrontRanger()
+    {
+        Boot();
+        var defense = ConfigManager.configEnemy.GetRecord(21);
+        defense.enemy_type = UnitType.Defense;
+        defense.class_type = ClassType.Spell;
+        defense.zone_type = ZoneType.None;
+        ConfigManager.configBot.GetRecord(1).listEnemy.Add(new EnemyBotData { id = 21 });
+        GameHost.Tap("MapNodeControl", "PlayMission");
+        GameHost.Tap("PlayMissionDialog", "OnPlay");
+        GameHost.Wait(3f);
+        QuietBot();
+        for (int i = 0; i < 2; i++)
+        {
+            Player.CurrentAttackPoint = 10;
+            WaitUntil(() => !CardOf(1).goBlockDragging.activeSelf, 5f);
+            GameHost.Tap(Card(1), "DeployUnitAttack");
+        }
+        // A player's unit dies, so the bot gets a defend point and places its defense.
+        PlayerLogic.listUnit[0].trans.position = new Vector3(2f, -2.2f, 0f);
+        PlayerLogic.listUnit[1].OnHit(PlayerLogic.listUnit[1].currentHp);
+        var placed = EnemyLogic.listUnit.Single();
+        Assert.Equal(21, placed.dataCreateUnit.id);
+        Assert.Equal(new Vector3(2f, -2.2f, 0f), placed.trans.position);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    #endregion
 }
