@@ -18,6 +18,8 @@ public class AIBazookaBullet : UnitBulletControl {
     [SerializeField]
     float increaseRotateMulti = 2f;
 
+    float currentRotateMulti;
+
     public override void Setup(float checkX, Vector3 posTarget, float bulletSpeed, int renderOrder, System.Action callback)
     {
         this.checkX = checkX;
@@ -26,6 +28,7 @@ public class AIBazookaBullet : UnitBulletControl {
         this.callback = callback;
 
         isExplode = false;
+        currentRotateMulti = rotateMulti;
 
         foreach (Renderer mRenderer in rendererArray)
         {
@@ -39,11 +42,11 @@ public class AIBazookaBullet : UnitBulletControl {
         
         // Turn rate grows over the missile's life, so it curves more tightly the longer it flies
         // and does not keep orbiting.
-        rotateMulti += Time.deltaTime * increaseRotateMulti;
-        trans.right = Vector3.Lerp(trans.right, (posTarget - trans.position).normalized, Time.deltaTime * rotateMulti);
+        currentRotateMulti += Time.deltaTime * increaseRotateMulti;
+        trans.right = Vector3.Lerp(trans.right, (posTarget - trans.position).normalized, Time.deltaTime * currentRotateMulti);
 
         // Motion is along the current heading, not straight at the target, so the path curves.
-        trans.Translate(checkX * trans.right * Time.deltaTime * bulletSpeed, Space.Self);
+        trans.Translate(trans.right * Time.deltaTime * bulletSpeed, Space.World);
 
         // Within half a unit of the target the callback fires once, and isExplode stops any
         // further updates.

@@ -655,4 +655,25 @@ public class FighterTests : GameTest
         Assert.Equal(attackSpeed, enemy.AttackSpeed);
     }
     #endregion
+
+    #region Shots
+    [Fact]
+    public void TheBazookasRocketFliesWhereItsNosePointsUntilItHits()
+    {
+        Battle(1, 8);
+        Deploy<AIBazookaControl>(8, -4f, -1.8f);
+        GameHost.Wait(0.6f);
+        var enemy = Enemy(1, -1f, -2.6f, 5);
+        int hp = enemy.currentHp;
+        Vector3? last = null;
+        WaitUntil(() =>
+        {
+            var rocket = UnityEngine.Object.FindObjectOfType<AIBazookaBullet>();
+            if (rocket && last.HasValue) Assert.True(((rocket.transform.position - last.Value).normalized - rocket.transform.right).magnitude < 0.01f);
+            last = rocket ? rocket.transform.position : null;
+            return enemy.currentHp < hp;
+        }, 6f);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
+    #endregion
 }
