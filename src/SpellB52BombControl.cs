@@ -28,7 +28,7 @@ public class SpellB52BombControl : UnitControl
         int numberDetect = Physics2D.OverlapCircleNonAlloc(position, dataCreateUnit.radiusEffect, colliderArrayDetectAOE, 1024);
         if (numberDetect > 0)
         {
-            foreach (var collider in colliderArrayDetectAOE)
+            foreach (var collider in new System.ArraySegment<Collider2D>(colliderArrayDetectAOE, 0, numberDetect))
             {
                 if (!collider)
                     continue;
@@ -40,7 +40,7 @@ public class SpellB52BombControl : UnitControl
         numberDetect = Physics2D.OverlapBoxNonAlloc(new Vector2(position.x, position.y +1), new Vector2(1, 2), 90, colliderArrayDetectAOE, 1024);
         if (numberDetect > 0)
         {
-            foreach (var collider in colliderArrayDetectAOE)
+            foreach (var collider in new System.ArraySegment<Collider2D>(colliderArrayDetectAOE, 0, numberDetect))
             {
                 if (!collider)
                     continue;

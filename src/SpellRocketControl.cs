@@ -54,9 +54,7 @@ public class SpellRocketControl : UnitControl {
 		int numColider = Physics2D.OverlapCircleNonAlloc(position, dataCreateUnit.radiusEffect, colliderArrayDetectAOE, 1024);
 		if(numColider > 0)
 		{
-			// The whole reused buffer is walked, not just the first numColider slots, so entries
-			// from an earlier query can still be in it; the null check only skips empty slots.
-			foreach (Collider2D col in colliderArrayDetectAOE)
+			foreach (Collider2D col in new ArraySegment<Collider2D>(colliderArrayDetectAOE, 0, numColider))
 			{
 				if(!col)
 					continue;
@@ -70,7 +68,7 @@ public class SpellRocketControl : UnitControl {
 		numColider = Physics2D.OverlapBoxNonAlloc(new Vector2(position.x, position.y + 1f), new Vector2(1f, 2f), 90f, colliderArrayDetectAOE, 1024);
 		if(numColider > 0)
 		{
-			foreach (Collider2D col in colliderArrayDetectAOE)
+			foreach (Collider2D col in new ArraySegment<Collider2D>(colliderArrayDetectAOE, 0, numColider))
 			{
 				if(!col)
 					continue;

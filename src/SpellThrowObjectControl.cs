@@ -43,8 +43,7 @@ public class SpellThrowObjectControl : UnitControl {
 	{
 		List<Collider2D> listColliderFinal = new List<Collider2D>();
 
-		// Unlike the other spells, this one allocates fresh arrays, so only colliders from the
-		// current query are seen.
+		// Unlike the other spells, this one allocates fresh arrays instead of reusing a buffer.
 		Collider2D[] numColider = Physics2D.OverlapCircleAll(position, dataCreateUnit.radiusEffect, 1024);
 		if(numColider.Length > 0)
 		{

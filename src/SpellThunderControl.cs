@@ -34,7 +34,7 @@ public class SpellThunderControl : UnitControl {
 		int numColider = Physics2D.OverlapCircleNonAlloc(position, dataCreateUnit.radiusEffect, colliderArrayDetectAOE, 1024);
 		if(numColider > 0)
 		{
-			foreach (Collider2D col in colliderArrayDetectAOE)
+			foreach (Collider2D col in new ArraySegment<Collider2D>(colliderArrayDetectAOE, 0, numColider))
 			{
 				if(!col)
 					continue;
@@ -47,7 +47,7 @@ public class SpellThunderControl : UnitControl {
 		numColider = Physics2D.OverlapBoxNonAlloc(new Vector2(position.x, position.y + 1f), new Vector2(1f, 2f), 90f, colliderArrayDetectAOE, 1024);
 		if(numColider > 0)
 		{
-			foreach (Collider2D col in colliderArrayDetectAOE)
+			foreach (Collider2D col in new ArraySegment<Collider2D>(colliderArrayDetectAOE, 0, numColider))
 			{
 				if(!col)
 					continue;
