@@ -67,7 +67,7 @@ public class EffectOverTime : MonoBehaviour {
 	}
 
 	protected virtual void Update(){
-        if (target && target.isDie)
+        if (!target || target.isDie)
         {
             Destroy(gameObject);
             return;

@@ -59,5 +59,6 @@ public class StateMecanimZeusBuildUpEnergy : StateMachineBehaviour
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         commanderControl.isProcessAnimAttack = false;
+        weaponZeus.ToggleParSysMuzzle(false);
     }
 }

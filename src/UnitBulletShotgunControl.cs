@@ -24,10 +24,7 @@ public class UnitBulletShotgunControl : MonoBehaviour
         ownUnitData = unitData;
         distanceHigh = _distanceHigh;
 
-        if (_callback != null)
-        {
-            callback = _callback;
-        }
+        callback = _callback;
 
         // Reset because pooled bullets are reused.
         killEnemyDone = false;
