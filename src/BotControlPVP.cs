@@ -89,42 +89,42 @@ public class BotControlPVP : BotControl
         if (listEnemyDefenseNotOnCoolDown.Count <= 0)
             return;
 
+        foreach (var item in listTroop)
+        {
+            var classType = item.GetClassType;
+
+            if (classType == ClassType.Ranger)
+            {
+                countRanger++;
+                if (rangerTemp == null)
+                    rangerTemp = item;
+                else
+                {
+                    // Keeps the unit with the largest x, the player's most advanced one.
+                    if (rangerTemp.trans.position.x < item.trans.position.x)
+                        rangerTemp = item;
+                }
+
+            }
+
+            if (classType == ClassType.Tanker)
+            {
+                countTanker++;
+                if (tankerTemp == null)
+                    tankerTemp = item;
+                else
+                {
+                    if (tankerTemp.trans.position.x < item.trans.position.x)
+                        tankerTemp = item;
+                }
+            }
+        }
+
         // A priority-0 defender is used only when the player has two rangers, or one ranger and
         // one tanker. Otherwise it is dropped and the sorted fallback below picks a unit.
         if (listEnemyDefenseNotOnCoolDown.Exists(data => data.priority == 0))
         {
             unit = listEnemyDefenseNotOnCoolDown.Find(data => data.priority == 0);
-
-            foreach (var item in listTroop)
-            {
-                var classType = item.GetClassType;
-
-                if (classType == ClassType.Ranger)
-                {
-                    countRanger++;
-                    if (rangerTemp == null)
-                        rangerTemp = item;
-                    else
-                    {
-                        // Keeps the unit with the largest x, the player's most advanced one.
-                        if (rangerTemp.trans.position.x < item.trans.position.x)
-                            rangerTemp = item;
-                    }
-
-                }
-
-                if (classType == ClassType.Tanker)
-                {
-                    countTanker++;
-                    if (tankerTemp == null)
-                        tankerTemp = item;
-                    else
-                    {
-                        if (tankerTemp.trans.position.x < item.trans.position.x)
-                            tankerTemp = item;
-                    }
-                }
-            }
 
             if (countRanger >= 2 || (countRanger >= 1 && countTanker >= 1))
             {
@@ -200,9 +200,6 @@ public class BotControlPVP : BotControl
                 break;
         }
 
-        if (target.x <= SingletonMono<SceneConfig>.instance.transLeftBase.position.x + 2) // khong deploy neu chui nguoi vao ben canh quy.
-            return;
-
         // Zero means no target was picked. x is drawn from one base-to-base width left of the
         // right base, e.g. right 10, left -10 gives -10 to 10.
         if (target == Vector3.zero)
@@ -214,6 +211,9 @@ public class BotControlPVP : BotControl
             float xPoint = Random.Range(xMin, xMax);
             target = new Vector2(xPoint, yPoint);
         }
+
+        if (target.x <= SingletonMono<SceneConfig>.instance.transLeftBase.position.x + 2) // khong deploy neu chui nguoi vao ben canh quy.
+            return;
 
         SingletonMono<EnemyTroopControl>.instance.DeployUnit(configUnit, target, unit.level, true);
         dicUnitTimeDeploy[unit] = Time.time + configUnit.deploy_time / MissionManager.instance.cooldownMultiple;

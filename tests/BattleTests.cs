@@ -353,5 +353,32 @@ public class BattleTests : GameTest
         Assert.Equal(new Vector3(2f, -2.2f, 0f), placed.trans.position);
         Assert.Equal(0, Debug.exceptionCount);
     }
+
+    [Fact]
+    public void ThePvpBotThrowsItsGrenadeOnThePlayersFrontRanger()
+    {
+        Boot();
+        foreach (var bot in ConfigManager.configBotPvP.records) bot.listUnit = new[] { new EnemyBotData { id = 12 } }.ToList();
+        GameHost.Tap("MapController", "OnPlayingPVP");
+        GameHost.Wait(0.5f);
+        GameHost.Tap("PVPInfoView", "OnPlayPVP");
+        WaitUntil(() => GameHost.Find<BotControlPVP>() != null && PlayerLogic.isMoveDone, 15f);
+        // The bot's grenade card is ready after its deploy time.
+        GameHost.Wait(ConfigManager.configUnit.GetRecord(12).deploy_time);
+        for (int i = 0; i < 2; i++)
+        {
+            Player.CurrentAttackPoint = 10;
+            WaitUntil(() => !CardOf(1).goBlockDragging.activeSelf, 5f);
+            GameHost.Tap(Card(1), "DeployUnitAttack");
+        }
+        // A player's unit dies, so the bot gets a defend point and throws its grenade.
+        Bot.currentDefendPoint = ConfigManager.configUnit.GetRecord(12).defend_cost;
+        PlayerLogic.listUnit[0].trans.position = new Vector3(2f, -2.2f, 0f);
+        PlayerLogic.listUnit[1].OnHit(PlayerLogic.listUnit[1].currentHp);
+        var grenade = EnemyLogic.listUnit.OfType<SpellThrowObjectControl>().Single();
+        WaitUntil(() => grenade.isDie, 5f);
+        Assert.Equal(new Vector3(2f, -2.2f, 0f), grenade.trans.position);
+        Assert.Equal(0, Debug.exceptionCount);
+    }
     #endregion
 }
