@@ -320,8 +320,8 @@ public class MommyZombieControl : UnitControl {
     }
 
     private void DetectBase() {
-        // Aim point sits 0.5 units off the base toward this unit's side, at the unit's own height,
-        // so only horizontal distance counts.
+        // Aim point sits 0.5 units past the base in this unit's facing direction, at the unit's own
+        // height, so only horizontal distance counts.
         var posBaseDetectAttack = new Vector3(posBase.x + (0.5f * checkPosXLeftRight), trans.position.y, posBase.z);
         var dis = Vector2.Distance(trans.position, posBaseDetectAttack);
         if (dis <= AttackRange) {

@@ -304,8 +304,8 @@ public class UnitSteelDollControl : UnitControl
 
     void DetectBase()
     {
-        // The aim point sits half a unit off the base toward this unit's side, on this unit's own
-        // y, so only the x distance really counts.
+        // The aim point sits half a unit past the base in this unit's facing direction, where its
+        // locomotion stops, on this unit's own y, so only the x distance really counts.
         Vector3 posBase = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
         float distance = Vector2.Distance(trans.position, posBase);
         if (distance <= AttackRange)
