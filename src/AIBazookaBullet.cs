@@ -10,8 +10,6 @@ public class AIBazookaBullet : UnitBulletControl {
 
     bool isExplode;
 
-    float checkX;
-
     [SerializeField]
     float rotateMulti = 10f;
 
@@ -22,7 +20,6 @@ public class AIBazookaBullet : UnitBulletControl {
 
     public override void Setup(float checkX, Vector3 posTarget, float bulletSpeed, int renderOrder, System.Action callback)
     {
-        this.checkX = checkX;
         this.posTarget = posTarget;
         this.bulletSpeed = bulletSpeed;
         this.callback = callback;
