@@ -29,12 +29,12 @@ public class PlayerMissionData
 
     public int GetNumberStarCleared()
     {
-        int num = 0;
+        int stars = 0;
         foreach (MissionData data in listMissionData)
         {
-            num += data.numberStar;
+            stars += data.numberStar;
         }
-        return num;
+        return stars;
     }
 
     /// <summary>
@@ -42,16 +42,16 @@ public class PlayerMissionData
     /// </summary>
     public int GetNumberStarInStage(int stage)
     {
-        int num = 0;
+        int stars = 0;
         foreach (ConfigMissionRecord config in ConfigManager.configMission.GetListConfigStage(stage))
         {
             MissionData data = listMissionData.Find(d => d.id == config.id);
             if (data != null)
             {
-                num += data.numberStar;
+                stars += data.numberStar;
             }
         }
-        return num;
+        return stars;
     }
 
     /// <summary>
@@ -59,9 +59,7 @@ public class PlayerMissionData
     /// </summary>
     public int GetNewMissionInStage(int stage)
     {
-        List<ConfigMissionRecord> list = new List<ConfigMissionRecord>(ConfigManager.configMission.GetListConfigStage(stage));
-        list.Sort((a, b) => a.id.CompareTo(b.id));
-        foreach (ConfigMissionRecord config in list)
+        foreach (ConfigMissionRecord config in ConfigManager.configMission.GetListConfigStage(stage))
         {
             if (!listMissionData.Exists(data => data.id == config.id))
             {
