@@ -24,7 +24,7 @@ public class MarketObject : MonoBehaviour
 
     [SerializeField] private MarketController marketController;
     private MarketData marketData;
-    private ProductMetadata pm;
+    private ProductMetadata productMetadata;
 
     [SerializeField] private Image imgProcessCard;
 
@@ -92,20 +92,20 @@ public class MarketObject : MonoBehaviour
                 goWatchAds.SetActive(false);
                 // Display the localized product price if available, otherwise show the default price
                 if (Purchaser.m_StoreController.products != null)
-                    foreach (Product Product in Purchaser.m_StoreController.products.all)
+                    foreach (Product product in Purchaser.m_StoreController.products.all)
                     {
-                        // pm is a field that is never cleared, so a metadata hit from an earlier
+                        // productMetadata is never cleared, so a metadata hit from an earlier
                         // Setup on this object stays in place when the new bundle id finds no
                         // match.
-                        if (Product.definition != null && Product.definition.id == marketData.idDollarBundle)
-                            pm = Product.metadata;
+                        if (product.definition != null && product.definition.id == marketData.idDollarBundle)
+                            productMetadata = product.metadata;
                     }
 
-                // pm stays null when no store product matches the bundle id, so the fallback text
-                // below is used.
-                if (pm != null)
+                // productMetadata stays null when no store product matches the bundle id, so the
+                // fallback text below is used.
+                if (productMetadata != null)
                 {
-                    txtPriceDollar.text = pm.localizedPriceString.ToString();
+                    txtPriceDollar.text = productMetadata.localizedPriceString;
                 }
                 else
                 {
@@ -162,7 +162,7 @@ public class MarketObject : MonoBehaviour
                     // Float division gives the fill ratio, for example 3 of 10 cards gives 0.3. A
                     // collected count above the target gives a value over 1, which the Image fill
                     // clamps.
-                    imgProcessCard.fillAmount = (float) unit.currentCardCollect / (float) unit.numCardNeedToUprade;
+                    imgProcessCard.fillAmount = (float) unit.currentCardCollect / unit.numCardNeedToUprade;
                     // Green means both the card count and the upgrade item are enough to upgrade.
                     // Cyan means one of them is short.
                     imgProcessCard.color = unit.isMaxLevel
