@@ -113,9 +113,9 @@ public class DataBaseOfflineAction : DataManager
 
     public override int ChangeItemAmount(ItemType itemType, int amount, Action callback = null)
     {
-        var tempAmount = base.ChangeItemAmount(itemType, amount, callback);
+        var newAmount = base.ChangeItemAmount(itemType, amount, callback);
         SaveAllData();
-        return tempAmount;
+        return newAmount;
     }
 
     public override void IncreaseExp(int amount, Action<float, int> callback)
@@ -132,16 +132,16 @@ public class DataBaseOfflineAction : DataManager
 
     public override bool DoneOneMainQuest()
     {
-        var check = base.DoneOneMainQuest();
+        var isDoneSumQuest = base.DoneOneMainQuest();
         SaveAllData();
-        return check;
+        return isDoneSumQuest;
     }
 
     public override bool DoneOneDailyQuest()
     {   
-        var check = base.DoneOneDailyQuest();
+        var isDoneSumQuest = base.DoneOneDailyQuest();
         SaveAllData();
-        return check;
+        return isDoneSumQuest;
     }
 
     /// <summary>
