@@ -85,15 +85,15 @@ public class MissionPVPBotManager : MissionManager
         // Rank points are settled before the battle starts. The loss amount is deducted at once as
         // a negative change. The win and lose values are then stored on the Photon player so the
         // result can be applied later.
-        int currentRankPoint = currentConfigUserRank.pointLose;
-        int newRank = currentConfigUserRank.pointWin;
+        int pointLose = currentConfigUserRank.pointLose;
+        int pointWin = currentConfigUserRank.pointWin;
         SingletonMono<FireBaseFunctionControl>.instance.OnPost(URLConfig.POST_CHANGEPOINTRANK,
-            new PointRankUpdateServer() {pointChange = -currentRankPoint}, false, (res) =>
+            new PointRankUpdateServer() {pointChange = -pointLose}, false, (res) =>
             {
                 if (res.IsSuccess)
                 {
-                    PhotonNetwork.player.SetWinLosePoint(newRank,
-                        currentRankPoint + int.Parse(res.DataAsText));
+                    PhotonNetwork.player.SetWinLosePoint(pointWin,
+                        pointLose + int.Parse(res.DataAsText));
                 }
             }, (req) =>
             {
@@ -147,17 +147,17 @@ public class MissionPVPBotManager : MissionManager
     private void InitMission()
     {
         //Setup Player
-        int localConfigLevel =
+        int playerHealth =
             ConfigManager.configUserLevel.GetConfigUserLevel(SingletonMono<DataManager>.instance.PlayerData
                 .playerInfoData.playerCurrentLevel).health;
-        playerLogic.SetupBaseHP(localConfigLevel);
+        playerLogic.SetupBaseHP(playerHealth);
         playerLogic.SetPlayerName(SingletonMono<DataManager>.instance.PlayerData.playerInfoData.playerName,
             SingletonMono<DataManager>.instance.PlayerData.playerInfoData.playerCurrentLevel);
         playerLogic.imgPlayerAvatar.sprite = Resources.Load<Sprite>("Image/ImageRank/userRank_"+ currentConfigUserRank.rankLevel);
         //Setup Enemy
-        int enemyConfigLevel =
+        int enemyHealth =
             ConfigManager.configUserLevel.GetConfigUserLevel(configBotPvP.botLevel).health;
-        enemyLogic.SetupBaseHP(enemyConfigLevel);
+        enemyLogic.SetupBaseHP(enemyHealth);
 
         enemyLogic.SetPlayerName(configBotPvP.botName, configBotPvP.botLevel);
         // The bot's avatar uses the local player's rank level, so both sides show the same rank
@@ -197,13 +197,13 @@ public class MissionPVPBotManager : MissionManager
         // Update does nothing until this coroutine sets isStart, so the match clock starts only
         // after the player's ship has finished moving in.
         StartCoroutine("ShipPlayerArrive");
-        //Setup Commander for Oni
-        ConfigWeaponRecord oniConfigWeapon =
+        //Setup Commander for Bot
+        ConfigWeaponRecord botConfigWeapon =
             ConfigManager.configWeapon.GetRecord(configBotPvP.weaponId);
-        ConfigWeaponLevelRecord oniConfigWeaponLevel = ConfigManager.configWeaponLevel.GetConfig(
-            oniConfigWeapon.weapon_level,
+        ConfigWeaponLevelRecord botConfigWeaponLevel = ConfigManager.configWeaponLevel.GetConfig(
+            botConfigWeapon.weapon_level,
             configBotPvP.weaponLevel);
-        enemyLogic.SetupCommander(playerLogic, oniConfigWeapon, oniConfigWeaponLevel, PhotonNetwork.AllocateViewID(),
+        enemyLogic.SetupCommander(playerLogic, botConfigWeapon, botConfigWeaponLevel, PhotonNetwork.AllocateViewID(),
             -1);
     }
 
