@@ -129,14 +129,14 @@ public class MissionPVPEventBotManager : MissionManager
         SingletonMono<DataManager>.instance.LoseEvent(false, 0);
 
         //player
-        int shieldHP = ConfigManager.configUserLevel.GetConfigUserLevel(SingletonMono<DataManager>.instance.PlayerData.playerInfoData.playerCurrentLevel).health;
-        playerLogic.SetupBaseHP(shieldHP);
+        int playerHealth = ConfigManager.configUserLevel.GetConfigUserLevel(SingletonMono<DataManager>.instance.PlayerData.playerInfoData.playerCurrentLevel).health;
+        playerLogic.SetupBaseHP(playerHealth);
         playerLogic.SetPlayerName(SingletonMono<DataManager>.instance.PlayerData.playerInfoData.playerName, SingletonMono<DataManager>.instance.PlayerData.playerInfoData.playerCurrentLevel);
         playerLogic.imgPlayerAvatar.sprite = Resources.Load<Sprite>("Image/ImageRank/userRank_" + currentConfigUserRank.rankLevel);
 
         //enemy
-        int ennemyShiled = ConfigManager.configUserLevel.GetConfigUserLevel(configBotPvP.botLevel).health;
-        enemyLogic.SetupBaseHP(ennemyShiled);
+        int enemyHealth = ConfigManager.configUserLevel.GetConfigUserLevel(configBotPvP.botLevel).health;
+        enemyLogic.SetupBaseHP(enemyHealth);
         enemyLogic.SetPlayerName(configBotPvP.botName, configBotPvP.botLevel);
         enemyLogic.imgPlayerAvatar.sprite = Resources.Load<Sprite>("Image/ImageRank/userRank_" + configBotPvP.userRank);
 
@@ -156,8 +156,8 @@ public class MissionPVPEventBotManager : MissionManager
 
         // Parented to this manager with world position kept false, so the bot is removed together
         // with the mission object.
-        GameObject botGAmeobject = Instantiate(Resources.Load("Ingame/BotControlPVP", typeof(GameObject)), transform, false) as GameObject;
-        botControl = botGAmeobject.GetComponent<BotControl>();
+        GameObject goBotControl = Instantiate(Resources.Load("Ingame/BotControlPVP", typeof(GameObject)), transform, false) as GameObject;
+        botControl = goBotControl.GetComponent<BotControl>();
         botControl.Setup(configBotPvP);
         SingletonMono<EnemyTroopControl>.instance.changeAttackPointEvent += botControl.OnAttackPointIncrease;
         SingletonMono<EnemyTroopControl>.instance.changeDefensePointEvent += botControl.OnDefensePointIncrease;
@@ -286,7 +286,7 @@ public class MissionPVPEventBotManager : MissionManager
     /// Logic tính điểm
     /// </summary>
     /// <returns></returns>
-    public override void OnPlayerLoseScore(global::LogicPlayer logicLoseShield)
+    public override void OnPlayerLoseScore(LogicPlayer logicLoseShield)
     {
         logicLoseShield.LoseOneShield();
         LogicPlayer logicWinScore = (playerLogic == logicLoseShield) ? enemyLogic : playerLogic;
