@@ -77,12 +77,10 @@ public class MissionPVPEventManager : MissionManager
                 notifyDetail = "KEY_UI_110",
                 callbackYes = () =>
                 {
-                    Action callback = () =>
+                    SingletonMono<LoadSceneManager>.instance.LoadScence("Buffer", () =>
                     {
                         SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.EventView);
-                    };
-
-                    SingletonMono<LoadSceneManager>.instance.LoadScence("Buffer", callback);
+                    });
                 },
             }
         );
@@ -103,12 +101,10 @@ public class MissionPVPEventManager : MissionManager
                 notifyDetail = "KEY_UI_110",
                 callbackYes = () =>
                 {
-                    Action callback = () =>
+                    SingletonMono<LoadSceneManager>.instance.LoadScence("Buffer", () =>
                     {
                         SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.EventView);
-                    };
-
-                    SingletonMono<LoadSceneManager>.instance.LoadScence("Buffer", callback);
+                    });
                 },
             }
         );
@@ -265,10 +261,10 @@ public class MissionPVPEventManager : MissionManager
             logicEnemy = enemyLogic,
             rangeAttackY = _rangeAttackY,
             rangeDetectY = _rangeDetectY,
-            unitType = (UnitType)configUnit.unit_type,
-            classType = (ClassType)configUnit.class_type,
-            attackType = (AttackType)configUnit.attack_type,
-            attackTargetType = (AttackTargetType)configUnit.attack_target_type,
+            unitType = configUnit.unit_type,
+            classType = configUnit.class_type,
+            attackType = configUnit.attack_type,
+            attackTargetType = configUnit.attack_target_type,
             defendLost = configUnit.defend_lost,
             rangeDetect = configUnit.range_detect,
             prefabName = configUnit.prefab_name,
@@ -338,10 +334,10 @@ public class MissionPVPEventManager : MissionManager
             logicEnemy = playerLogic,
             rangeAttackY = _rangeAttackY,
             rangeDetectY = _rangeDetectY,
-            unitType = (UnitType)configUnit.unit_type,
-            classType = (ClassType)configUnit.class_type,
-            attackType = (AttackType)configUnit.attack_type,
-            attackTargetType = (AttackTargetType)configUnit.attack_target_type,
+            unitType = configUnit.unit_type,
+            classType = configUnit.class_type,
+            attackType = configUnit.attack_type,
+            attackTargetType = configUnit.attack_target_type,
             defendLost = configUnit.defend_lost,
             rangeDetect = configUnit.range_detect,
             prefabName = configUnit.prefab_name,
