@@ -484,9 +484,9 @@ public class NetworkManager : PunBehaviour
         // after a rejoin, and is not sent AddPlayer again.
         byte[] arrayPlayerID = PhotonNetwork.room.GetArrayPlayerID();
 
-        foreach (byte var in arrayPlayerID)
+        foreach (byte playerID in arrayPlayerID)
         {
-            if (var == (byte)player.ID)
+            if (playerID == (byte)player.ID)
             {
                 return;
             }
@@ -663,9 +663,9 @@ public static class RoomExtensions
         // 1.
         arrayPlayerID[index] = (byte)playerID;
 
-        ExitGames.Client.Photon.Hashtable roomCustomProperties2 = new ExitGames.Client.Photon.Hashtable();
-        roomCustomProperties2[RoomExtensions.arrayPlayerID] = arrayPlayerID;
-        room.SetCustomProperties(roomCustomProperties2, null, false);
+        ExitGames.Client.Photon.Hashtable roomCustomProperties = new ExitGames.Client.Photon.Hashtable();
+        roomCustomProperties[RoomExtensions.arrayPlayerID] = arrayPlayerID;
+        room.SetCustomProperties(roomCustomProperties, null, false);
     }
 
     public static void SetKillRoom(this Room room)
