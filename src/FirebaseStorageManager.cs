@@ -48,7 +48,7 @@ public class FirebaseStorageManager : SingletonMono<FirebaseStorageManager>
                     Texture2D texture2D = new Texture2D(1024, 1024, TextureFormat.DXT5Crunched, false);
                     texture2D.LoadImage(_data);
                     texture2D.Apply();
-                    dataImage = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f), 100f);
+                    dataImage = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f), 100f);
                 }
             });
             yield return new WaitForSeconds(10f);

@@ -23,9 +23,7 @@ public class LocalizedServerData
     /// </summary>
     public string GetLocalizeText()
     {
-        string currentLanguage = LocalizationManager.CurrentLanguage;
-        string text = currentLanguage;
-        switch (text)
+        switch (LocalizationManager.CurrentLanguage)
         {
             case "English":
             return this.en;
