@@ -251,16 +251,16 @@ public class DataBaseFirebaseAction : DataManager
 
     public override int ChangeItemAmount(ItemType itemType, int amount, Action callback = null)
     {
-        var tempAmount = SingletonMono<DataManager>.instance.GetItemAmountLocal(itemType, amount);
+        var newAmount = SingletonMono<DataManager>.instance.GetItemAmountLocal(itemType, amount);
         // During the tutorial the server is not told and nothing is changed locally; only the
         // computed amount is returned.
         if(!PlayerData.playerTutorialData.isEndTutorial) {
-            return tempAmount;
+            return newAmount;
         }
         // The local amount changes only once the server confirms, so the value returned can run
         // ahead of PlayerData until then.
         SingletonMono<FireBaseFunctionControl>.instance.OnPost(URLConfig.POST_ITEM, 
-            new ItemUpdateServer() { itemType = (int)itemType, amount = tempAmount }, 
+            new ItemUpdateServer() { itemType = (int)itemType, amount = newAmount }, 
             false,
             res => {
                 if(res.IsSuccess) {
@@ -272,7 +272,7 @@ public class DataBaseFirebaseAction : DataManager
         // Quest data is saved at once, without waiting for the server reply.
         SingletonMono<FirebaseDB>.instance.SaveUserObjectData(URLConfig.PLAYER_QUEST_DATA, PlayerData.playerQuestObjectData);
 
-        return tempAmount;
+        return newAmount;
     }
 
     public override void IncreaseExp(int amount, Action<float, int> callback)
