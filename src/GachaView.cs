@@ -11,11 +11,11 @@ public class GachaView : BaseView {
     // record count; later calls only refresh key counts.
     if (this.listChestControl.Count == 0) {
       for (int i = 0; i < ConfigManager.configDefault.numberGachaShow; i++) {
-        GameObject gameObject = (Instantiate(Resources.Load("View/GachaView/Chest", typeof(GameObject))) as GameObject);
-        gameObject.transform.SetParent(this.container, false);
-        ChestControl component = gameObject.GetComponent<ChestControl>();
-        component.Setup(ConfigManager.configGacha.records[i], this);
-        this.listChestControl.Add(component);
+        GameObject goChest = (Instantiate(Resources.Load("View/GachaView/Chest", typeof(GameObject))) as GameObject);
+        goChest.transform.SetParent(this.container, false);
+        ChestControl chestControl = goChest.GetComponent<ChestControl>();
+        chestControl.Setup(ConfigManager.configGacha.records[i], this);
+        this.listChestControl.Add(chestControl);
       }
     }
     else {

@@ -18,11 +18,11 @@ public class LockDeckControl : MonoBehaviour {
     this.deckView = _deckView;
   }
 
-  private void CreateBattleUnit() {
+  private void CreateLockUnit() {
     // Parents under the transform cached in Awake, keeping local layout.
-    GameObject gameObject = Object.Instantiate(Resources.Load("View/DeckView/LockUnit", typeof(GameObject)), this.trans, false) as GameObject;
-    LockUnitControl component = gameObject.GetComponent<LockUnitControl>();
-    this.lstLockUnit.Add(component);
+    GameObject goLockUnit = Object.Instantiate(Resources.Load("View/DeckView/LockUnit", typeof(GameObject)), this.trans, false) as GameObject;
+    LockUnitControl lockUnit = goLockUnit.GetComponent<LockUnitControl>();
+    this.lstLockUnit.Add(lockUnit);
   }
 
   /// <summary>
@@ -50,13 +50,13 @@ public class LockDeckControl : MonoBehaviour {
       unit.gameObject.SetActive(false);
     });
     if (li.Count - this.lstLockUnit.Count > 0) {
-      for (int num = this.lstLockUnit.Count; num < li.Count; num++) {
-        this.CreateBattleUnit();
+      for (int i = this.lstLockUnit.Count; i < li.Count; i++) {
+        this.CreateLockUnit();
       }
     }
-    for (int num2 = 0; num2 < li.Count; num2++) {
-      this.lstLockUnit[num2].gameObject.SetActive(true);
-      this.lstLockUnit[num2].Setup(li[num2], this.deckView);
+    for (int i = 0; i < li.Count; i++) {
+      this.lstLockUnit[i].gameObject.SetActive(true);
+      this.lstLockUnit[i].Setup(li[i], this.deckView);
     }
   }
 }
