@@ -9,13 +9,10 @@ public class CollectDeckControl : MonoBehaviour
     private Transform trans;
     private DeckView deckView;
     private List<CollectUnitControl> lsCollectUnitControl = new List<CollectUnitControl>();
-    private GameObject go;
-    private List<UnitData> listUnitCollection;
 
     private void Awake()
     {
         trans = transform;
-        List<int> list = new List<int>();
     }
 
     public void Setup(DeckView _deckView)

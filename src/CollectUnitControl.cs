@@ -59,15 +59,15 @@ public class CollectUnitControl : DeckUnitControl
 
     public override void OnUse()
     {
-        GameObject obj = Instantiate(goBGUnit);
+        GameObject goChildCover = Instantiate(goBGUnit);
         // Reparenting after Instantiate keeps the prefab's world scale, so scale and position are
         // reset below to sit exactly at the cover anchor.
-        obj.transform.SetParent(deckView.goChildCoverPos.transform);
-        obj.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
+        goChildCover.transform.SetParent(deckView.goChildCoverPos.transform);
+        goChildCover.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
         // Sorting order 3 draws the cover above the list.
-        obj.GetComponent<Canvas>().sortingOrder = 3;
-        obj.transform.localScale = Vector3.one;
-        deckView.goChildCover = obj;
+        goChildCover.GetComponent<Canvas>().sortingOrder = 3;
+        goChildCover.transform.localScale = Vector3.one;
+        deckView.goChildCover = goChildCover;
         // Vertical scrolling stays locked until code elsewhere turns it back on.
         deckView.scrollRect.vertical = false;
         base.OnUse();
