@@ -77,17 +77,17 @@ public class StageDetail : MonoBehaviour {
 	/// the sum.
 	/// </summary>
 	private int GetNumberStarCollected(List<ConfigMissionRecord> cfMission) {
-		int num = 0;
+		int numberStar = 0;
 		List<ConfigMissionRecord> listCfMission = cfMission.FindAll(config => {
 			return DataManager.instance.PlayerData.playerMissionData.listMissionData.Exists((data) => {
 				return data.id == config.id;
 			});
 		});
 		foreach (ConfigMissionRecord cf in listCfMission) {
-			num += DataManager.instance.PlayerData.playerMissionData.listMissionData.Find(data => data.id == cf.id).numberStar;
+			numberStar += DataManager.instance.PlayerData.playerMissionData.listMissionData.Find(data => data.id == cf.id).numberStar;
         }
 
-        return num;
+        return numberStar;
     }
 
 	private bool CheckStageUnlocked() {
@@ -98,19 +98,19 @@ public class StageDetail : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// stats is true when the stage is unlocked. Full stars with no claim record shows the claim
+	/// isUnlocked is true when the stage is unlocked. Full stars with no claim record shows the claim
 	/// button in place of enter, and once the stage id is in listMissionClaimed, enter comes back.
 	/// </summary>
-	private void SetUnlockedOrLocked(bool stats) {
+	private void SetUnlockedOrLocked(bool isUnlocked) {
 		if (cfStage.isComingSoon) {
-			goComingSoon.SetActive(!stats);
+			goComingSoon.SetActive(!isUnlocked);
 		} else {
-			goLocked.SetActive(!stats);
+			goLocked.SetActive(!isUnlocked);
 		}
-		goUnlocked.SetActive(stats);
+		goUnlocked.SetActive(isUnlocked);
 
-		Color c = this.imgStage.color;
-		if (stats) {
+		Color color = this.imgStage.color;
+		if (isUnlocked) {
 			if (this.GetNumberStarCollected(this.lsConfigMission) < this.lsConfigMission.Count * 3) {
 				this.goCompleted.SetActive(false);
 				this.goUncompleted.SetActive(true);
@@ -131,11 +131,11 @@ public class StageDetail : MonoBehaviour {
 			}
 
 			// Locked stages are drawn at 75% opacity, and unlocked ones at full opacity.
-			c.a = 1;
-			this.imgStage.color = c;
+			color.a = 1;
+			this.imgStage.color = color;
 		} else {
-			c.a = 0.75f;
-			this.imgStage.color = c;
+			color.a = 0.75f;
+			this.imgStage.color = color;
 		}
 	}
 
