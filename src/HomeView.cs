@@ -104,7 +104,6 @@ public class HomeView : BaseView
 	{
 		List<ConfigMissionRecord> listStageConfig = ConfigManager.configMission.GetListConfigStage(SingletonMono<DataManager>.instance.PlayerData.playerMissionData.currentStageView);
 		// A mission counts as cleared when any entry in listMissionData has its id.
-		int num = listStageConfig.FindAll((ConfigMissionRecord config) => SingletonMono<DataManager>.instance.PlayerData.playerMissionData.listMissionData.Exists((MissionData data) => data.id == config.id)).Count;
-		return num;
+		return listStageConfig.FindAll((ConfigMissionRecord config) => SingletonMono<DataManager>.instance.PlayerData.playerMissionData.listMissionData.Exists((MissionData data) => data.id == config.id)).Count;
 	}
 }

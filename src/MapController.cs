@@ -130,20 +130,20 @@ public class MapController : SingletonMono<MapController>
             }
             else if (SingletonMono<GameTimestampManager>.instance.GetCurrentTime() < timeStart)
             {
-                var spawnDistance = timeStart - SingletonMono<GameTimestampManager>.instance.GetCurrentTime();
+                var timeRemain = timeStart - SingletonMono<GameTimestampManager>.instance.GetCurrentTime();
                 // One day or more shows whole days only, e.g. 2 days 5 hours gives "2d". Under a
                 // day it shows hh:mm:ss, e.g. 5 h 3 m 9 s gives "05:03:09".
-                string format = Mathf.Floor(spawnDistance.Days) > 0 ? string.Format("{0}d", Mathf.Floor(spawnDistance.Days)) : string.Format("{00:0#;00}", Mathf.Floor(spawnDistance.Hours)) + ":" + string.Format("{00:0#;00}", spawnDistance.Minutes) + ":" + string.Format("{00:0#;00}", spawnDistance.Seconds);
-                txtUnlockEvent.text = "Starts in:\n" + format;
+                string timeRemainString = Mathf.Floor(timeRemain.Days) > 0 ? string.Format("{0}d", Mathf.Floor(timeRemain.Days)) : string.Format("{00:0#;00}", Mathf.Floor(timeRemain.Hours)) + ":" + string.Format("{00:0#;00}", timeRemain.Minutes) + ":" + string.Format("{00:0#;00}", timeRemain.Seconds);
+                txtUnlockEvent.text = "Starts in:\n" + timeRemainString;
                 btnEvent.interactable = false;
             }
             else
             {
                 // Once the start has passed, the countdown targets the end time and the button
                 // opens.
-                var spawnDistance = timeEnd - SingletonMono<GameTimestampManager>.instance.GetCurrentTime();
-                string format = Mathf.Floor(spawnDistance.Days) > 0 ? string.Format("{0}d", Mathf.Floor(spawnDistance.Days)) : string.Format("{00:0#;00}", Mathf.Floor(spawnDistance.Hours)) + ":" + string.Format("{00:0#;00}", spawnDistance.Minutes) + ":" + string.Format("{00:0#;00}", spawnDistance.Seconds);
-                txtUnlockEvent.text = "Ends in:\n" + format;
+                var timeRemain = timeEnd - SingletonMono<GameTimestampManager>.instance.GetCurrentTime();
+                string timeRemainString = Mathf.Floor(timeRemain.Days) > 0 ? string.Format("{0}d", Mathf.Floor(timeRemain.Days)) : string.Format("{00:0#;00}", Mathf.Floor(timeRemain.Hours)) + ":" + string.Format("{00:0#;00}", timeRemain.Minutes) + ":" + string.Format("{00:0#;00}", timeRemain.Seconds);
+                txtUnlockEvent.text = "Ends in:\n" + timeRemainString;
                 btnEvent.interactable = true;
             }
 

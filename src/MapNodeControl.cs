@@ -39,13 +39,13 @@ public class MapNodeControl : MonoBehaviour
     /// <summary>
     /// Setup stats
     /// </summary>
-    private void SetupStats(bool stats)
+    private void SetupStats(bool isPlayed)
     {
         // A played mission swaps the difficulty image for the star panel.
-        goStar.SetActive(stats);
-        imgNode.gameObject.SetActive(!stats);
+        goStar.SetActive(isPlayed);
+        imgNode.gameObject.SetActive(!isPlayed);
 
-        if (stats)
+        if (isPlayed)
         {
             var missionData = SingletonMono<DataManager>.instance.PlayerData.playerMissionData.listMissionData.Find(data => { return data.id == id; });
             if (missionData != null)
