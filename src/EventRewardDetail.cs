@@ -94,29 +94,29 @@ public class EventRewardDetail : MonoBehaviour {
     }
   }
 
-  private void ShowRewardBaseOnStats(bool _stats) {
+  private void ShowRewardBaseOnStats(bool _isClaimed) {
     // A claimed node stops taking clicks and shows the tick instead of the icon.
-    this.GetComponent<Button>().interactable = !_stats;
-    this.isClaimed = _stats;
-    this.goTick.SetActive(_stats);
-    this.imgReward.gameObject.SetActive(!_stats);
+    this.GetComponent<Button>().interactable = !_isClaimed;
+    this.isClaimed = _isClaimed;
+    this.goTick.SetActive(_isClaimed);
+    this.imgReward.gameObject.SetActive(!_isClaimed);
   }
 
   /// <summary>
   /// Get value of user progress:
   /// </summary>
   private int GetProgressUser() {
-    var num = 0;
+    var progress = 0;
     switch (SingletonMono<EventGameManager>.instance.eventGameInfo.event_require_type) {
     case EventGameRequireType.win:
       // Raw counts, not clamped to the requirement.
-      num = SingletonMono<DataManager>.instance.PlayerData.playerEventData.numWin;
+      progress = SingletonMono<DataManager>.instance.PlayerData.playerEventData.numWin;
       break;
     case EventGameRequireType.shield:
-      num = SingletonMono<DataManager>.instance.PlayerData.playerEventData.numShield;
+      progress = SingletonMono<DataManager>.instance.PlayerData.playerEventData.numShield;
       break;
     }
-    return num;
+    return progress;
   }
 
   #region -- Claim reward details:

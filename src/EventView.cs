@@ -72,11 +72,11 @@ public class EventView : BaseView {
 
     //Instantiate rewards
     foreach (var item in SingletonMono<EventGameManager>.instance.eventGameInfo.event_main_reward) {
-      var g = Instantiate(this.goRewardItem, this.transRewardContain);
-      g.transform.localPosition = new Vector2(space * item.reward_index, 0);
-      var rw = g.GetComponent<EventRewardDetail>();
-      rw.Setup(item, this);
-      this.lsEventRewardDetail.Add(rw);
+      var goReward = Instantiate(this.goRewardItem, this.transRewardContain);
+      goReward.transform.localPosition = new Vector2(space * item.reward_index, 0);
+      var rewardDetail = goReward.GetComponent<EventRewardDetail>();
+      rewardDetail.Setup(item, this);
+      this.lsEventRewardDetail.Add(rewardDetail);
     }
   }
 
@@ -168,16 +168,16 @@ public class EventView : BaseView {
   /// Clamped to 0..event_require_num, unlike the raw count in EventRewardDetail.
   /// </summary>
   private int GetProgressUser() {
-    var num = 0;
+    var progress = 0;
     switch (SingletonMono<EventGameManager>.instance.eventGameInfo.event_require_type) {
     case EventGameRequireType.win:
-      num = Mathf.Clamp(SingletonMono<DataManager>.instance.PlayerData.playerEventData.numWin, 0, SingletonMono<EventGameManager>.instance.eventGameInfo.event_require_num);
+      progress = Mathf.Clamp(SingletonMono<DataManager>.instance.PlayerData.playerEventData.numWin, 0, SingletonMono<EventGameManager>.instance.eventGameInfo.event_require_num);
       break;
     case EventGameRequireType.shield:
-      num = Mathf.Clamp(SingletonMono<DataManager>.instance.PlayerData.playerEventData.numShield, 0, SingletonMono<EventGameManager>.instance.eventGameInfo.event_require_num);
+      progress = Mathf.Clamp(SingletonMono<DataManager>.instance.PlayerData.playerEventData.numShield, 0, SingletonMono<EventGameManager>.instance.eventGameInfo.event_require_num);
       break;
     }
-    return num;
+    return progress;
   }
 
   #region -- On btn click event:
