@@ -136,16 +136,16 @@ public class ChestControl : MonoBehaviour
             // Rolled rewards with the same objectType and id are merged into one entry with summed
             // amounts; isNewCard is kept from the first roll only.
             List<OpenChestData> listOpenChestData = HelperMethods.GetListOpenGachaData(configGacha);
-            List<OpenChestData> list = new List<OpenChestData>();
+            List<OpenChestData> listDataAfterSum = new List<OpenChestData>();
             foreach (var open in listOpenChestData)
             {
-                OpenChestData existData = list.Find((OpenChestData dataAfterSum) =>
+                OpenChestData existData = listDataAfterSum.Find((OpenChestData dataAfterSum) =>
                 {
                     return dataAfterSum.objectType == open.objectType && dataAfterSum.id == open.id;
                 });
                 if (existData == null)
                 {
-                    list.Add(new OpenChestData
+                    listDataAfterSum.Add(new OpenChestData
                     {
                         objectType = open.objectType,
                         id = open.id,
@@ -159,7 +159,7 @@ public class ChestControl : MonoBehaviour
                 }
             }
             SetTextAmount();
-            gachaView.OpenChest(list, configGacha.id, configGacha.prefab_name);
+            gachaView.OpenChest(listDataAfterSum, configGacha.id, configGacha.prefab_name);
         }
         else if (configGacha.watchAds)
         {
@@ -176,16 +176,16 @@ public class ChestControl : MonoBehaviour
                     FirebaseAnalytics.LogEvent("WatchAds_Gacha");
                     // A watched ad opens the chest without taking a key or resetting the timer.
                     List<OpenChestData> listOpenChestData = HelperMethods.GetListOpenGachaData(configGacha);
-                    List<OpenChestData> list = new List<OpenChestData>();
+                    List<OpenChestData> listDataAfterSum = new List<OpenChestData>();
                     foreach (var open in listOpenChestData)
                     {
-                        OpenChestData existData = list.Find((OpenChestData dataAfterSum) =>
+                        OpenChestData existData = listDataAfterSum.Find((OpenChestData dataAfterSum) =>
                         {
                             return dataAfterSum.objectType == open.objectType && dataAfterSum.id == open.id;
                         });
                         if (existData == null)
                         {
-                            list.Add(new OpenChestData
+                            listDataAfterSum.Add(new OpenChestData
                             {
                                 objectType = open.objectType,
                                 id = open.id,
@@ -199,7 +199,7 @@ public class ChestControl : MonoBehaviour
                         }
                     }
                     SetTextAmount();
-                    gachaView.OpenChest(list, configGacha.id, configGacha.prefab_name);
+                    gachaView.OpenChest(listDataAfterSum, configGacha.id, configGacha.prefab_name);
                 }
                 else
                 {
@@ -235,7 +235,7 @@ public class ChestControl : MonoBehaviour
     {
         SingletonMono<ViewManager>.instance.SwitchView(ViewIndex.ShopView, new ShopViewParams
         {
-            index = 2
+            index = (int)ItemInShopIndex.Gold
         });
     }
 }
