@@ -123,29 +123,29 @@ public class Bottom : MonoBehaviour
         foreach (WeaponLevelData weaponLevelData in SingletonMono<DataManager>.instance.PlayerData.playerWeaponData
             .listAvailableWeapon)
         {
-            ConfigWeaponRecord weaponData = ConfigManager.configWeapon.GetRecord(weaponLevelData.id);
-            ConfigWeaponLevelRecord weaponLevelData2 =
-                ConfigManager.configWeaponLevel.GetConfig(weaponData.id, weaponLevelData.level);
-            ConfigItemRecord itemUpgrade = ConfigManager.configItem.GetRecord(weaponLevelData2.item_upgrade);
+            ConfigWeaponRecord configWeapon = ConfigManager.configWeapon.GetRecord(weaponLevelData.id);
+            ConfigWeaponLevelRecord configWeaponLevel =
+                ConfigManager.configWeaponLevel.GetConfig(configWeapon.id, weaponLevelData.level);
+            ConfigItemRecord itemUpgrade = ConfigManager.configItem.GetRecord(configWeaponLevel.item_upgrade);
 
             bool isCanUpgrade = false;
             // An upgrade counts only when the weapon has a next level and the player's level meets
             // the requirement. Item types other than gold and cash pass with no amount check.
-            if (weaponLevelData2.user_level_upgrade <=
+            if (configWeaponLevel.user_level_upgrade <=
                 SingletonMono<DataManager>.instance.PlayerData.playerInfoData.playerCurrentLevel &&
-                ConfigManager.configWeaponLevel.GetConfig(weaponData.id, weaponLevelData.level + 1) != null)
+                ConfigManager.configWeaponLevel.GetConfig(configWeapon.id, weaponLevelData.level + 1) != null)
             {
                 isCanUpgrade = true;
                 switch (itemUpgrade.item_type)
                 {
                     case ItemType.gold:
                         if (SingletonMono<DataManager>.instance.PlayerData.playerInventoryData.Gold <
-                            weaponLevelData2.num_item_upgrade)
+                            configWeaponLevel.num_item_upgrade)
                             isCanUpgrade = false;
                         break;
                     case ItemType.cash:
                         if (SingletonMono<DataManager>.instance.PlayerData.playerInventoryData.Cash <
-                            weaponLevelData2.num_item_upgrade)
+                            configWeaponLevel.num_item_upgrade)
                             isCanUpgrade = false;
                         break;
                 }
@@ -178,10 +178,10 @@ public class Bottom : MonoBehaviour
             count++;
         }
 
-        foreach (QuestData questData_ in SingletonMono<DataManager>.instance.PlayerData.playerQuestObjectData
+        foreach (QuestData questData in SingletonMono<DataManager>.instance.PlayerData.playerQuestObjectData
             .playerDailyQuestData.listDailyQuestData)
         {
-            if (questData_.questState == QuestState.Done)
+            if (questData.questState == QuestState.Done)
             {
                 goNotifyQuestView.SetActive(true);
                 return;
