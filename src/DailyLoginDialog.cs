@@ -59,16 +59,16 @@ public class DailyLoginDialog : BaseDialog {
         // longer below the milestone count, so a later Setup never rebuilds them.
         if (listPrefabBigReward.Count < listConfigDailyLogin.Count) {
             for (int i = 0; i < listConfigDailyLogin.Count; i++) {
-                List<ConfigRewardRecord> _listConfigReward = ConfigManager.configReward.GetListConfig(listConfigDailyLogin[i].rewardID);
-                for (int j = 0; j < _listConfigReward.Count; j++) {
-                    GameObject prefab = Instantiate(this.prefabBigReward, listBigRewardContainer[i], false);
-                    RewardUI rewardDetail = prefab.GetComponent<RewardUI>();
-                    listPrefabBigReward.Add(rewardDetail);
+                List<ConfigRewardRecord> listConfigBigReward = ConfigManager.configReward.GetListConfig(listConfigDailyLogin[i].rewardID);
+                for (int j = 0; j < listConfigBigReward.Count; j++) {
+                    GameObject goBigReward = Instantiate(this.prefabBigReward, listBigRewardContainer[i], false);
+                    RewardUI rewardUI = goBigReward.GetComponent<RewardUI>();
+                    listPrefabBigReward.Add(rewardUI);
 
-                    var configData = ConfigManager.configItem.GetRecord(_listConfigReward[j].object_id);
-                    rewardDetail.Setup(new RewardData {
+                    var configData = ConfigManager.configItem.GetRecord(listConfigBigReward[j].object_id);
+                    rewardUI.Setup(new RewardData {
                         spriteReward = Resources.Load<Sprite>("Image/ImageUI/" + configData.image_name),
-                        amountReward = _listConfigReward[j].num
+                        amountReward = listConfigBigReward[j].num
                     });
                 }
             }
@@ -105,9 +105,9 @@ public class DailyLoginDialog : BaseDialog {
         if (listPrefabReward.Count < listConfigReward.Count) {
             int newRewardNeedAdd = listConfigReward.Count - listPrefabReward.Count;
             for (int i = 0; i < newRewardNeedAdd; i++) {
-                GameObject prefab = Instantiate(this.prefabReward, this.rectContainer, false);
-                RewardUI rewardDetail = prefab.GetComponent<RewardUI>();
-                listPrefabReward.Add(rewardDetail);
+                GameObject goReward = Instantiate(this.prefabReward, this.rectContainer, false);
+                RewardUI rewardUI = goReward.GetComponent<RewardUI>();
+                listPrefabReward.Add(rewardUI);
             }
         }
 
@@ -143,13 +143,13 @@ public class DailyLoginDialog : BaseDialog {
 
                 case ItemType.gold:
                     DataManager.instance.ChangeItemAmount(ItemType.gold, listRewardData[i].amountReward, delegate () {
-                        SystemUIController.instance.SpawnGoldPlus(listRewardData[i].amountReward, listPrefabReward[i].GetComponent<RectTransform>().GetComponent<RectTransform>().position, true);
+                        SystemUIController.instance.SpawnGoldPlus(listRewardData[i].amountReward, listPrefabReward[i].GetComponent<RectTransform>().position, true);
                     });
                     break;
 
                 case ItemType.cash:
                     DataManager.instance.ChangeItemAmount(ItemType.cash, listRewardData[i].amountReward, delegate () {
-                        SystemUIController.instance.SpawnCashPlus(listRewardData[i].amountReward, listPrefabReward[i].GetComponent<RectTransform>().GetComponent<RectTransform>().position, true);
+                        SystemUIController.instance.SpawnCashPlus(listRewardData[i].amountReward, listPrefabReward[i].GetComponent<RectTransform>().position, true);
                     });
                     break;
 
