@@ -10,9 +10,9 @@ public class PrefabSumQuestReward : MonoBehaviour
 
     public Text txtAmountReward;
 
-    public void Setup(RewardData rewarData)
+    public void Setup(RewardData rewardData)
     {
-        imgItemReward.sprite = rewarData.spriteReward;
-        txtAmountReward.text = "x" + rewarData.amountReward;
+        imgItemReward.sprite = rewardData.spriteReward;
+        txtAmountReward.text = "x" + rewardData.amountReward;
     }
 }

@@ -154,8 +154,8 @@ public class QuestViewDailyQuestTab : MonoBehaviour
         {
             // For example, 2 pooled objects and 4 rewards means 2 are created. Surplus objects
             // stay hidden.
-            int num = listReward.Count - listPrefabSumQuest.Count;
-            for (int i = 0; i < num; i++)
+            int numberToCreate = listReward.Count - listPrefabSumQuest.Count;
+            for (int i = 0; i < numberToCreate; i++)
             {
                 GameObject go = Instantiate(prefabSumQuestReward, containerSumQuestReward, false);
                 PrefabSumQuestReward sumQuestRewardUI = go.GetComponent<PrefabSumQuestReward>();
@@ -205,7 +205,6 @@ public class QuestViewDailyQuestTab : MonoBehaviour
     {
         questView.isCanQuitView = false;
         this.prefabQuestUIRewarded = prefabDailyQuestUI;
-        CanvasGroup canvasGroup = prefabQuestUIRewarded.GetComponent<CanvasGroup>();
         SingletonMono<DailyQuestController>.instance.QuestReward(prefabQuestUIRewarded.questData);
 
         // DoneOneDailyQuest's return value decides whether the bonus dialog flow runs.

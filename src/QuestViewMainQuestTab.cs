@@ -45,7 +45,7 @@ public class QuestViewMainQuestTab : MonoBehaviour
 
     /// <summary>
     /// The weapon sprites are keyed by asset name. Duplicate names throw in Dictionary.Add. The
-    /// lookup at line 399 also throws if prefab_name has no matching sprite.
+    /// lookup in SetupGroupLevelUP also throws if prefab_name has no matching sprite.
     /// </summary>
     private void Awake()
     {
@@ -70,13 +70,13 @@ public class QuestViewMainQuestTab : MonoBehaviour
         if (listPrefabQuestUI == null)
         {
             listPrefabQuestUI = new List<PrefabQuestUI>();
-            int num = 0;
+            int numberRow = 0;
             foreach (QuestData questData in SingletonMono<DataManager>.instance.PlayerData.playerQuestObjectData.playerMainQuestData.listMainQuestData)
             {
 
                 // Caps the rows at the configured count. Extra main quests in the player data are
                 // not shown.
-                if(num>=ConfigManager.configDefault.numberMainQuest)
+                if(numberRow>=ConfigManager.configDefault.numberMainQuest)
                 {
                     break;
                 }
@@ -84,7 +84,7 @@ public class QuestViewMainQuestTab : MonoBehaviour
                 PrefabQuestUI questUI = go.GetComponent<PrefabQuestUI>();
                 questUI.Setup(questData, this);
                 listPrefabQuestUI.Add(questUI);
-                num++;
+                numberRow++;
 
             }
         }
@@ -142,7 +142,7 @@ public class QuestViewMainQuestTab : MonoBehaviour
         if (nextLevelRecord != null)
         {
             Color green = new Color32(45, 183, 16, 255);
-            string plus = "<color=#" + ColorUtility.ToHtmlStringRGBA(green) + ">";
+            string tagGreen = "<color=#" + ColorUtility.ToHtmlStringRGBA(green) + ">";
 
 
             // Health gained on reaching the next level. For example, health going from 100 to 120
@@ -150,7 +150,7 @@ public class QuestViewMainQuestTab : MonoBehaviour
             int amount = nextLevelRecord.health - currentLevelRecord.health;
 
          
-            txtAmountHealth.text = currentLevelRecord.health + plus + "+" + amount + "</color>";
+            txtAmountHealth.text = currentLevelRecord.health + tagGreen + "+" + amount + "</color>";
         }
         else
         {
@@ -179,7 +179,7 @@ public class QuestViewMainQuestTab : MonoBehaviour
         {
             goWeaponUnlocked.SetActive(true);
 
-            Array.ForEach(arrayImgWeaponUnlock, goWeaponUnlocked => goWeaponUnlocked.gameObject.SetActive(false));
+            Array.ForEach(arrayImgWeaponUnlock, imgWeaponUnlock => imgWeaponUnlock.gameObject.SetActive(false));
             for (int i = 0; i < listWeaponUnlock.Count; i++)
             {
                 arrayImgWeaponUnlock[i].gameObject.SetActive(true);
@@ -225,8 +225,8 @@ public class QuestViewMainQuestTab : MonoBehaviour
 
         if (listPrefabSumQuest.Count < listReward.Count)
         {
-            int num = listReward.Count - listPrefabSumQuest.Count;
-            for (int i = 0; i < num; i++)
+            int numberToCreate = listReward.Count - listPrefabSumQuest.Count;
+            for (int i = 0; i < numberToCreate; i++)
             {
                 GameObject go = Instantiate(prefabSumQuestReward, containerSumQuestReward, false);
                 PrefabSumQuestReward sumQuestRewardUI = go.GetComponent<PrefabSumQuestReward>();
