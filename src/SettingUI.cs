@@ -30,8 +30,8 @@ public class SettingUI : MonoBehaviour
     /// cannot stack tweens.
     /// </summary>
     private bool isFinish = true;
-    private string currentLanguage = "currLanguage";
-    private int currentLanguage_;
+    private string keyCurrentLanguage = "currLanguage";
+    private int indexLanguage;
 
     private void Awake()
     {
@@ -41,8 +41,8 @@ public class SettingUI : MonoBehaviour
         totalLanguage = arrayFlat.Length;
         // The current I2 language name must match a Language member, or Enum.Parse throws. The
         // enum starts at 1, so the flag index is value - 1.
-        currentLanguage_ = (int) Enum.Parse(typeof(Language), LocalizationManager.CurrentLanguage);
-        imgFlag.sprite = arrayFlat[currentLanguage_ - 1];
+        indexLanguage = (int) Enum.Parse(typeof(Language), LocalizationManager.CurrentLanguage);
+        imgFlag.sprite = arrayFlat[indexLanguage - 1];
     }
 
     private void Start()
@@ -121,24 +121,24 @@ public class SettingUI : MonoBehaviour
     {
         // Index steps by the given amount and wraps within 1..totalLanguage. Example with 2
         // languages: 2 + 1 wraps to 1, and 1 - 1 wraps to 2.
-        currentLanguage_ += index;
-        if (currentLanguage_ > totalLanguage)
-            currentLanguage_ = 1;
-        else if (currentLanguage_ <= 0)
-            currentLanguage_ = totalLanguage;
-        LocalizationManager.CurrentLanguage = ((Language) currentLanguage_).ToString();
-        imgFlag.sprite = arrayFlat[currentLanguage_ - 1];
+        indexLanguage += index;
+        if (indexLanguage > totalLanguage)
+            indexLanguage = 1;
+        else if (indexLanguage <= 0)
+            indexLanguage = totalLanguage;
+        LocalizationManager.CurrentLanguage = ((Language) indexLanguage).ToString();
+        imgFlag.sprite = arrayFlat[indexLanguage - 1];
         // The 1-based index is saved under the "currLanguage" key.
-        PlayerPrefs.SetInt(currentLanguage, currentLanguage_);
+        PlayerPrefs.SetInt(keyCurrentLanguage, indexLanguage);
     }
 
     public void OnCopyUUID()
     {
         // Copies through TextEditor to write the label text to the system clipboard.
-        TextEditor txt = new TextEditor();
-        txt.text = txtPlayerUUID.text;
-        txt.SelectAll();
-        txt.Copy();
+        TextEditor textEditor = new TextEditor();
+        textEditor.text = txtPlayerUUID.text;
+        textEditor.SelectAll();
+        textEditor.Copy();
     }
 
     public void OnSendEmail()
