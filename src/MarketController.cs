@@ -79,7 +79,7 @@ public class MarketController : MonoBehaviour
 
 	private void ShowItemMarket()
 	{
-		int count = 0;
+		int indexRare = 0;
 		listMarketObject.ForEach(delegate (MarketObject item)
 		{
 			item.gameObject.SetActive(false);
@@ -90,15 +90,15 @@ public class MarketController : MonoBehaviour
 			listMarketObject[i].gameObject.SetActive(true);
 			listMarketObject[i].Setup(playerMarketData.listMarketData[i]);
 			// unit_rare is treated as 1-based, so rarity 1 uses the first frame and colour.
-			count = (int)ConfigManager.configUnit.GetRecord(playerMarketData.listMarketData[i].idUnit).unit_rare - 1;
+			indexRare = (int)ConfigManager.configUnit.GetRecord(playerMarketData.listMarketData[i].idUnit).unit_rare - 1;
 			// Frame Card
-			listMarketObject[i].imgFrameCard.sprite = lstImgFrameCard[count];
+			listMarketObject[i].imgFrameCard.sprite = lstImgFrameCard[indexRare];
 			// Frame Progress
-			listMarketObject[i].imgFrameProcess.sprite = lstImgFrameProcessCard[count];
-			listMarketObject[i].txtPriceDollar.color = lstColorText[count];
-			listMarketObject[i].txtPriceItem.color = lstColorText[count];
-			listMarketObject[i].txtAmount.color = lstColorText[count];
-			listMarketObject[i].txtNameCard.color = lstColorText[count];
+			listMarketObject[i].imgFrameProcess.sprite = lstImgFrameProcessCard[indexRare];
+			listMarketObject[i].txtPriceDollar.color = lstColorText[indexRare];
+			listMarketObject[i].txtPriceItem.color = lstColorText[indexRare];
+			listMarketObject[i].txtAmount.color = lstColorText[indexRare];
+			listMarketObject[i].txtNameCard.color = lstColorText[indexRare];
 		}
 	}
 
@@ -147,7 +147,7 @@ public class MarketController : MonoBehaviour
 				payObjectType = configRandom.payObjectType,
 				payObjectID = configRandom.payObjectID,
 				payObjectNum = configRandom.payObjectNum,
-				isWatchAds = (i == 0) ? true : false
+				isWatchAds = i == 0
 			});
 		}
 		// Saved right away so a restart keeps the same offers.

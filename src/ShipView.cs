@@ -385,8 +385,8 @@ public class ShipView : BaseView
         {
             // If there is no config for the next level, the weapon is at max level. In that case
             // the damage text gets a MAX tag instead of a delta.
-            ConfigWeaponLevelRecord tempConfigWeaponLevel = ConfigManager.configWeaponLevel.GetConfig(configWeapon.weapon_level, weaponDetail.weaponLevelData.level + 1);
-            if (tempConfigWeaponLevel == null)
+            ConfigWeaponLevelRecord configNextWeaponLevel = ConfigManager.configWeaponLevel.GetConfig(configWeapon.weapon_level, weaponDetail.weaponLevelData.level + 1);
+            if (configNextWeaponLevel == null)
             {
                 isCanUpgrade = false;
                 txtDamage.text = configWeaponLevel.damage + "<color=green> (MAX)</color>";
@@ -395,7 +395,7 @@ public class ShipView : BaseView
             {
                 // This shows the damage gained from the next level. For example, 40 now and 46
                 // next shows " +6".
-                upgradeUnitDamage = "<color=green> +" + (tempConfigWeaponLevel.damage - configWeaponLevel.damage) + "</color>";
+                upgradeUnitDamage = "<color=green> +" + (configNextWeaponLevel.damage - configWeaponLevel.damage) + "</color>";
             }
 
         }

@@ -66,7 +66,7 @@ public class WeaponDetail : MonoBehaviour
         shipView = (ShipView)FindObjectOfType(typeof(ShipView));
         configWeapon = ConfigManager.configWeapon.GetRecord(_idWeapon);
         // The id stored is the one from the config record, not the argument as given.
-        idWeapon = _idWeapon = configWeapon.id;
+        idWeapon = configWeapon.id;
         imgWeapon.sprite = shipView.dicSpriteWeapon[configWeapon.prefab_name];
 
         txtLevelUnclock.text = ScriptLocalization.Get("KEY_UI_14") + configWeapon.user_level_unlock;
@@ -87,7 +87,6 @@ public class WeaponDetail : MonoBehaviour
             }
         }
 
-        int idPrefab = ConfigManager.configWeapon.GetRecord(idWeapon).id;
         // Nếu là vũ khí hiện tại thì không hiển thị gì cả
         if (shipView.IdWeapon == idWeapon)
         {
