@@ -172,7 +172,6 @@ public class TutorialManager : SingletonMono<TutorialManager>
     {
         PlayerControl.instance.deployUnitEvent -= PlayerDeployUnit;
         Time.timeScale = 1;
-        ConfigEnemyRecord cfEnemy =  ConfigManager.configEnemy.GetRecord(21);
         OnNextStep();
     }
     #endregion
@@ -191,8 +190,8 @@ public class TutorialManager : SingletonMono<TutorialManager>
         yield return new WaitForSeconds(2f);
         Time.timeScale = 0;
         // The highlight is a copy of the scene object, so the live UI element is left where it is.
-        GameObject goInstantiate = Instantiate(attackPointGo) as GameObject;
-        tutorialUI.SetTalkDialog(currentTutorialStep.stepDescription, currentTutorialStep.stepName, goInstantiate.transform);
+        GameObject goHighlight = Instantiate(attackPointGo);
+        tutorialUI.SetTalkDialog(currentTutorialStep.stepDescription, currentTutorialStep.stepName, goHighlight.transform);
     }
     #endregion
 
@@ -233,8 +232,8 @@ public class TutorialManager : SingletonMono<TutorialManager>
         defensePointGO.SetActive(true);
         yield return new WaitForSeconds(2f);
         Time.timeScale = 0;
-        GameObject goInstantiate = Instantiate(defensePointGO) as GameObject;
-        tutorialUI.SetTalkDialog(currentTutorialStep.stepDescription, currentTutorialStep.stepName, goInstantiate.transform);
+        GameObject goHighlight = Instantiate(defensePointGO);
+        tutorialUI.SetTalkDialog(currentTutorialStep.stepDescription, currentTutorialStep.stepName, goHighlight.transform);
     }
     #endregion
 

@@ -24,15 +24,15 @@ public class TutorialUITalkDialog : MonoBehaviour
     public void DisableGoDialog()
     {
         goDialog.SetActive(false);
-        // A second child means a portrait was placed in front of the name by SetTextName; removing
-        // child 0 drops it so the next step starts with one child.
+        // A second child means a highlight copy was placed in front of the name by SetTextName;
+        // removing child 0 drops it so the next step starts with one child.
         if (transName.childCount >= 2)
         {
             Destroy(transName.GetChild(0).gameObject);
         }
     }
 
-    public void SetTextName(bool isHaveName, string name = "", Transform transOj = null)
+    public void SetTextName(bool isHaveName, string name = "", Transform transHighlight = null)
     {
         if (!isHaveName)
         {
@@ -45,10 +45,10 @@ public class TutorialUITalkDialog : MonoBehaviour
 
         // The passed object is moved under the name and put first, which is what DisableGoDialog
         // later destroys as child 0.
-        if (transOj)
+        if (transHighlight)
         {
-            transOj.SetParent(transName, false);
-            transOj.SetAsFirstSibling();
+            transHighlight.SetParent(transName, false);
+            transHighlight.SetAsFirstSibling();
         }
     }
 
