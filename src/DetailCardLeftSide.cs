@@ -9,7 +9,7 @@ public class DetailCardLeftSide : MonoBehaviour {
   public GameObject[] arrayInfoUnit;
   public InfoUnitDialog infoUnitDialog;
   public RectTransform rectContainer;
-  bool checkMaxlevel;
+  bool isMaxLevel;
   [SerializeField] UnityEngine.UI.Image imgTempBG;
   ConfigUnitLevelRecord configUnitLevel;
   ConfigUnitRecord configUnit;
@@ -28,10 +28,10 @@ public class DetailCardLeftSide : MonoBehaviour {
     // When no record exists for the next level the unit is at max, and the current record stands
     // in so later differences come out as zero.
     configUnitLevelNext = ConfigManager.configUnitLevel.GetConfigUnitLevel(unitData.id, unitData.currentLevel + 1);
-    checkMaxlevel = false;
+    isMaxLevel = false;
     if (configUnitLevelNext == null) {
       configUnitLevelNext = configUnitLevel;
-      checkMaxlevel = true;
+      isMaxLevel = true;
     }
 
     foreach (Transform item in rectContainer) {
@@ -124,7 +124,7 @@ public class DetailCardLeftSide : MonoBehaviour {
   /// attack_target_type.
   /// </summary>
   public void CheckMaxLevel() {
-    if (checkMaxlevel) {             
+    if (isMaxLevel) {             
       if (configUnitLevel.health > 0) {
         arrayInfoUnit[0].SetActive(true);
         InfomationUnit ifu = arrayInfoUnit[0].GetComponent<InfomationUnit>();
