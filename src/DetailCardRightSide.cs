@@ -81,7 +81,7 @@ public class DetailCardRightSide : MonoBehaviour {
     imgCardProcess.color = unitData.isMaxLevel ? Color.red : (unitData.isEnoughCardToUpgrade && SingletonMono<DataManager>.instance.GetItemAmount(unitData.itemUpgrade) >= unitData.numItemNeedToUpgrade) ? Color.green : Color.cyan;
     ConfigUnitLevelRecord configUnitLevel = ConfigManager.configUnitLevel.GetConfigUnitLevel(unitData.id, unitData.currentLevel);
     int curCardCollect = unitData.currentCardCollect;   
-    DG.Tweening.Tweener t = DOTween.To(() => curCardCollect, x => curCardCollect = x, 0, 0.2f).OnUpdate(() => {
+    DOTween.To(() => curCardCollect, x => curCardCollect = x, 0, 0.2f).OnUpdate(() => {
       txtNumCollectCard.text = curCardCollect + "/" + configUnitLevel.num_card_upgrade;
     }).SetEase(Ease.Linear);
 

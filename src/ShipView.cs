@@ -586,8 +586,8 @@ public class PrefabCharacterUI : MonoBehaviour
                 // delay cancels the pending Attack.
                 if (tweenFirst)
                 {
-                    float myValue = 0;
-                    DOTween.To(() => myValue, x => myValue = x, 0.5f, 0.5f).OnComplete(() =>
+                    float timeCount = 0;
+                    DOTween.To(() => timeCount, x => timeCount = x, 0.5f, 0.5f).OnComplete(() =>
                     {
                         if (tweenFirst)
                             anim.SetTrigger("Attack");
