@@ -64,10 +64,9 @@ public class JumperSkeletonControl : MonoBehaviour
 	private void UnitDie()
 	{
 		isDie = true;
-		SkeletonUtilityBone[] array = bones;
-		foreach (SkeletonUtilityBone obj in array)
+		foreach (SkeletonUtilityBone bone in bones)
 		{
-			obj.mode = SkeletonUtilityBone.Mode.Follow;
+			bone.mode = SkeletonUtilityBone.Mode.Follow;
 		}
 	}
 
@@ -88,7 +87,7 @@ public class JumperSkeletonControl : MonoBehaviour
 		}
 		// Idle units ease each gun back to the angle captured in Start; while attacking,
 		// UpdateLocal owns the rotation instead.
-		if (((bool)unitControl && unitControl.isAttacking && !unitControl.isDie) || !unitControl)
+		if ((unitControl && unitControl.isAttacking && !unitControl.isDie) || !unitControl)
 		{
 			return;
 		}
@@ -103,7 +102,7 @@ public class JumperSkeletonControl : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)unitControl && (!unitControl.isAttacking || unitControl.isDie))
+		if (unitControl && (!unitControl.isAttacking || unitControl.isDie))
 		{
 			return;
 		}
@@ -117,17 +116,16 @@ public class JumperSkeletonControl : MonoBehaviour
 		{
 			position = currentTarget.transHit.position;
 		}
-		Vector3 vector = transGunLeftCenter.InverseTransformPoint(position);
-		// Atan of y/x gives a half-plane angle, so targets behind the pivot aim as if in front;
-		// 57.29578 converts radians to degrees.
-		float num = Mathf.Atan(vector.y / vector.x) * 57.29578f;
+		Vector3 posTargetLeft = transGunLeftCenter.InverseTransformPoint(position);
+		// Atan of y/x gives a half-plane angle, so targets behind the pivot aim as if in front.
+		float angleLeft = Mathf.Atan(posTargetLeft.y / posTargetLeft.x) * Mathf.Rad2Deg;
 		// Multiplying by localScale.x mirrors the angle for flipped units; the result is capped to
 		// ±60°.
-		num = Mathf.Clamp(base.transform.localScale.x * num, -60f, 60f);
-		transGunLeft.rotation = Quaternion.Lerp(transGunLeft.rotation, Quaternion.Euler(transGunLeft.rotation.eulerAngles.x, transGunLeft.rotation.eulerAngles.y, originAngleGunLeft + num), Time.deltaTime * 10f);
-		Vector3 vector2 = transGunRightCenter.InverseTransformPoint(position);
-		float num2 = Mathf.Atan(vector2.y / vector2.x) * 57.29578f;
-		num2 = Mathf.Clamp(base.transform.localScale.x * num2, -60f, 60f);
-		transGunRight.rotation = Quaternion.Lerp(transGunRight.rotation, Quaternion.Euler(transGunRight.rotation.eulerAngles.x, transGunRight.rotation.eulerAngles.y, originAngleGunRight + num2), Time.deltaTime * 10f);
+		angleLeft = Mathf.Clamp(base.transform.localScale.x * angleLeft, -60f, 60f);
+		transGunLeft.rotation = Quaternion.Lerp(transGunLeft.rotation, Quaternion.Euler(transGunLeft.rotation.eulerAngles.x, transGunLeft.rotation.eulerAngles.y, originAngleGunLeft + angleLeft), Time.deltaTime * 10f);
+		Vector3 posTargetRight = transGunRightCenter.InverseTransformPoint(position);
+		float angleRight = Mathf.Atan(posTargetRight.y / posTargetRight.x) * Mathf.Rad2Deg;
+		angleRight = Mathf.Clamp(base.transform.localScale.x * angleRight, -60f, 60f);
+		transGunRight.rotation = Quaternion.Lerp(transGunRight.rotation, Quaternion.Euler(transGunRight.rotation.eulerAngles.x, transGunRight.rotation.eulerAngles.y, originAngleGunRight + angleRight), Time.deltaTime * 10f);
 	}
 }

@@ -71,7 +71,7 @@ public class SkeletonCommanderControl : MonoBehaviour {
 
         // Returns while a live unit is attacking, letting UpdateLocal aim; returns too if the
         // UnitControl is gone.
-        if ((bool)unitControl && unitControl.isAttacking && !unitControl.isDie || !(bool)unitControl)
+        if (unitControl && unitControl.isAttacking && !unitControl.isDie || !unitControl)
         {
             return;
         }
@@ -86,7 +86,7 @@ public class SkeletonCommanderControl : MonoBehaviour {
             return;
         }
 
-        if ((bool)unitControl)
+        if (unitControl)
         {
             if (!unitControl.isAttacking || unitControl.isDie)
             {

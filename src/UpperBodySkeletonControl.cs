@@ -49,10 +49,9 @@ public class UpperBodySkeletonControl : MonoBehaviour
 	private void UnitDie()
 	{
 		isDie = true;
-		SkeletonUtilityBone[] array = bones;
-		foreach (SkeletonUtilityBone obj in array)
+		foreach (SkeletonUtilityBone bone in bones)
 		{
-			obj.mode = SkeletonUtilityBone.Mode.Follow;
+			bone.mode = SkeletonUtilityBone.Mode.Follow;
 		}
 	}
 
@@ -70,7 +69,7 @@ public class UpperBodySkeletonControl : MonoBehaviour
 		{
 			return;
 		}
-		if (((bool)unitControl && unitControl.isAttacking && !unitControl.isDie) || !unitControl)
+		if ((unitControl && unitControl.isAttacking && !unitControl.isDie) || !unitControl)
 		{
 			return;
 		}
@@ -83,7 +82,7 @@ public class UpperBodySkeletonControl : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)unitControl && (!unitControl.isAttacking || unitControl.isDie))
+		if (unitControl && (!unitControl.isAttacking || unitControl.isDie))
 		{
 			return;
 		}
@@ -92,11 +91,11 @@ public class UpperBodySkeletonControl : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = transUpperBodyCenter.InverseTransformPoint(currentTarget.transHit.position);
-		float num = Mathf.Atan(vector.y / vector.x) * 57.29578f;
+		Vector3 posTarget = transUpperBodyCenter.InverseTransformPoint(currentTarget.transHit.position);
+		float angle = Mathf.Atan(posTarget.y / posTarget.x) * Mathf.Rad2Deg;
 		// Atan keeps the angle within ±90°; after mirroring by localScale.x it is capped to ±30°,
 		// e.g. 45° becomes 30°.
-		num = Mathf.Clamp(base.transform.localScale.x * num, -30f, 30f);
-		transUpperBody.rotation = Quaternion.Lerp(transUpperBody.rotation, Quaternion.Euler(transUpperBody.rotation.eulerAngles.x, transUpperBody.rotation.eulerAngles.y, originAngle + num), Time.deltaTime * 10f);
+		angle = Mathf.Clamp(base.transform.localScale.x * angle, -30f, 30f);
+		transUpperBody.rotation = Quaternion.Lerp(transUpperBody.rotation, Quaternion.Euler(transUpperBody.rotation.eulerAngles.x, transUpperBody.rotation.eulerAngles.y, originAngle + angle), Time.deltaTime * 10f);
 	}
 }
