@@ -57,7 +57,7 @@ public class UnitBikerControl : UnitControl
 	/// <summary>
 	/// Damage is floored after scaling; e.g. base 10 and 1.3 gives 13.
 	/// </summary>
-	public override int Damage => Mathf.FloorToInt((float)base.Damage * originDamage);
+	public override int Damage => Mathf.FloorToInt(base.Damage * originDamage);
 
 	public override float SpeedMove => base.SpeedMove * originSpeed;
 
@@ -142,7 +142,7 @@ public class UnitBikerControl : UnitControl
 		{
 			// Retaliates against the attacker only if none is locked, and it fits both the
 			// horizontal and vertical ranges.
-			if ((bool)unitAttack && !currentUnitAttack && ListZoneCanAttack.Contains(unitAttack.ZoneActiveType) && Math.Abs(trans.position.x - unitAttack.trans.position.x) <= AttackRange && Math.Abs(trans.position.y - unitAttack.trans.position.y) <= rangeAttackY)
+			if (unitAttack && !currentUnitAttack && ListZoneCanAttack.Contains(unitAttack.ZoneActiveType) && Math.Abs(trans.position.x - unitAttack.trans.position.x) <= AttackRange && Math.Abs(trans.position.y - unitAttack.trans.position.y) <= rangeAttackY)
 			{
 				currentUnitAttack = unitAttack;
 			}
@@ -208,10 +208,10 @@ public class UnitBikerControl : UnitControl
 			return;
 		}
 		timeCheckDetect -= Time.deltaTime;
-		if (!(timeCheckDetect >= 0f))
+		if (timeCheckDetect < 0f)
 		{
 			timeCheckDetect = 0.1f;
-			if ((bool)currentUnitAttack)
+			if (currentUnitAttack)
 			{
 				// Drops the attack target once it is behind the biker or out of either range.
 				if ((trans.position.x - currentUnitAttack.trans.position.x) * checkPosXLeftRight > 0f || Math.Abs(trans.position.x - currentUnitAttack.trans.position.x) > AttackRange || Math.Abs(trans.position.y - currentUnitAttack.trans.position.y) > rangeAttackY)
@@ -228,10 +228,10 @@ public class UnitBikerControl : UnitControl
 					{
 						continue;
 					}
-					float num = Mathf.Abs(trans.position.x - item.trans.position.x);
+					float distanceX = Mathf.Abs(trans.position.x - item.trans.position.x);
 					// Keeps only units within the detect ranges that are ahead of the biker and
 					// inside their attack zone.
-					if (!(num <= dataCreateUnit.rangeDetect) || !(Mathf.Abs(trans.position.y - item.trans.position.y) <= rangeDetectY) || !((trans.position.x - item.trans.position.x) * checkPosXLeftRight < 0f) || !item.IsInAttackZone)
+					if (distanceX > dataCreateUnit.rangeDetect || Mathf.Abs(trans.position.y - item.trans.position.y) > rangeDetectY || (trans.position.x - item.trans.position.x) * checkPosXLeftRight >= 0f || !item.IsInAttackZone)
 					{
 						continue;
 					}
@@ -240,10 +240,10 @@ public class UnitBikerControl : UnitControl
 					{
 						// Skips a moving unit that would clear the biker's lane before the biker
 						// could reach its height.
-						Vector2 vector = trans.InverseTransformPoint(item.trans.position);
+						Vector2 posRelative = trans.InverseTransformPoint(item.trans.position);
 						// Compares the time to close the vertical gap at 0.75 of move speed with
 						// the time the unit needs to close the horizontal gap.
-						if (Mathf.Abs(vector.y) / SpeedMove / 0.75f > Mathf.Abs(vector.x) / item.SpeedMove)
+						if (Mathf.Abs(posRelative.y) / SpeedMove / 0.75f > Mathf.Abs(posRelative.x) / item.SpeedMove)
 						{
 							continue;
 						}
@@ -262,7 +262,7 @@ public class UnitBikerControl : UnitControl
 					currentUnitTarget = listUnitInRangeDetect[0];
 					// Locks on when within attack height and, for melee, within horizontal range;
 					// ranged bikers already attacking skip the horizontal check.
-					if (Mathf.Abs(trans.position.y - currentUnitTarget.trans.position.y) <= rangeAttackY && ((((bool)currentUnitAttack || isAttackingBase) && dataCreateUnit.attackType == global::AttackType.Range) || Math.Abs(trans.position.x - currentUnitTarget.trans.position.x) <= AttackRange))
+					if (Mathf.Abs(trans.position.y - currentUnitTarget.trans.position.y) <= rangeAttackY && (((currentUnitAttack || isAttackingBase) && dataCreateUnit.attackType == global::AttackType.Range) || Math.Abs(trans.position.x - currentUnitTarget.trans.position.x) <= AttackRange))
 					{
 						currentUnitAttack = currentUnitTarget;
 						OnDetectUnitAttack(currentUnitAttack);
@@ -285,7 +285,7 @@ public class UnitBikerControl : UnitControl
 			return;
 		}
 		timeAttack += Time.deltaTime;
-		if ((bool)currentUnitAttack && !currentUnitAttack.isDie)
+		if (currentUnitAttack && !currentUnitAttack.isDie)
 		{
 			if (CurrentState == locomotionState && timeAttack >= AttackSpeed)
 			{
@@ -307,12 +307,12 @@ public class UnitBikerControl : UnitControl
 	private void DetectBase()
 	{
 		// Same stop point the locomotion state drives toward.
-		Vector3 v = new Vector3(posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, posBase.z);
-		float num = Vector2.Distance(trans.position, v);
-		if (num <= AttackRange)
+		Vector3 posBaseAttack = new Vector3(posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, posBase.z);
+		float distance = Vector2.Distance(trans.position, posBaseAttack);
+		if (distance <= AttackRange)
 		{
 			// A ranged biker with a living target keeps moving instead of hitting the base.
-			if ((bool)currentUnitTarget && !currentUnitTarget.isDie && dataCreateUnit.attackType == global::AttackType.Range)
+			if (currentUnitTarget && !currentUnitTarget.isDie && dataCreateUnit.attackType == global::AttackType.Range)
 			{
 				OnLocomotionState(isIdle: false);
 			}
@@ -344,7 +344,7 @@ public class UnitBikerControl : UnitControl
 
 	public override void OnSyncState()
 	{
-		if ((bool)currentUnitAttack)
+		if (currentUnitAttack)
 		{
 			networkBehaviour.OnSyncState(currentUnitAttack.GetComponent<PhotonView>().viewID);
 		}
@@ -374,7 +374,7 @@ public class UnitBikerControl : UnitControl
 		{
 			OnLocomotionState(isIdle: false);
 		}
-		else if (isAttackingBase && (bool)currentUnitTarget && dataCreateUnit.attackType == global::AttackType.Range)
+		else if (isAttackingBase && currentUnitTarget && dataCreateUnit.attackType == global::AttackType.Range)
 		{
 			OnLocomotionState(isIdle: false);
 		}

@@ -53,16 +53,16 @@ public class UnitBikerLocomotionState : FSMState
 	{
 		// Stop point sits 0.5 units past the base x on the biker's facing side, at the biker's own
 		// height.
-		Vector3 vector = new Vector3(parent.posBase.x + 0.5f * parent.checkPosXLeftRight, parent.trans.position.y, parent.posBase.z);
+		Vector3 posBaseAttack = new Vector3(parent.posBase.x + 0.5f * parent.checkPosXLeftRight, parent.trans.position.y, parent.posBase.z);
 		// Idles when within attack range of the base point, unless a ranged biker still has a
 		// living target.
-		if (!(Math.Abs(parent.trans.position.x - vector.x) > parent.AttackRange) && (parent.dataCreateUnit.attackType != AttackType.Range || !parent.currentUnitTarget || parent.currentUnitTarget.isDie))
+		if (Math.Abs(parent.trans.position.x - posBaseAttack.x) <= parent.AttackRange && (parent.dataCreateUnit.attackType != AttackType.Range || !parent.currentUnitTarget || parent.currentUnitTarget.isDie))
 		{
 			OnLocomotion(_isIdle: true);
 		}
 		else
 		{
-			if ((bool)parent.currentUnitTarget && !parent.currentUnitTarget.isDie)
+			if (parent.currentUnitTarget && !parent.currentUnitTarget.isDie)
 			{
 				// Slides vertically toward the target at half speed until the height gap fits
 				// rangeAttackY.
@@ -78,7 +78,7 @@ public class UnitBikerLocomotionState : FSMState
 					return;
 				}
 			}
-			parent.trans.position = Vector3.MoveTowards(parent.trans.position, vector, parent.SpeedMove * Time.deltaTime);
+			parent.trans.position = Vector3.MoveTowards(parent.trans.position, posBaseAttack, parent.SpeedMove * Time.deltaTime);
 		}
 	}
 

@@ -50,16 +50,16 @@ public abstract class UnitLocomotionState<T> : FSMState where T : UnitControl
 	{
 		// Stop point sits 0.5 units past the base x on the unit's facing side, at the unit's own
 		// height.
-		Vector3 vector = new Vector3(parent.posBase.x + 0.5f * parent.checkPosXLeftRight, parent.trans.position.y, parent.posBase.z);
+		Vector3 posBaseAttack = new Vector3(parent.posBase.x + 0.5f * parent.checkPosXLeftRight, parent.trans.position.y, parent.posBase.z);
 		// Idles when within attack range of the base point, unless a ranged unit still has a
 		// living target.
-		if (!(Math.Abs(parent.trans.position.x - vector.x) > parent.AttackRange) && (parent.dataCreateUnit.attackType != AttackType.Range || !Target || Target.isDie))
+		if (Math.Abs(parent.trans.position.x - posBaseAttack.x) <= parent.AttackRange && (parent.dataCreateUnit.attackType != AttackType.Range || !Target || Target.isDie))
 		{
 			OnLocomotion(_isIdle: true);
 		}
 		else
 		{
-			if ((bool)Target && !Target.isDie)
+			if (Target && !Target.isDie)
 			{
 				// Slides vertically toward the target at half speed until the height gap fits
 				// rangeAttackY.
@@ -75,7 +75,7 @@ public abstract class UnitLocomotionState<T> : FSMState where T : UnitControl
 					return;
 				}
 			}
-			parent.trans.position = Vector3.MoveTowards(parent.trans.position, vector, parent.SpeedMove * Time.deltaTime);
+			parent.trans.position = Vector3.MoveTowards(parent.trans.position, posBaseAttack, parent.SpeedMove * Time.deltaTime);
 		}
 	}
 
