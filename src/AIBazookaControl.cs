@@ -85,7 +85,7 @@ public class AIBazookaControl : UnitControl
 		}
 		base.UpdateSystem();
 		timer += Time.deltaTime;
-		if (!(timer < 1f))
+		if (timer >= 1f)
 		{
 			timer = 0f;
 			OnHit(hpLostPerSecond);
@@ -140,7 +140,7 @@ public class AIBazookaControl : UnitControl
 	public override void OnSyncState()
 	{
 		// A destroyed target counts as false here, so -1 is sent for it as well as for null.
-		if ((bool)currentUnitAttack)
+		if (currentUnitAttack)
 		{
 			networkBehaviour.OnSyncState(currentUnitAttack.GetComponent<PhotonView>().viewID);
 		}
@@ -167,7 +167,7 @@ public class AIBazookaControl : UnitControl
 	protected override void AttackUnit(UnitControl unit)
 	{
 		// Units without a hit point transform are skipped and no rocket is spawned.
-		if ((bool)unit && (bool)unit.transHit)
+		if (unit && unit.transHit)
 		{
 			ShootRocket(unit.transHit.position);
 		}
@@ -175,17 +175,17 @@ public class AIBazookaControl : UnitControl
 
 	private void ShootRocket(Vector3 posTarget)
 	{
-		Transform transform = PoolManager.Pools["BulletUnit"].Spawn(transPrebabBullet);
-		transform.position = transSpawnRocket.position;
+		Transform transRocket = PoolManager.Pools["BulletUnit"].Spawn(transPrebabBullet);
+		transRocket.position = transSpawnRocket.position;
 		// Rocket faces along the line from point B to point A, not toward the target.
-		transform.right = (transPosDirectionA.position - transPosdirectionB.position).normalized;
-		transform.GetComponent<UnitBulletControl>().Setup(checkPosXLeftRight, posTarget, 10f, render.sortingOrder, delegate
+		transRocket.right = (transPosDirectionA.position - transPosdirectionB.position).normalized;
+		transRocket.GetComponent<UnitBulletControl>().Setup(checkPosXLeftRight, posTarget, 10f, render.sortingOrder, delegate
 		{
-			if ((bool)transPrefabImpact)
+			if (transPrefabImpact)
 			{
-				Transform transform2 = PoolManager.Pools["BulletUnit"].Spawn(transPrefabImpact);
-				transform2.position = posTarget;
-				transform2.GetComponent<EffectParticlePlay>().Setup(PoolManager.Pools["BulletUnit"]);
+				Transform transImpact = PoolManager.Pools["BulletUnit"].Spawn(transPrefabImpact);
+				transImpact.position = posTarget;
+				transImpact.GetComponent<EffectParticlePlay>().Setup(PoolManager.Pools["BulletUnit"]);
 			}
 			MakeDamageAOE(posTarget);
 		});

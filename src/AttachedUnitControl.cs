@@ -47,7 +47,7 @@ public class AttachedUnitControl : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)unitHost)
+		if (unitHost)
 		{
 			// Keeps the rider drawn one sorting layer behind the host.
 			render.sortingOrder = unitHost.render.sortingOrder - 1;
@@ -64,11 +64,11 @@ public class AttachedUnitControl : MonoBehaviour
 	/// </summary>
 	public void UnitHostDie()
 	{
-		string str = "CharacterPrefab/";
+		string prefabPath = "CharacterPrefab/";
 		if (attachedUnitIsEnemy)
 		{
 			ConfigEnemyRecord record = ConfigManager.configEnemy.GetRecord(idUnit);
-			str += record.prefab_name;
+			prefabPath += record.prefab_name;
 			// The spawned unit's level is the host's level plus levelUnitPlus; e.g. host level 3
 			// and plus 2 loads level 5 stats.
 			ConfigEnemyLevelRecord configEnemyLevel = ConfigManager.configEnemyLevel.GetConfigEnemyLevel(idUnit, unitHost.dataCreateUnit.level + levelUnitPlus);
@@ -112,30 +112,30 @@ public class AttachedUnitControl : MonoBehaviour
 				level = unitHost.dataCreateUnit.level + levelUnitPlus,
 				isMonster = unitHost.dataCreateUnit.isMonster
 			};
-			if ((bool)render)
+			if (render)
 			{
 				// Hides the rider sprite so only the spawned unit is seen.
 				render.gameObject.SetActive(false);
 			}
 			// Prefab loads from Resources under CharacterPrefab/ plus the record's prefab name.
-			GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load(str, typeof(GameObject))) as GameObject;
-			gameObject.AddComponent<UnitNetworkBehaviour>();
-			PhotonView photonView = gameObject.AddComponent<PhotonView>();
+			GameObject goUnit = UnityEngine.Object.Instantiate(Resources.Load(prefabPath, typeof(GameObject))) as GameObject;
+			goUnit.AddComponent<UnitNetworkBehaviour>();
+			PhotonView photonView = goUnit.AddComponent<PhotonView>();
 			// A fresh network view ID is allocated so peers can address this unit.
 			photonView.viewID = PhotonNetwork.AllocateViewID();
-			gameObject.transform.position = transCreateUnit.position;
+			goUnit.transform.position = transCreateUnit.position;
 			// Mirrors horizontally to face the same way as the host.
-			gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x * unitHost.checkPosXLeftRight, gameObject.transform.localScale.y, gameObject.transform.localScale.z);
+			goUnit.transform.localScale = new Vector3(goUnit.transform.localScale.x * unitHost.checkPosXLeftRight, goUnit.transform.localScale.y, goUnit.transform.localScale.z);
 			// Kept disabled during the jump so its logic does not run before Setup.
-			gameObject.GetComponent<UnitControl>().enabled = false;
-			gameObject.transform.DOJump(transPosJumpBack.position, 0.5f, 1, 0.5f).OnComplete(delegate
+			goUnit.GetComponent<UnitControl>().enabled = false;
+			goUnit.transform.DOJump(transPosJumpBack.position, 0.5f, 1, 0.5f).OnComplete(delegate
 			{
-				UnitControl component = gameObject.GetComponent<UnitControl>();
-				component.enabled = true;
-				component.Setup(_dataCreateUnit, gameObject.transform.position);
+				UnitControl unitControl = goUnit.GetComponent<UnitControl>();
+				unitControl.enabled = true;
+				unitControl.Setup(_dataCreateUnit, goUnit.transform.position);
 				// Only joins the comrade list after landing, so allies do not see it while
 				// jumping.
-				unitHost.listUnitComrade.Add(component);
+				unitHost.listUnitComrade.Add(unitControl);
 			});
 		}
 	}
