@@ -40,7 +40,7 @@ public class StateMecanimSteelDollEffect : StateMachineBehaviour
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
 		// Once the unit reports the charge done, the effect is hidden a single time per entry.
-		if ((bool)unitControl && !isUnitTargetDie && unitControl.StateMecanimBuildUpEnergyEffect())
+		if (unitControl && !isUnitTargetDie && unitControl.StateMecanimBuildUpEnergyEffect())
 		{
 			isUnitTargetDie = true;
 			steelDollEffect.HideEffect();

@@ -21,7 +21,7 @@ public class StateMecanimUnitAttackState : StateMachineBehaviour
 		timeCount = 0f;
 		isGetMiddle = false;
 		// The unit is looked up once and cached for later entries.
-		if ((Object)unitControl == (Object)null)
+		if (unitControl == null)
 		{
 			unitControl = animator.GetComponentInParent<UnitControl>();
 		}

@@ -19,7 +19,7 @@ public class StateMecanimUnitLightState : StateMachineBehaviour
 		timeCount = 0f;
 		isGetMiddle = false;
 		// Looked up once and cached across state entries.
-		if ((Object)unitControl == (Object)null)
+		if (unitControl == null)
 		{
 			unitControl = animator.GetComponentInParent<UnitNormalControl>();
 		}

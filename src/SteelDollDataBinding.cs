@@ -46,7 +46,7 @@ public class SteelDollDataBinding : MonoBehaviour
 				vel = x;
 			}, value, 0.25f).OnUpdate(delegate
 			{
-				if ((bool)animator)
+				if (animator)
 				{
 					animator.SetFloat(AnimVelocity, vel);
 				}

@@ -34,7 +34,7 @@ public class SteelDollShootEffect : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)unitControl)
+		if (unitControl)
 		{
 			foreach (Renderer item in render)
 			{
