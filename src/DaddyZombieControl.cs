@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Spine;
 using Spine.Unity;
 using DG.Tweening;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Photon;
 
 [Serializable]
 public class DefenderAttackState : FSMState

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// A defensive structure that drops from above on spawn and routes its damage through the network

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// Melee and ranged unit driven by a state machine: each UpdateSystem it rescans for enemies on a
