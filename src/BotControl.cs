@@ -22,12 +22,12 @@ public class BotControl : MonoBehaviour
     /* Enemy Time deploy */
     protected Dictionary<EnemyBotData, float> dicUnitTimeDeploy = new Dictionary<EnemyBotData, float>();
     //Unit Final Wave
-    protected List<EnemyBotData> dicUnitFinalWave = new List<EnemyBotData>();
+    protected List<EnemyBotData> listUnitFinalWave = new List<EnemyBotData>();
 
     /// <summary>
     /// Units sent once, all together, by OnFirstWave.
     /// </summary>
-    protected List<EnemyBotData> dicUnitFirstWave = new List<EnemyBotData>();
+    protected List<EnemyBotData> listUnitFirstWave = new List<EnemyBotData>();
 
     public bool isCanDeploy = true;
     private void Awake()
@@ -70,7 +70,7 @@ public class BotControl : MonoBehaviour
                 enemyBotData.attackCost = enemy.attack_cost;
                 enemyBotData.defendCost = enemy.defend_cost;
                 enemyBotData.priority = ConfigManager.configPriority.GetPriority(enemy.enemy_type, enemy.class_type);
-                dicUnitFinalWave.Add(enemyBotData);
+                listUnitFinalWave.Add(enemyBotData);
             }
         }
         var listEnemyFirstWaveData = configBot.GetListEnemyFirstWaveData();
@@ -84,7 +84,7 @@ public class BotControl : MonoBehaviour
                 enemyBotData.attackCost = enemy.attack_cost;
                 enemyBotData.defendCost = enemy.defend_cost;
                 enemyBotData.priority = ConfigManager.configPriority.GetPriority(enemy.enemy_type, enemy.class_type);
-                dicUnitFirstWave.Add(enemyBotData);
+                listUnitFirstWave.Add(enemyBotData);
             }
         }
     }
@@ -118,7 +118,7 @@ public class BotControl : MonoBehaviour
                 enemyBotData.attackCost = enemy.attack_cost;
                 enemyBotData.defendCost = enemy.defend_cost;
                 enemyBotData.priority = ConfigManager.configPriority.GetPriority(enemy.enemy_type, enemy.class_type);
-                dicUnitFinalWave.Add(enemyBotData);
+                listUnitFinalWave.Add(enemyBotData);
             }
         }
 
@@ -133,7 +133,7 @@ public class BotControl : MonoBehaviour
                 enemyBotData.attackCost = enemy.attack_cost;
                 enemyBotData.defendCost = enemy.defend_cost;
                 enemyBotData.priority = ConfigManager.configPriority.GetPriority(enemy.enemy_type, enemy.class_type);
-                dicUnitFirstWave.Add(enemyBotData);
+                listUnitFirstWave.Add(enemyBotData);
             }
         }
     }
@@ -209,7 +209,7 @@ public class BotControlCampaign : BotControl
     {
         listEnemyAttackNotOnCoolDown.Clear();
         //Get list enemy that not in cooldown
-        if (isMissionTimeOut == false || dicUnitFinalWave.Count <= 0)
+        if (isMissionTimeOut == false || listUnitFinalWave.Count <= 0)
         {
             foreach (var item in dicUnitTimeDeploy)
             {
@@ -224,7 +224,7 @@ public class BotControlCampaign : BotControl
         }
         else
         {
-            foreach (var item in dicUnitFinalWave)
+            foreach (var item in listUnitFinalWave)
             {
                 if (item.unitType == UnitType.Attack)
                 {
@@ -427,7 +427,7 @@ public class BotControlCampaign : BotControl
     /// </summary>
     public override void OnFirstWave()
     {
-        foreach (var enemyBotData in dicUnitFirstWave)
+        foreach (var enemyBotData in listUnitFirstWave)
         {
             var enemyUnitData = ConfigManager.configEnemy.GetRecord(enemyBotData.id);
             //Deploy Unit
