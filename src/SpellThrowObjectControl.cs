@@ -43,20 +43,20 @@ public class SpellThrowObjectControl : UnitControl {
 		List<Collider2D> listColliderFinal = new List<Collider2D>();
 
 		// Unlike the other spells, this one allocates fresh arrays instead of reusing a buffer.
-		Collider2D[] numColider = Physics2D.OverlapCircleAll(position, dataCreateUnit.radiusEffect, 1024);
-		if(numColider.Length > 0)
+		Collider2D[] colliders = Physics2D.OverlapCircleAll(position, dataCreateUnit.radiusEffect, 1024);
+		if(colliders.Length > 0)
 		{
-			foreach (Collider2D col in numColider)
+			foreach (Collider2D col in colliders)
 			{
 				if(!listColliderFinal.Contains(col))
 					listColliderFinal.Add(col);
 			}
 		}
 
-		numColider = Physics2D.OverlapBoxAll(new Vector2(position.x, position.y + 1f), new Vector2(1f, 2f), 90f, 1024);
-		if(numColider.Length > 0)
+		colliders = Physics2D.OverlapBoxAll(new Vector2(position.x, position.y + 1f), new Vector2(1f, 2f), 90f, 1024);
+		if(colliders.Length > 0)
 		{
-			foreach (Collider2D col in numColider)
+			foreach (Collider2D col in colliders)
 			{
 				UnitControl unitControl = col.GetComponentInParent<UnitControl>();
 				// Every collider in the box must have a UnitControl parent, because this check

@@ -14,13 +14,12 @@ public class SpellThrowObjectThrowState : FSMState {
 	{
 		Vector2 pos = (Vector2)userData;
 
-		// The jump takes distance over SpeedMove seconds; it is still stored in a variable named
-		// force.
-		float disX = Vector2.Distance(pos, parent.trans.position);
-		float force = disX / parent.SpeedMove;
+		// The jump takes distance over SpeedMove seconds.
+		float distance = Vector2.Distance(pos, parent.trans.position);
+		float timeJump = distance / parent.SpeedMove;
 
 		// The arc peaks 1 unit high with a single bounce.
-		parent.trans.DOJump(pos, 1, 1, force).OnUpdate(() => {
+		parent.trans.DOJump(pos, 1, 1, timeJump).OnUpdate(() => {
 
 			// The thrown object is hidden within half a unit of the target so it is not drawn
 			// overlapping the impact.
