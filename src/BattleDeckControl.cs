@@ -31,8 +31,8 @@ public class BattleDeckControl : MonoBehaviour
 
     void CreateBattleUnit()
     {
-        GameObject obj = Instantiate(Resources.Load("View/DeckView/BattleUnit", typeof(GameObject)), trans, false) as GameObject;
-        lsBattleUnitControl.Add(obj.GetComponent<BattleUnitControl>());
+        GameObject goBattleUnit = Instantiate(Resources.Load("View/DeckView/BattleUnit", typeof(GameObject)), trans, false) as GameObject;
+        lsBattleUnitControl.Add(goBattleUnit.GetComponent<BattleUnitControl>());
     }
 
     public void RefreshBattleDeck()

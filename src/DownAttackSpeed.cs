@@ -42,11 +42,11 @@ public class DownAttackSpeed : MonoBehaviour
     }
     private void UnitDie()
     {
-        foreach (var unitt in listUnitSlow)
+        foreach (var unit in listUnitSlow)
         {
             // Undoes every slow this unit applied, since ChangeIncreaseAttackTime is called with
             // the negative of the same amount.
-            unitt.ChangeIncreaseAttackTime(-amountDown);
+            unit.ChangeIncreaseAttackTime(-amountDown);
         }
         unitControl.unitDieEvent       -= UnitDie;
         unitControl.detectUnitTargetEvent -= DetectUnit;
