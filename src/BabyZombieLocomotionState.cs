@@ -88,10 +88,10 @@ public class BabyZombieLocomotionState : FSMState
         }
 
         // Same base point as DetectBase, half a unit in front of posBase at the unit's own height.
-        Vector3 posBase = new Vector3(parent.posBase.x + 0.5f * parent.checkPosXLeftRight, parent.trans.position.y, parent.posBase.z);
+        Vector3 posBaseAttack = new Vector3(parent.posBase.x + 0.5f * parent.checkPosXLeftRight, parent.trans.position.y, parent.posBase.z);
 
         // Keeps walking while out of base range, or while a ranged unit still has a live target.
-        if (System.Math.Abs(parent.trans.position.x - posBase.x) > parent.AttackRange || (parent.dataCreateUnit.attackType == AttackType.Range && parent.currentUnitTarget && !parent.currentUnitTarget.isDie))
+        if (System.Math.Abs(parent.trans.position.x - posBaseAttack.x) > parent.AttackRange || (parent.dataCreateUnit.attackType == AttackType.Range && parent.currentUnitTarget && !parent.currentUnitTarget.isDie))
         {
             if (parent.currentUnitTarget && !parent.currentUnitTarget.isDie)
             {
@@ -108,8 +108,8 @@ public class BabyZombieLocomotionState : FSMState
                     return;
                 }
             }
-            // Walks only on x, since posBase keeps this unit's y.
-            parent.trans.position = Vector3.MoveTowards(parent.trans.position, posBase, parent.SpeedMove * Time.deltaTime);
+            // Walks only on x, since posBaseAttack keeps this unit's y.
+            parent.trans.position = Vector3.MoveTowards(parent.trans.position, posBaseAttack, parent.SpeedMove * Time.deltaTime);
         }
         else
         {

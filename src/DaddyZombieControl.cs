@@ -290,8 +290,8 @@ public class DaddyZombieControl : UnitControl
             if (CurrentState == locomotionState && timeAttack >= AttackSpeed) { isAttackingBase = false; GoToState(attackState); }
             return;
         }
-        Vector3 posBase = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
-        float distance = Vector2.Distance(trans.position, posBase);
+        Vector3 posBaseAttack = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
+        float distance = Vector2.Distance(trans.position, posBaseAttack);
 
         // The x distance alone decides, since the base point shares this unit's y.
         if (distance <= AttackRange)
@@ -315,8 +315,8 @@ public class DaddyZombieControl : UnitControl
 
     private void DetectBase()
     {
-        Vector3 posBase = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
-        float distance = Vector2.Distance(trans.position, posBase);
+        Vector3 posBaseAttack = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
+        float distance = Vector2.Distance(trans.position, posBaseAttack);
         if (distance <= AttackRange)
         {
             if (currentUnitTarget != null && !currentUnitTarget.isDie && dataCreateUnit.attackType == AttackType.Range)

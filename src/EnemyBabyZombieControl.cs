@@ -383,8 +383,8 @@ public class EnemyBabyZombieControl : UnitControl
     {
         // The base point sits half a unit in front of posBase in the facing direction, at this
         // unit's own height, so only the x distance counts.
-        Vector3 posBase = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
-        float distance = Vector2.Distance(trans.position, posBase);
+        Vector3 posBaseAttack = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
+        float distance = Vector2.Distance(trans.position, posBaseAttack);
         if (distance <= AttackRange)
         {
             if (currentUnitTarget != null && !currentUnitTarget.isDie && dataCreateUnit.attackType == AttackType.Range)

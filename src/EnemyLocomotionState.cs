@@ -93,10 +93,10 @@ public abstract class EnemyLocomotionState<T> : FSMState where T : UnitControl
         }
 
         // Same base point as DetectBase, half a unit in front of posBase at the unit's own height.
-        Vector3 posBase = new Vector3(parent.posBase.x + 0.5f * parent.checkPosXLeftRight, parent.trans.position.y, parent.posBase.z);
+        Vector3 posBaseAttack = new Vector3(parent.posBase.x + 0.5f * parent.checkPosXLeftRight, parent.trans.position.y, parent.posBase.z);
 
         // Keeps walking while out of base range, or while a ranged unit still has a live target.
-        if (System.Math.Abs(parent.trans.position.x - posBase.x) > parent.AttackRange || (parent.dataCreateUnit.attackType == AttackType.Range && Target && !Target.isDie))
+        if (System.Math.Abs(parent.trans.position.x - posBaseAttack.x) > parent.AttackRange || (parent.dataCreateUnit.attackType == AttackType.Range && Target && !Target.isDie))
         {
             if (Target && !Target.isDie)
             {
@@ -113,8 +113,8 @@ public abstract class EnemyLocomotionState<T> : FSMState where T : UnitControl
                     return;
                 }
             }
-            // Walks only on x, since posBase keeps this unit's y.
-            parent.trans.position = Vector3.MoveTowards(parent.trans.position, posBase, parent.SpeedMove * Time.deltaTime);
+            // Walks only on x, since posBaseAttack keeps this unit's y.
+            parent.trans.position = Vector3.MoveTowards(parent.trans.position, posBaseAttack, parent.SpeedMove * Time.deltaTime);
         }
         else
         {

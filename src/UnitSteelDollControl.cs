@@ -306,8 +306,8 @@ public class UnitSteelDollControl : UnitControl
     {
         // The aim point sits half a unit past the base in this unit's facing direction, where its
         // locomotion stops, on this unit's own y, so only the x distance really counts.
-        Vector3 posBase = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
-        float distance = Vector2.Distance(trans.position, posBase);
+        Vector3 posBaseAttack = new Vector3(this.posBase.x + 0.5f * checkPosXLeftRight, trans.position.y, this.posBase.z);
+        float distance = Vector2.Distance(trans.position, posBaseAttack);
         if (distance <= AttackRange)
         {
             // A Range unit that still sees an enemy keeps walking instead of hitting the base.
