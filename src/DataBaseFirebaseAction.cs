@@ -302,18 +302,18 @@ public class DataBaseFirebaseAction : DataManager
 
     public override bool DoneOneMainQuest()
     {
-        var check = base.DoneOneMainQuest();
+        var isDoneSumQuest = base.DoneOneMainQuest();
 
         SingletonMono<FirebaseDB>.instance.SaveUserObjectData(URLConfig.PLAYER_QUEST_DATA, PlayerData.playerQuestObjectData);
-        return check;
+        return isDoneSumQuest;
     }
 
     public override bool DoneOneDailyQuest()
     {   
-        var check = base.DoneOneDailyQuest();
+        var isDoneSumQuest = base.DoneOneDailyQuest();
 
         SingletonMono<FirebaseDB>.instance.SaveUserObjectData(URLConfig.PLAYER_QUEST_DATA, PlayerData.playerQuestObjectData);
-        return check;
+        return isDoneSumQuest;
     }
 
     public override void SaveMarketData()
