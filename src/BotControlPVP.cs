@@ -73,8 +73,8 @@ public class BotControlPVP : BotControl
         var listTroop = SingletonMono<PlayerControl>.instance.GetListUnit;
         int countRanger = 0;
         int countTanker = 0;
-        UnitControl rangerTemp = null;
-        UnitControl tankerTemp = null;
+        UnitControl unitRangerClosedBase = null;
+        UnitControl unitTankerClosedBase = null;
 
 
         foreach (var item in dicUnitTimeDeploy)
@@ -96,13 +96,13 @@ public class BotControlPVP : BotControl
             if (classType == ClassType.Ranger)
             {
                 countRanger++;
-                if (rangerTemp == null)
-                    rangerTemp = item;
+                if (unitRangerClosedBase == null)
+                    unitRangerClosedBase = item;
                 else
                 {
                     // Keeps the unit with the largest x, the player's most advanced one.
-                    if (rangerTemp.trans.position.x < item.trans.position.x)
-                        rangerTemp = item;
+                    if (unitRangerClosedBase.trans.position.x < item.trans.position.x)
+                        unitRangerClosedBase = item;
                 }
 
             }
@@ -110,12 +110,12 @@ public class BotControlPVP : BotControl
             if (classType == ClassType.Tanker)
             {
                 countTanker++;
-                if (tankerTemp == null)
-                    tankerTemp = item;
+                if (unitTankerClosedBase == null)
+                    unitTankerClosedBase = item;
                 else
                 {
-                    if (tankerTemp.trans.position.x < item.trans.position.x)
-                        tankerTemp = item;
+                    if (unitTankerClosedBase.trans.position.x < item.trans.position.x)
+                        unitTankerClosedBase = item;
                 }
             }
         }
@@ -165,12 +165,12 @@ public class BotControlPVP : BotControl
         {
             case ZoneType.Offense: //bot offense
                 {
-                    if (rangerTemp != null)
+                    if (unitRangerClosedBase != null)
                     {
-                        target = rangerTemp.trans.position;
+                        target = unitRangerClosedBase.trans.position;
                     }
-                    else if (tankerTemp != null)
-                        target = tankerTemp.trans.position;
+                    else if (unitTankerClosedBase != null)
+                        target = unitTankerClosedBase.trans.position;
                 }
                 break;
             case ZoneType.Defend:// bot defend
@@ -181,15 +181,15 @@ public class BotControlPVP : BotControl
 
                         // Tanker is tried before ranger here, the reverse of the Offense branch.
                         // Only targets with x above 0 count.
-                        if (tankerTemp != null && tankerTemp.trans.position.x > 0)
+                        if (unitTankerClosedBase != null && unitTankerClosedBase.trans.position.x > 0)
                         {
-                            target = tankerTemp.trans.position;
+                            target = unitTankerClosedBase.trans.position;
                             break;
                         }
 
-                        if (rangerTemp != null && rangerTemp.trans.position.x > 0)
+                        if (unitRangerClosedBase != null && unitRangerClosedBase.trans.position.x > 0)
                         {
-                            target = rangerTemp.trans.position;
+                            target = unitRangerClosedBase.trans.position;
                             break;
                         }
 
