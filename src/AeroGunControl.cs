@@ -142,7 +142,7 @@ public class AeroGunControl : UnitControl {
 		currentHp -= damage;
 
 		// The bar gets the remaining fraction, so 30 of 120 HP shows 0.25.
-		hpControl.UpdateHp((float)currentHp / (float)HP);
+		hpControl.UpdateHp((float)currentHp / HP);
 
 		if(currentHp <= 0)
 			GoToState(deadState);

@@ -62,7 +62,7 @@ public class DeckUnitControl : MonoBehaviour {
     ConfigUnitRecord configUnitRecord = ConfigManager.configUnit.GetRecord(_unitData.id);
     ConfigUnitLevelRecord configUnitLevelRecord = ConfigManager.configUnitLevel.GetConfigUnitLevel(_unitData.id, _unitData.currentLevel);
     // Unity clamps fillAmount to 0..1, so 12 of 10 cards shows a full bar.
-    this.imgCardProcess.fillAmount = (float)this.unitData.currentCardCollect / (float)this.unitData.numCardNeedToUprade;
+    this.imgCardProcess.fillAmount = (float)this.unitData.currentCardCollect / this.unitData.numCardNeedToUprade;
     // Red at max level; cyan while cards or upgrade items fall short; green once both are enough.
     this.imgCardProcess.color = (this.unitData.isMaxLevel ? Color.red : ((this.unitData.currentCardCollect < this.unitData.numCardNeedToUprade || SingletonMono<DataManager>.instance.GetItemAmount(this.unitData.itemUpgrade) < this.unitData.numItemNeedToUpgrade) ? Color.cyan : Color.green));
     this.imgCardUnit.sprite = Resources.Load<Sprite>("Image/Character/" + configUnitRecord.card_image_name);

@@ -182,7 +182,7 @@ public class EnemyDefenderControl : UnitControl
         // CeilToInt means any hit with damage above zero costs at least 1 HP even with the shield
         // up.
         currentHp -= Mathf.CeilToInt(rate * damageTaken);
-        hpControl.UpdateHp((float)currentHp / (float)HP);
+        hpControl.UpdateHp((float)currentHp / HP);
         if (currentHp <= 0)
         {
             GoToState(dieState);
@@ -191,7 +191,7 @@ public class EnemyDefenderControl : UnitControl
         {
             // Drops the shield once health falls to the threshold. With HP 200 and rate 0.8, the
             // first hit leaving 160 or less triggers it.
-            if (isShield && ((float)currentHp / (float)HP) <= rateHpDropShield)
+            if (isShield && ((float)currentHp / HP) <= rateHpDropShield)
             {
                 isShield = false;
                 dataBinding.DropShield = true;

@@ -62,7 +62,7 @@ public class LogicPlayer : MonoBehaviour
             }
             // The previous fill tween is killed so rapid hits don't leave two tweens fighting over
             // fillAmount; the bar eases to the new ratio over 0.2s.
-            twrHpBar = imgBaseHP.DOFillAmount((float)currentBaseHP / (float)totalBaseHP, 0.2f).SetEase(Ease.Linear);
+            twrHpBar = imgBaseHP.DOFillAmount((float)currentBaseHP / totalBaseHP, 0.2f).SetEase(Ease.Linear);
 
             // Negative HP is shown as "0" although currentBaseHP keeps the negative value.
             txtPlayerHP.text = currentBaseHP <= 0 ? "0" : "" + currentBaseHP;

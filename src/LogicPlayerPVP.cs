@@ -75,14 +75,14 @@ public class LogicPlayerPVP : LogicPlayer
             if (isImmortal && currentBaseHP <= TotalHP / 5) return;
             currentBaseHP = value;
             if (twrHpBar != null) twrHpBar.Kill();
-            twrHpBar = imgBaseHP.DOFillAmount((float)currentBaseHP / (float)totalBaseHP, 0.2f).SetEase(Ease.Linear);
+            twrHpBar = imgBaseHP.DOFillAmount((float)currentBaseHP / totalBaseHP, 0.2f).SetEase(Ease.Linear);
 
             txtPlayerHP.text = currentBaseHP <= 0 ? "0" : "" + currentBaseHP;
 
             // listHpPercent is consumed from its last entry, so it is assumed sorted ascending.
             // One big hit can cross several thresholds and cost score once per threshold, e.g.
             // with 25/50/75 at 1000 HP, falling from 800 to 400 triggers 75 and 50.
-            while (listHpPercent.Count > 0 && (float)currentBaseHP / (float)TotalHP <= (float)listHpPercent[listHpPercent.Count - 1] / 100f)
+            while (listHpPercent.Count > 0 && (float)currentBaseHP / TotalHP <= (float)listHpPercent[listHpPercent.Count - 1] / 100f)
             {
                 MissionManager.instance.OnPlayerLoseScore(this);
                 listHpPercent.RemoveAt(listHpPercent.Count - 1);

@@ -102,7 +102,7 @@ public class PrefabDailyQuestUI : MonoBehaviour
     {
         questProcessData = JsonConvert.DeserializeObject<QuestProcessData>(questData.questProcessData);
         txtQuestDescription.text = GetDescription();
-        imgQuestProcess.fillAmount = (float)questProcessData.process / (float)questProcessData.questCondition;
+        imgQuestProcess.fillAmount = (float)questProcessData.process / questProcessData.questCondition;
         goRewardBtn.SetActive(questData.questState == QuestState.Done);
         goRewarded.SetActive(questData.questState == QuestState.Rewarded);
     }

@@ -158,7 +158,7 @@ public class PrefabQuestUI : MonoBehaviour
         questProcessData = JsonConvert.DeserializeObject<QuestProcessData>(questData.questProcessData);
 
         txtQuestDescription.text = string.Format(ScriptLocalization.Get(questProcessData.questDescription), questProcessData.questDataLocalized.Split(';')) + " (" + (questProcessData.process < questProcessData.questCondition ? questProcessData.process : questProcessData.questCondition) + "/" + questProcessData.questCondition + ")";
-        imgQuestProcess.fillAmount = (float)questProcessData.process / (float)questProcessData.questCondition;
+        imgQuestProcess.fillAmount = (float)questProcessData.process / questProcessData.questCondition;
         switch (questData.questState)
         {
             case QuestState.InProgress:

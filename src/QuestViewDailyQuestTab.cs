@@ -112,7 +112,7 @@ public class QuestViewDailyQuestTab : MonoBehaviour
         txtSumQuestProcess.text = playerDailyQuestData.currentNumberDailyQuestDone + "/" + playerDailyQuestData.listDailyQuestData.Count;
         // The fill is done divided by total. For example, 3 of 5 gives 0.6. The float casts avoid
         // integer division, which would give 0 until every quest is done.
-        imgSumQuestProcess.fillAmount = (float)playerDailyQuestData.currentNumberDailyQuestDone / (float)playerDailyQuestData.listDailyQuestData.Count;
+        imgSumQuestProcess.fillAmount = (float)playerDailyQuestData.currentNumberDailyQuestDone / playerDailyQuestData.listDailyQuestData.Count;
     }
 
     /// <summary>
@@ -225,7 +225,7 @@ public class QuestViewDailyQuestTab : MonoBehaviour
         // DOKill stops an earlier fill tween so two tweens don't fight over fillAmount when quests
         // are claimed quickly.
         imgSumQuestProcess.DOKill();
-        imgSumQuestProcess.DOFillAmount((float)playerDailyQuestData.currentNumberDailyQuestDone / (float)playerDailyQuestData.listDailyQuestData.Count, .5f);
+        imgSumQuestProcess.DOFillAmount((float)playerDailyQuestData.currentNumberDailyQuestDone / playerDailyQuestData.listDailyQuestData.Count, .5f);
         // Started by name. This makes it stoppable by name, although nothing here stops it.
         StartCoroutine("CoroutineSetProgress");
         

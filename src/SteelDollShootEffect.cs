@@ -16,7 +16,7 @@ public class SteelDollShootEffect : MonoBehaviour
 
 	private void Awake()
 	{
-		particleEffect.gameObject.SetActive(value: false);
+		particleEffect.gameObject.SetActive(false);
 		unitControl = GetComponent<UnitControl>();
 		unitControl.unitDieEvent += SteelDollDie;
 	}
@@ -29,7 +29,7 @@ public class SteelDollShootEffect : MonoBehaviour
 	private void SteelDollDie()
 	{
 		particleEffect.Stop();
-		particleEffect.gameObject.SetActive(value: false);
+		particleEffect.gameObject.SetActive(false);
 	}
 
 	private void Update()
@@ -56,13 +56,13 @@ public class SteelDollShootEffect : MonoBehaviour
 
 	public void ShowEffect()
 	{
-		particleEffect.gameObject.SetActive(value: true);
+		particleEffect.gameObject.SetActive(true);
 		particleEffect.Play();
 	}
 
 	public void HideEffect()
 	{
 		particleEffect.Stop();
-		particleEffect.gameObject.SetActive(value: false);
+		particleEffect.gameObject.SetActive(false);
 	}
 }

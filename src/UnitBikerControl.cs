@@ -153,7 +153,7 @@ public class UnitBikerControl : UnitControl
 	public override void OnTakeDamage(int damage)
 	{
 		currentHp -= damage;
-		hpControl.UpdateHp((float)currentHp / (float)HP);
+		hpControl.UpdateHp((float)currentHp / HP);
 		// The state check keeps repeated lethal hits from restarting the dead state.
 		if (currentHp <= 0 && CurrentState != dieState)
 		{

@@ -45,7 +45,7 @@ public class UnitDefenseControl : UnitControl {
 	public override void OnTakeDamage(int damage)
 	{
 		currentHp -= damage;
-		hpControl.UpdateHp((float)currentHp / (float)HP);
+		hpControl.UpdateHp((float)currentHp / HP);
 		if (currentHp <= 0)
 		{
 			GoToState(dieState);

@@ -141,7 +141,7 @@ public class UnitNormalControl : UnitControl
     public override void OnTakeDamage(int damage)
     {
         currentHp -= damage;
-        hpControl.UpdateHp((float)currentHp / (float)HP);
+        hpControl.UpdateHp((float)currentHp / HP);
 
         // The state check stops a second hit at zero HP from entering the die state twice.
         if (currentHp <= 0 && CurrentState != dieState)
